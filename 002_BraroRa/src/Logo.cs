@@ -1,0 +1,30 @@
+using UnityEngine;
+
+public class Logo : MonoBehaviour {
+    public GameObject pf_Data;
+
+    private void OnEnable()
+    {
+        if(MonoSingleton<GameDataManager>.inst != null)
+        {
+            DestroyImmediate(MonoSingleton<GameDataManager>.inst.gameObject);
+        }
+        Instantiate(pf_Data, pf_Data.transform.position, Quaternion.identity);
+        GameDataManager.LoadingComplete += LogoAppear;
+    }
+
+    private void OnDisable()
+    {
+        GameDataManager.LoadingComplete -= LogoAppear;
+    }
+    private void GoMain()
+    {
+        Application.LoadLevel("_main");
+    }
+
+    private void LogoAppear()
+    {
+        Application.LoadLevel("_main");
+    }
+    
+}

@@ -1,0 +1,38 @@
+using UnityEngine;
+using Spine.Unity;
+using Spine;
+
+/// <summary>
+/// Melee unit whose only differences are a dead line 9 units shorter and an Attack animation queued
+/// back to Idle.
+/// </summary>
+public class PlayerDog : CharacterData
+{
+    public override void OnEnable()
+    {
+        base.OnEnable();
+        fDeadLine -= 9f;
+    }
+    public override void Start()
+    {
+        base.Start();
+        if (SpineBoneAnim == null)
+            attackNext = new QueuedPlay("Attack", "Idle", ANIMSTATE.delay);
+        else
+            spineAttackNext = new SpineQueuedPlay("Attack", "Idle", ANIMSTATE.delay);
+
+        for (int i = 0; i < pf_Dust.Length; i++)
+            pf_Dust[i].gameObject.SetActive(false);
+        // Assumes pf_Dust is not empty.
+        dustPosition = pf_Dust[0].transform.localPosition;
+
+        foreach (SkeletonAnimation dust in pf_Dust)
+        {
+            dust.state.Complete += delegate (TrackEntry trackEntry) {
+                dust.transform.parent = SpineBoneAnim.transform;
+                dust.transform.localPosition = dustPosition;
+                dust.gameObject.SetActive(false);
+            };
+        }
+    }
+}

@@ -1,0 +1,36 @@
+using UnityEngine;
+
+public class Skeleton_12 : SkeletonData {
+
+	// Use this for initialization
+	public override void Start(){
+		// Base setup runs before this variant's own setup.
+		base.Start();
+		// With no Spine animation, this variant swaps only its head art, from Head3 to Head7.
+		if(SpineBoneAnim==null){
+			attackNext = new QueuedPlay("Attack", "Idle", ANIMSTATE.delay);
+			spearNext = new QueuedPlay("Spear", "Idle", ANIMSTATE.delay);
+			
+			boneAnim.SwapBoneTexture("Head","Skel Atlase","Head3","Skel Atlase","Head7");
+		}else{
+			spineAttackNext = new SpineQueuedPlay("Attack", "Idle", ANIMSTATE.delay);
+			spineSpearNext = new SpineQueuedPlay("Spear", "Idle", ANIMSTATE.delay);
+		}
+
+		foreach(var dust in pf_Dust){
+			dust.gameObject.SetActive(false);
+		}
+		// Every dust returns to the first dust's local position, so pf_Dust must hold at least one
+		// entry.
+		dustPosition = pf_Dust[0].transform.localPosition;
+		foreach(var dust in pf_Dust){
+		  	// When a dust animation ends, it is reparented under SpineBoneAnim, reset and hidden
+		  	// again.
+		  	dust.state.Complete += delegate {
+				dust.transform.parent = SpineBoneAnim.transform;
+				dust.transform.localPosition = dustPosition;
+				dust.gameObject.SetActive(false);
+			};
+		}
+	}
+}
