@@ -72,7 +72,7 @@ namespace Lion
                 {
                     using (CryptoStream cryptoStream = new CryptoStream(memoryStream, decrtptor, CryptoStreamMode.Read))
                     {
-                        int decryptedCount = cryptoStream.Read(encryptedBytes, 0, encryptedBytes.Length);
+                        int decryptedCount = cryptoStream.ReadAtLeast(encryptedBytes, encryptedBytes.Length, false);
                         memoryStream.Close();
                         cryptoStream.Close();
 
