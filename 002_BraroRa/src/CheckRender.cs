@@ -1,4 +1,5 @@
 using UnityEngine;
+using TargetPro;
 
 public class CheckRender : MonoBehaviour
 {

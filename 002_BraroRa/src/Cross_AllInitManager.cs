@@ -172,8 +172,8 @@ public class Cross_AllInitManager : MonoSingleton<Cross_AllInitManager>
         PlayerPrefs.SetString("gun".Encryption(), "gun01".Encryption());
         PlayerPrefs.SetString("sword".Encryption(), "sw01".Encryption());
 
-        // The gold balance is replaced, not added to, with the refund plus 300000. For example, a
-        // total of 50000 sets the balance to 350000.
+        // The refund plus 300000 is added to the gold balance. For example, a total of 50000
+        // adds 350000 to it.
         MoneyData.SetValue((nTotalMoney+300000).ToString());
         Tapjoy.TrackEvent("Gold", "Get", "buy", "InitAll", (long)(nTotalMoney+300000));
 

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using TargetPro;
 
 /// <summary>
 /// Bird strike: every 0.5s it hits each tracked target for 1 and knocks it back, then clears its

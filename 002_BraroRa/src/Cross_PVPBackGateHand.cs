@@ -40,7 +40,7 @@ public class Cross_PVPBackGateHand : MonoBehaviour
     /// </summary>
     public void End()
     {
-        if (eType==PVP_CharacterData.PVP_TYPE.a)
+        if (eType==PVP_CharacterData.PVP_TYPE.EnemyUnit)
         {
             MonoSingleton<Cross_PVPBackTriggerIn>.inst.fTime = 0;
         }

@@ -6,7 +6,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 using GameStructBase;
-using NetworkStringKeys;
+using static NetworkStringKeys;
 public class Cross_TitleManager : MonoSingleton<Cross_TitleManager> {
 	public BgmManager BGM;
 

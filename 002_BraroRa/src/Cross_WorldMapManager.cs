@@ -1090,7 +1090,7 @@ public class Cross_WorldMapManager : MonoSingleton<Cross_WorldMapManager> {
         tp_StoryLabel.PlayForward();
     }
 
-    public void Go_DragonGame(GameObject go)
+    public void Go_DragonGame(GameObject go = null)
     {
         if (isSceneChange)
         {

@@ -251,7 +251,7 @@ public class Dragon_Rank_Popup : MonoBehaviour {
 			{
 				MonoSingleton<StageBGMManager>.inst.OffBGM();	
 			}
-			MonoSingleton<GameDataManager>.inst.Go_Scene("DRAGON");
+			MonoSingleton<GameDataManager>.inst.Go_Scene("DRAGON", true);
 
 			// Unhooked here because this popup is not closed when leaving for the boss scene.
 			MonoSingleton<GameDataManager>.inst.BackButtonEventRemove(BackRankPopupClose);

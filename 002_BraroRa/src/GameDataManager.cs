@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Assets.SimpleAndroidNotifications;
 using UnityEngine;
+using Prime31;
 
 /* 게임의 전체적인 임시 저장 - 스테이지  / 배경 */
 public class GameDataManager : MonoSingleton<GameDataManager>
@@ -224,6 +225,7 @@ public class GameDataManager : MonoSingleton<GameDataManager>
 
     public void Start()
     {
+        StartCoroutine("GetKey");   // the save keys and values are encrypted from the Title scene on
         DontDestroyOnLoad(gameObject);
         BGMCheck();             // 백그라운드 음악 설정 체크
         SoundEffectCheck();     // 사운드 이팩트 설정 체크
@@ -250,6 +252,7 @@ public class GameDataManager : MonoSingleton<GameDataManager>
 
         GC.Collect();
         Resources.UnloadUnusedAssets();
+        if (LoadingComplete != null) LoadingComplete();
     }
 
     void OnEnable()
@@ -898,7 +901,7 @@ public class GameDataManager : MonoSingleton<GameDataManager>
     }
 
     // 다음으로 넘어가는 씬의 이름을 알려주고, 다음으로 넘어가는 씬를 찾게 함.
-    public void Go_Scene(string sSceneName, bool isBattleLoading)
+    public void Go_Scene(string sSceneName, bool isBattleLoading = false)
     {
         Debug.Log("int.Parse(GetCurrentStage().Descryption() " + int.Parse(GetCurrentStage().Descryption()));
         if (sSceneName == "_game" && int.Parse(GetCurrentStage().Descryption()) == 100)

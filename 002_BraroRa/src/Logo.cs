@@ -24,7 +24,7 @@ public class Logo : MonoBehaviour {
 
     private void LogoAppear()
     {
-        Application.LoadLevel("_main");
+        Application.LoadLevel("Title");
     }
     
 }

@@ -276,7 +276,7 @@ public class NetworkManager : MonoSingleton<NetworkManager>
                 break;
             }
 
-            tick += Time.deltaTime;
+            tick += UnityEngine.Time.deltaTime;
             if (tick >= process._timeOut)
             {
                 Debug.Log(string.Format("Network process timeout : {0}", tick));

@@ -992,7 +992,7 @@ public class PVP_CharacterData : MonoBehaviour
 	{
 		// Only a capsule collider that belongs to the current target takes the hit. Other
 		// colliders entering the attack area are ignored.
-		if (ColliderEvent.tag == "Attack" && ColliderEvent.triggerType == ColliderTriggerEvent.TRIGGER_TYPE.TRIGGER_ENTER && ColliderEvent.otherCollider.GetType() == typeof(CapsuleCollider) && ColliderEvent.otherCollider.transform == this.tAttackTarget)
+		if (ColliderEvent.tag == "Attack" && ColliderEvent.triggerType == ColliderTriggerEvent.TRIGGER_TYPE.OnTriggerEnter && ColliderEvent.otherCollider.GetType() == typeof(CapsuleCollider) && ColliderEvent.otherCollider.transform == this.tAttackTarget)
 		{
 			this.tAttackTarget.SendMessage("Hit", int.Parse(this.mData.dataAttackDamage.Descryption()), SendMessageOptions.DontRequireReceiver);
 		}

@@ -2,7 +2,7 @@ using UnityEngine;
 
 using System;
 
-using NetworkStringKeys;
+using static NetworkStringKeys;
 
 /// <summary>
 /// Tracks one side's gate in a head-to-head match; the first gate to reach zero HP while the match

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using SmoothMoves;
 using TargetPro;
+using Spine.Unity;
 
 /// <summary>
 /// PVP_플레이어
@@ -91,7 +92,7 @@ public class PVP_Player : PVP_CharacterData
 
         // The own player's weapon levels come from PlayerPrefs, while the opponent's come from the
         // PvP data in GameDataManager, so each side adds its own weapon damage.
-        if (ePvp_TYPE == EPvp_TYPE._01_Player)
+        if (ePvp_TYPE == PVP_CharacterData.PVP_TYPE.MyUnit)
         {
             //아레나 버그관련수정
             int gLevel = int.Parse(PlayerPrefs.GetString(CharacterItem.GetGunData(), "0".Encryption()).Descryption());
@@ -329,7 +330,7 @@ public class PVP_Player : PVP_CharacterData
         // idles. Own units head toward higher x, enemy units toward lower x.
         if (tTracker.targets.Count == 0 && _state != ANIMSTATE.attack && _state != ANIMSTATE.shot )
         {
-            if (ePvp_TYPE == EPvp_TYPE._01_Player)
+            if (ePvp_TYPE == PVP_CharacterData.PVP_TYPE.MyUnit)
             {
                 if (tMyTrans.position.x > fDeadLine)
                 {
@@ -395,7 +396,7 @@ public class PVP_Player : PVP_CharacterData
 
             // A target behind the unit, relative to its walking direction, cancels the attack for
             // this frame.
-            if (ePvp_TYPE == EPvp_TYPE._01_Player)
+            if (ePvp_TYPE == PVP_CharacterData.PVP_TYPE.MyUnit)
             {
                 //내가 골드 비팔 경우 타겟이 오른쪽에 있음 타겟이 나보다 오른쪽에 있으면 사거리수, 왼쪽에/ 위치면 모두 공격 취소
                 if (tAttackTarget.position.x < tMyTrans.position.x)
@@ -434,7 +435,7 @@ public class PVP_Player : PVP_CharacterData
     /// </summary>
     private bool CheckNearCount()
     {
-        if (ePvp_TYPE == EPvp_TYPE._01_Player)
+        if (ePvp_TYPE == PVP_CharacterData.PVP_TYPE.MyUnit)
         {
             if (Mathf.Abs(tAttackTarget.position.x - tMyTrans.position.x) < 12.0f)
                 return true;
@@ -512,7 +513,7 @@ public class PVP_Player : PVP_CharacterData
 
     public override void AttackEnemy(ColliderTriggerEvent ColliderEvent)
     {
-        if (ColliderEvent.tag == "Attack" && ColliderEvent.triggerType == ColliderTriggerEvent.TRIGGER_TYPE.Enter)
+        if (ColliderEvent.tag == "Attack" && ColliderEvent.triggerType == ColliderTriggerEvent.TRIGGER_TYPE.OnTriggerEnter)
         {
             if (ColliderEvent.otherCollider.GetType() == typeof(CapsuleCollider))
             {

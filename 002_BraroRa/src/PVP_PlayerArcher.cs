@@ -1,6 +1,7 @@
 using UnityEngine;
 using SmoothMoves;
 using TargetPro;
+using Spine.Unity;
 
 /// <summary>
 /// PVP_플레이어_궁수
@@ -137,7 +138,7 @@ public class PVP_PlayerArcher : PVP_CharacterData
         // to fDeadLine.
         if (tTracker.targets.Count == 0 && _state != ANIMSTATE.arrow )
         {
-            if (ePvp_TYPE == EPvp_TYPE._01_Player)
+            if (ePvp_TYPE == PVP_CharacterData.PVP_TYPE.MyUnit)
             {
                 if (tMyTrans.position.x > fDeadLine)
                 {

@@ -48,7 +48,7 @@ public class PVP_PlayerFranken : PVP_CharacterData
         base.OnEnable();
         // Every time it is enabled, including reuse, it respawns at its side's start x and walks
         // toward its side's end line.
-        if (ePvp_TYPE == EPvp_TYPE._01_Player)
+        if (ePvp_TYPE == PVP_CharacterData.PVP_TYPE.MyUnit)
         {
             respawnPosition.x = MonoSingleton<PVP_GameInterface>.inst.fStartPosMyUnit;
             fDeadLine = MonoSingleton<PVP_GameInterface>.inst.fEndPosMyUnit;

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using Spine.Unity;
 
 /// <summary>
 /// Healer unit: each frame it picks an ally to heal, walks while nobody nearby needs healing, and
@@ -57,7 +58,7 @@ public class PVP_PlayerHealer : PVP_CharacterData
     public override void OnEnable()
     {
         base.OnEnable();
-        if (this.ePvp_TYPE == PVP_CharacterData.PVP_TYPE.PLAYER)
+        if (this.ePvp_TYPE == PVP_CharacterData.PVP_TYPE.MyUnit)
         {
             this.respawnPosition.x = MonoSingleton<PVP_GameInterface>.inst.fStartPosMyUnit;
             this.fDeadLine = MonoSingleton<PVP_GameInterface>.inst.fEndPosMyUnit;
@@ -143,7 +144,7 @@ public class PVP_PlayerHealer : PVP_CharacterData
                     }
                 }
             }
-            else if (this.ePvp_TYPE == PVP_CharacterData.PVP_TYPE.PLAYER)
+            else if (this.ePvp_TYPE == PVP_CharacterData.PVP_TYPE.MyUnit)
             {
                 // No allies to follow: skip the rest of the frame, including the walk.
                 if (MonoSingleton<PlayerCheck>.inst.listUnits.Count <= 0)
@@ -181,7 +182,7 @@ public class PVP_PlayerHealer : PVP_CharacterData
                     this.state = PVP_CharacterData.ANIMSTATE.heal;
                     if (!base.GetComponent<Renderer>().enabled)
                     {
-                        if (this.ePvp_TYPE == PVP_CharacterData.PVP_TYPE.PLAYER)
+                        if (this.ePvp_TYPE == PVP_CharacterData.PVP_TYPE.MyUnit)
                         {
                             if (this.tHealTarget.name != "MYCastle")
                             {

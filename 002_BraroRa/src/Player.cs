@@ -886,7 +886,7 @@ public class Player : CharacterData
 	public override void AttackEnemy(SmoothMoves.ColliderTriggerEvent ColliderEvent)
 	{
 		// Only a capsule collider entering that is the current target takes melee damage.
-		if (ColliderEvent.tag == "Attack" && ColliderEvent.triggerType == SmoothMoves.ColliderTriggerEvent.TRIGGER_TYPE.ENTERED && ColliderEvent.otherCollider.GetType() == typeof(CapsuleCollider) && ColliderEvent.otherCollider.transform == tAttackTarget)
+		if (ColliderEvent.tag == "Attack" && ColliderEvent.triggerType == SmoothMoves.ColliderTriggerEvent.TRIGGER_TYPE.OnTriggerEnter && ColliderEvent.otherCollider.GetType() == typeof(CapsuleCollider) && ColliderEvent.otherCollider.transform == tAttackTarget)
 		{
 			ColliderEvent.otherCollider.SendMessage("Hit", int.Parse(mData.dataAttackDamage.Descryption()), SendMessageOptions.DontRequireReceiver);
 			ColliderEvent.otherCollider.SendMessage("KnockBack", SendMessageOptions.DontRequireReceiver);

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using NetworkStringKeys;
+using static NetworkStringKeys;
 using System;
 
 /// <summary>

@@ -1,5 +1,7 @@
 using UnityEngine;
 using System.Collections;
+using TargetPro;
+using Spine.Unity;
 
 public class SkelArcherData : MonoBehaviour {
 	

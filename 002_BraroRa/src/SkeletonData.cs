@@ -672,7 +672,7 @@ public class SkeletonData : MonoBehaviour
 		{
 			// Damage lands only on the trigger enter, only against a CapsuleCollider, and only on
 			// the chosen target, so each swing hits once.
-			if (ColliderEvent.triggerType == SmoothMoves.ColliderTriggerEvent.TRIGGER_TYPE.ENTER && ColliderEvent.otherCollider.GetType() == typeof(CapsuleCollider) && ColliderEvent.otherCollider.transform == tAttackTarget)
+			if (ColliderEvent.triggerType == SmoothMoves.ColliderTriggerEvent.TRIGGER_TYPE.OnTriggerEnter && ColliderEvent.otherCollider.GetType() == typeof(CapsuleCollider) && ColliderEvent.otherCollider.transform == tAttackTarget)
 			{
 				tAttackTarget.SendMessage("Hit", int.Parse(TextMeshExtension.Descryption(mData.dataAttackDamage)), SendMessageOptions.DontRequireReceiver);
 			}

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Spine.Unity;
 
 /// <summary>
 /// Melee unit that walks until its tracker has targets, then attacks the nearest one.

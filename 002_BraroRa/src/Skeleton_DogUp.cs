@@ -1,4 +1,5 @@
 using UnityEngine;
+using Spine.Unity;
 
 /// <summary>
 /// Melee unit like Skeleton_Dog that also swaps its head sprite on the SmoothMoves rig.

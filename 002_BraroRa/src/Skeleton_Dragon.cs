@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using Spine.Unity;
 
 /// <summary>
 /// Ranged unit that makes two melee area attacks, then a fire breath, and repeats.
@@ -190,9 +191,9 @@ public class Skeleton_Dragon : SkeletonData {
 
     public override void AttackEnemy(SmoothMoves.ColliderTriggerEvent ColliderEvent)
     {
-        // Only sphere-overlap triggers on capsule colliders deal damage, and the unit's own
+        // Only trigger-enter events on capsule colliders deal damage, and the unit's own
         // transform is skipped.
-        if (ColliderEvent.tag == "Attack" && ColliderEvent.triggerType == SmoothMoves.ColliderTriggerEvent.TRIGGER_TYPE.SPHERE_OVERLAP)
+        if (ColliderEvent.tag == "Attack" && ColliderEvent.triggerType == SmoothMoves.ColliderTriggerEvent.TRIGGER_TYPE.OnTriggerEnter)
         {
             if (ColliderEvent.otherCollider.GetType() == typeof(CapsuleCollider) && ColliderEvent.otherCollider.transform != tMyTrans)
             {

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Spine.Unity;
 
 /// <summary>
 /// Support unit that walks toward the unit EnemyCheck reports first and heals it in range.

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Spine.Unity;
 
 /// <summary>
 /// Zombie that walks until a target is tracked, attacks after a delay, and fades out when it dies.

@@ -28,7 +28,7 @@ public class StageBGMManager : MonoSingleton<StageBGMManager>
         base.StartCoroutine(SoundPlayManager.fadeIn(base.GetComponent<AudioSource>(), this.clip_BGM[this.currentIndex], 0f, null, VolumeManager.volume_MUSIC));
     }
 
-    public void OffBGM(System.Action onComplete)
+    public void OffBGM(System.Action onComplete = null)
     {
         // Fades the clip picked by the last OnBGM; call OnBGM first so currentIndex matches what
         // is playing.

@@ -160,40 +160,40 @@ public class WinEffect : MonoBehaviour
 					MoneyData.SetValue (TextMeshExtension.Descryption ( Get_RewardData.RewardCount));
 					break;
 
-				case 3: // PowerUp
-					Cross_ItemManager.GetItem(Cross_ItemManager.ItemType.Item_PowerUp, int.Parse (TextMeshExtension.Descryption( Get_RewardData.RewardCount)));
+				case 3: // Shotgun
+					Cross_ItemManager.GetItem(Cross_ItemManager.ItemType.Shotgun, int.Parse (TextMeshExtension.Descryption( Get_RewardData.RewardCount)));
 					break;
 
-				case 4: // SlowTime
-					Cross_ItemManager.GetItem(Cross_ItemManager.ItemType.Item_BulletTime, int.Parse (TextMeshExtension.Descryption( Get_RewardData.RewardCount)));
+				case 4: // Bird
+					Cross_ItemManager.GetItem(Cross_ItemManager.ItemType.Bird, int.Parse (TextMeshExtension.Descryption( Get_RewardData.RewardCount)));
 					break;
 
-				case 5: // AutoTarget
-					Cross_ItemManager.GetItem(Cross_ItemManager.ItemType.Item_AutoTarget, int.Parse (TextMeshExtension.Descryption( Get_RewardData.RewardCount)));
+				case 5: // Tornade
+					Cross_ItemManager.GetItem(Cross_ItemManager.ItemType.Tornade, int.Parse (TextMeshExtension.Descryption( Get_RewardData.RewardCount)));
 					break;
 
-				case 6: // FireRate
-					Cross_ItemManager.GetItem(Cross_ItemManager.ItemType.Item_FireRate, int.Parse (TextMeshExtension.Descryption( Get_RewardData.RewardCount)));
+				case 6: // Blood
+					Cross_ItemManager.GetItem(Cross_ItemManager.ItemType.Blood, int.Parse (TextMeshExtension.Descryption( Get_RewardData.RewardCount)));
 					break;
 
-				case 7: // AdRemove,
-					Cross_ItemManager.GetItem(Cross_ItemManager.ItemType.Item_ADPackage, int.Parse (TextMeshExtension.Descryption( Get_RewardData.RewardCount)));
+				case 7: // Wall
+					Cross_ItemManager.GetItem(Cross_ItemManager.ItemType.Wall, int.Parse (TextMeshExtension.Descryption( Get_RewardData.RewardCount)));
 					break;
 
-				case 8: // Gold,
-					Cross_ItemManager.GetItem(Cross_ItemManager.ItemType.Item_GoldPackage, int.Parse (TextMeshExtension.Descryption( Get_RewardData.RewardCount)));
+				case 8: // Mine
+					Cross_ItemManager.GetItem(Cross_ItemManager.ItemType.Mine, int.Parse (TextMeshExtension.Descryption( Get_RewardData.RewardCount)));
 					break;
 
-				case 9: // Package1,
-					Cross_ItemManager.GetItem(Cross_ItemManager.ItemType.Item_Package1, int.Parse (TextMeshExtension.Descryption( Get_RewardData.RewardCount)));
+				case 9: // Immortal
+					Cross_ItemManager.GetItem(Cross_ItemManager.ItemType.Immortal, int.Parse (TextMeshExtension.Descryption( Get_RewardData.RewardCount)));
 					break;
 
-				case 10: // Package2,
-					Cross_ItemManager.GetItem(Cross_ItemManager.ItemType.Item_Package2, int.Parse (TextMeshExtension.Descryption( Get_RewardData.RewardCount)));
+				case 10: // Meteo
+					Cross_ItemManager.GetItem(Cross_ItemManager.ItemType.Meteo, int.Parse (TextMeshExtension.Descryption( Get_RewardData.RewardCount)));
 					break;
 
-				case 11: // ALLInit
-					Cross_ItemManager.GetItem(Cross_ItemManager.ItemType.Item_AllInit, int.Parse (TextMeshExtension.Descryption( Get_RewardData.RewardCount)));
+				case 11: // BatteringRam
+					Cross_ItemManager.GetItem(Cross_ItemManager.ItemType.BatteringRam, int.Parse (TextMeshExtension.Descryption( Get_RewardData.RewardCount)));
 					break;
 				}
 			}

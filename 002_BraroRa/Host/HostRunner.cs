@@ -1,0 +1,171 @@
+// Plays Unity's part for one run: the settings, the game-server stand-in, the boot scene, frames, and the
+// player's commands:
+//   wait SECONDS | click NAME | press NAME | release NAME | key KEYCODE | send NAME METHOD [ARG] | show | quit
+// NAME is an active object's name, or the end of its path ("Parent/Child").
+using System;
+using System.IO;
+using System.Linq;
+using System.Globalization;
+using UnityEngine;
+
+namespace BraroRa.Host
+{
+    public class HostRunner
+    {
+        readonly TextWriter output;
+        public bool Finished { get; private set; }
+        public int ServerPort { get; private set; }
+
+        public HostRunner(TextWriter output)
+        {
+            this.output = output;
+        }
+
+        /// <summary>Starts the server stand-in (on the port of BRARORA_SERVER when set, else a free one) and loads the boot scene.</summary>
+        public void Start()
+        {
+            int port = 0;
+            string server = Environment.GetEnvironmentVariable("BRARORA_SERVER");
+            if (!string.IsNullOrEmpty(server))
+                port = int.Parse(server.Substring(server.LastIndexOf(':') + 1));
+            ServerPort = GameServer.GameServerStub.Start(port);
+            StandIn.Server = "127.0.0.1:" + ServerPort;
+            StandIn.SceneBuilder = Scenes.Build;
+            Application.LoadLevel("splash");
+        }
+
+        public void Stop()
+        {
+            StandIn.Shutdown();
+            GameServer.GameServerStub.Stop();
+        }
+
+        public void Execute(string line)
+        {
+            string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0 || words[0].StartsWith("#"))
+                return;
+            switch (words[0])
+            {
+                case "wait":
+                    StandIn.Run(words.Length > 1 ? float.Parse(words[1], CultureInfo.InvariantCulture) : StandIn.FrameTime);
+                    break;
+                case "click":
+                    Act(words, go => Click(go));
+                    break;
+                case "press":
+                    Act(words, go => Press(go, true));
+                    break;
+                case "release":
+                    Act(words, go => Press(go, false));
+                    break;
+                case "key":
+                    StandIn.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1]));
+                    StandIn.Frame();
+                    break;
+                case "send":
+                    Act(words, go =>
+                    {
+                        if (words.Length > 3)
+                            go.SendMessage(words[2], string.Join(" ", words.Skip(3)));
+                        else
+                            go.SendMessage(words[2]);
+                    });
+                    break;
+                case "show":
+                    Show();
+                    break;
+                case "quit":
+                    Finished = true;
+                    break;
+                default:
+                    output.WriteLine("unknown command: " + words[0]);
+                    break;
+            }
+            if (StandIn.QuitRequested)
+                Finished = true;
+        }
+
+        void Act(string[] words, Action<GameObject> act)
+        {
+            if (words.Length < 2)
+            {
+                output.WriteLine("missing name");
+                return;
+            }
+            GameObject go = Find(words[1]);
+            if (go == null)
+            {
+                output.WriteLine("no active object: " + words[1]);
+                return;
+            }
+            act(go);
+            StandIn.Frame();
+        }
+
+        /// <summary>The newest active object whose path ends with the given name or path.</summary>
+        public static GameObject Find(string name)
+        {
+            return StandIn.SceneObjects().Where(go => go.activeInHierarchy && PathOf(go).EndsWith(name)
+                && (PathOf(go) == name || PathOf(go).EndsWith("/" + name))).LastOrDefault();
+        }
+
+        public static string PathOf(GameObject go)
+        {
+            string path = go.name;
+            for (Transform t = go.transform.parent; t != null; t = t.parent)
+                path = t.gameObject.name + "/" + path;
+            return path;
+        }
+
+        /// <summary>A component the object holds (GetComponent would add a blank one to a placeholder).</summary>
+        static T Has<T>(GameObject go) where T : Component
+        {
+            return go.GetComponents<Component>().OfType<T>().FirstOrDefault();
+        }
+
+        static void Click(GameObject go)
+        {
+            UIEventListener listener = Has<UIEventListener>(go);
+            if (listener != null && listener.onClick != null)
+                listener.onClick(go);
+            tk2dUIItem item = Has<tk2dUIItem>(go);
+            if (item != null)
+            {
+                if (item.OnClick != null) item.OnClick();
+                if (item.OnClickUIItem != null) item.OnClickUIItem(item);
+            }
+            tk2dButton button = Has<tk2dButton>(go);
+            if (button != null)
+            {
+                if (button.ButtonDownEvent != null) button.ButtonDownEvent(button);
+                if (button.ButtonUpEvent != null) button.ButtonUpEvent(button);
+            }
+            go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+        }
+
+        static void Press(GameObject go, bool pressed)
+        {
+            UIEventListener listener = Has<UIEventListener>(go);
+            if (listener != null && listener.onPress != null)
+                listener.onPress(go, pressed);
+        }
+
+        void Show()
+        {
+            output.WriteLine("scene: " + Application.loadedLevelName);
+            foreach (GameObject go in StandIn.SceneObjects().Where(g => g.activeInHierarchy))
+            {
+                string text = null;
+                UILabel label = Has<UILabel>(go);
+                if (label != null) text = label.text;
+                tk2dTextMesh mesh = Has<tk2dTextMesh>(go);
+                if (mesh != null) text = mesh.text;
+                SysFontText sysFont = Has<SysFontText>(go);
+                if (sysFont != null) text = sysFont.Text;
+                if (!string.IsNullOrEmpty(text))
+                    output.WriteLine(PathOf(go) + ": " + text.Replace("\n", "\\n"));
+            }
+        }
+    }
+}

@@ -1,0 +1,190 @@
+// Stand-in for the Google Mobile Ads (AdMob) Unity plug-in, namespace GoogleMobileAds.Api.
+// Every ad loads: LoadAd raises OnAdLoaded on the next frame and IsLoaded is then true. Show raises
+// OnAdOpening at once and, on the next frame, OnAdClosed (a rewarded video raises OnAdStarted and
+// OnAdRewarded with a Reward of 1 "reward" before it closes); a shown ad is no longer loaded.
+// Banners keep no state beyond that.
+using System;
+using UnityEngine;
+
+namespace GoogleMobileAds.Api
+{
+    public enum AdPosition
+    {
+        Top,
+    }
+
+    public class AdSize
+    {
+        public static readonly AdSize Banner = new AdSize(320, 50);
+        public static readonly AdSize MediumRectangle = new AdSize(300, 250);
+
+        public int Width { get; private set; }
+        public int Height { get; private set; }
+
+        AdSize(int width, int height)
+        {
+            Width = width;
+            Height = height;
+        }
+    }
+
+    public class AdRequest
+    {
+        public class Builder
+        {
+            public AdRequest Build()
+            {
+                return new AdRequest();
+            }
+        }
+    }
+
+    public class AdFailedToLoadEventArgs : EventArgs
+    {
+        public string Message { get; internal set; }
+    }
+
+    public class Reward : EventArgs
+    {
+        public string Type { get; internal set; }
+        public double Amount { get; internal set; }
+    }
+
+    public static class MobileAds
+    {
+        public static void Initialize(string appId)
+        {
+        }
+    }
+
+    public class BannerView
+    {
+        public event EventHandler<EventArgs> OnAdLoaded;
+        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+        public event EventHandler<EventArgs> OnAdOpening;
+        public event EventHandler<EventArgs> OnAdClosed;
+        public event EventHandler<EventArgs> OnAdLeavingApplication;
+
+        public BannerView(string adUnitId, AdSize adSize, AdPosition position)
+        {
+        }
+
+        public BannerView(string adUnitId, AdSize adSize, int x, int y)
+        {
+        }
+
+        public void LoadAd(AdRequest request)
+        {
+            StandIn.NextFrame(() => { if (OnAdLoaded != null) OnAdLoaded(this, EventArgs.Empty); });
+        }
+
+        public void Show()
+        {
+        }
+
+        public void Hide()
+        {
+        }
+
+        public void Destroy()
+        {
+        }
+    }
+
+    public class InterstitialAd
+    {
+        public event EventHandler<EventArgs> OnAdLoaded;
+        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+        public event EventHandler<EventArgs> OnAdOpening;
+        public event EventHandler<EventArgs> OnAdClosed;
+        public event EventHandler<EventArgs> OnAdLeavingApplication;
+
+        bool loaded;
+
+        public InterstitialAd(string adUnitId)
+        {
+        }
+
+        public void LoadAd(AdRequest request)
+        {
+            StandIn.NextFrame(() =>
+            {
+                loaded = true;
+                if (OnAdLoaded != null)
+                    OnAdLoaded(this, EventArgs.Empty);
+            });
+        }
+
+        public bool IsLoaded()
+        {
+            return loaded;
+        }
+
+        public void Show()
+        {
+            if (!loaded)
+                return;
+            loaded = false;
+            if (OnAdOpening != null)
+                OnAdOpening(this, EventArgs.Empty);
+            StandIn.NextFrame(() => { if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty); });
+        }
+
+        public void Destroy()
+        {
+            loaded = false;
+        }
+    }
+
+    public class RewardBasedVideoAd
+    {
+        public event EventHandler<EventArgs> OnAdLoaded;
+        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+        public event EventHandler<EventArgs> OnAdOpening;
+        public event EventHandler<EventArgs> OnAdStarted;
+        public event EventHandler<Reward> OnAdRewarded;
+        public event EventHandler<EventArgs> OnAdClosed;
+        public event EventHandler<EventArgs> OnAdLeavingApplication;
+
+        public static RewardBasedVideoAd Instance { get; } = new RewardBasedVideoAd();
+
+        bool loaded;
+
+        RewardBasedVideoAd()
+        {
+        }
+
+        public void LoadAd(AdRequest request, string adUnitId)
+        {
+            StandIn.NextFrame(() =>
+            {
+                loaded = true;
+                if (OnAdLoaded != null)
+                    OnAdLoaded(this, EventArgs.Empty);
+            });
+        }
+
+        public bool IsLoaded()
+        {
+            return loaded;
+        }
+
+        public void Show()
+        {
+            if (!loaded)
+                return;
+            loaded = false;
+            if (OnAdOpening != null)
+                OnAdOpening(this, EventArgs.Empty);
+            StandIn.NextFrame(() =>
+            {
+                if (OnAdStarted != null)
+                    OnAdStarted(this, EventArgs.Empty);
+                if (OnAdRewarded != null)
+                    OnAdRewarded(this, new Reward { Type = "reward", Amount = 1 });
+                if (OnAdClosed != null)
+                    OnAdClosed(this, EventArgs.Empty);
+            });
+        }
+    }
+}

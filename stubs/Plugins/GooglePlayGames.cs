@@ -1,0 +1,78 @@
+// Stand-in for the Google Play Games plug-in (GooglePlayGames, GooglePlayGames.BasicApi).
+// PlayGamesPlatform hands every call on to the engine's local social platform, whose sign-in succeeds
+// with StandIn.PlayerId; Activate makes it UnityEngine.Social.Active. The leaderboard and achievement
+// screens show nothing.
+using System;
+using UnityEngine;
+using UnityEngine.SocialPlatforms;
+using GooglePlayGames.BasicApi;
+
+namespace GooglePlayGames.BasicApi
+{
+    public struct PlayGamesClientConfiguration
+    {
+        public class Builder
+        {
+            public PlayGamesClientConfiguration Build()
+            {
+                return new PlayGamesClientConfiguration();
+            }
+        }
+    }
+}
+
+namespace GooglePlayGames
+{
+    public class PlayGamesPlatform : ISocialPlatform
+    {
+        static PlayGamesPlatform instance;
+
+        internal readonly LocalSocialPlatform local = new LocalSocialPlatform();
+
+        public static bool DebugLogEnabled { get; set; }
+
+        public static PlayGamesPlatform Instance
+        {
+            get { return instance ?? (instance = new PlayGamesPlatform()); }
+        }
+
+        public static void InitializeInstance(PlayGamesClientConfiguration configuration)
+        {
+            instance = new PlayGamesPlatform();
+        }
+
+        public static PlayGamesPlatform Activate()
+        {
+            Social.Active = Instance;
+            return Instance;
+        }
+
+        public ILocalUser localUser
+        {
+            get { return local.localUser; }
+        }
+
+        public void Authenticate(Action<bool> callback)
+        {
+            local.localUser.Authenticate(callback);
+        }
+
+        public void ReportProgress(string achievementID, double progress, Action<bool> callback)
+        {
+            local.ReportProgress(achievementID, progress, callback);
+        }
+
+        public void ReportScore(long score, string board, Action<bool> callback)
+        {
+            local.ReportScore(score, board, callback);
+        }
+
+        public void ShowAchievementsUI()
+        {
+        }
+
+        public void ShowLeaderboardUI(string leaderboardId)
+        {
+        }
+    }
+}
