@@ -21,23 +21,27 @@ namespace BraroRa.Host
             this.output = output;
         }
 
-        /// <summary>Starts the server stand-in (on the port of BRARORA_SERVER when set, else a free one) and loads the boot scene.</summary>
+        /// <summary>Starts the server stand-in (on the port of BRARORA_SERVER when set, else a free one) unless
+        /// one is already running, and loads the boot scene.</summary>
         public void Start()
         {
-            int port = 0;
-            string server = Environment.GetEnvironmentVariable("BRARORA_SERVER");
-            if (!string.IsNullOrEmpty(server))
-                port = int.Parse(server.Substring(server.LastIndexOf(':') + 1));
-            ServerPort = GameServer.GameServerStub.Start(port);
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+            ServerPort = GameServer.GameServerStub.Port;
+            if (ServerPort == 0)
+            {
+                string server = Environment.GetEnvironmentVariable("BRARORA_SERVER");
+                ServerPort = GameServer.GameServerStub.Start(string.IsNullOrEmpty(server) ? 0 : int.Parse(server.Substring(server.LastIndexOf(':') + 1)));
+            }
             StandIn.Server = "127.0.0.1:" + ServerPort;
             StandIn.SceneBuilder = Scenes.Build;
             Application.LoadLevel("splash");
         }
 
+        /// <summary>Ends the run: OnApplicationQuit and PlayerPrefs saved. The server stand-in goes on until
+        /// GameServerStub.Stop, so a test can start the program again against it.</summary>
         public void Stop()
         {
             StandIn.Shutdown();
-            GameServer.GameServerStub.Stop();
         }
 
         public void Execute(string line)

@@ -9,3 +9,4 @@ string line;
 while (!host.Finished && (line = Console.ReadLine()) != null)
     host.Execute(line);
 host.Stop();
+GameServer.GameServerStub.Stop();

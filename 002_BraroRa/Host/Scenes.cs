@@ -7,7 +7,7 @@ using UnityEngine;
 
 namespace BraroRa.Host
 {
-    public static class Scenes
+    public static partial class Scenes
     {
         /// <summary>Scene name to the manager classes it holds.</summary>
         public static readonly Dictionary<string, string[]> Managers = new Dictionary<string, string[]>
@@ -36,6 +36,20 @@ namespace BraroRa.Host
         };
 
         static readonly System.Reflection.Assembly Game = typeof(GameDataManager).Assembly;
+
+        // Each part of the game adds its scenes' entries in a file of its own (Scenes.<Part>.cs).
+        static partial void AddWorld(Dictionary<string, string[]> managers, Dictionary<string, string> holds);
+        static partial void AddShop(Dictionary<string, string[]> managers, Dictionary<string, string> holds);
+        static partial void AddBattle(Dictionary<string, string[]> managers, Dictionary<string, string> holds);
+        static partial void AddPvp(Dictionary<string, string[]> managers, Dictionary<string, string> holds);
+
+        static Scenes()
+        {
+            AddWorld(Managers, Holds);
+            AddShop(Managers, Holds);
+            AddBattle(Managers, Holds);
+            AddPvp(Managers, Holds);
+        }
 
         public static Type GameType(string name)
         {

@@ -346,8 +346,8 @@ public class GameDataManager : MonoSingleton<GameDataManager>
         }
         #endregion
 
-        //인트로가 끝나면 다음 페이지로 넘김. 
-        while (isIntro)
+        //인트로가 끝나면 다음 페이지로 넘김. (after the intro, only once GDPR consent is given)
+        while (isIntro || PlayerPrefs.GetInt("GDPR", 0) == 0)
         {
             yield return null;
         }

@@ -65,6 +65,7 @@ namespace GameServer
         {
             TcpListener l = listener;
             listener = null;
+            Port = 0;
             if (l != null)
                 l.Stop();
         }
