@@ -66,6 +66,17 @@ public sealed class Game : IDisposable
         return this;
     }
 
+    /// <summary>From the boot to the world map, for a player at the given stage (above 0) who accepted GDPR.</summary>
+    public Game ToWorld(int stage)
+    {
+        ToTitle();
+        SetStage(stage);
+        PlayerPrefs.SetInt("GDPR", 1);
+        Run("click StartButton", "wait 4");
+        Assert.Equal("WORLD", Scene);
+        return this;
+    }
+
     /// <summary>Sets the stored stage (the save keys need the string key, which boot sets).</summary>
     public static void SetStage(int stage)
     {

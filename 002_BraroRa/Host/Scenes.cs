@@ -42,6 +42,8 @@ namespace BraroRa.Host
         static partial void AddShop(Dictionary<string, string[]> managers, Dictionary<string, string> holds);
         static partial void AddBattle(Dictionary<string, string[]> managers, Dictionary<string, string> holds);
         static partial void AddPvp(Dictionary<string, string[]> managers, Dictionary<string, string> holds);
+        static partial void AddStore(Dictionary<string, string[]> managers, Dictionary<string, string> holds);
+        static partial void AddLegacy(Dictionary<string, string[]> managers, Dictionary<string, string> holds);
 
         static Scenes()
         {
@@ -49,6 +51,8 @@ namespace BraroRa.Host
             AddShop(Managers, Holds);
             AddBattle(Managers, Holds);
             AddPvp(Managers, Holds);
+            AddStore(Managers, Holds);
+            AddLegacy(Managers, Holds);
         }
 
         public static Type GameType(string name)
