@@ -103,7 +103,15 @@ namespace BraroRa.Host
                 output.WriteLine("no active object: " + words[1]);
                 return;
             }
-            act(go);
+            try
+            {
+                act(go);
+            }
+            catch (Exception e)
+            {
+                // Unity logs an exception thrown by an event handler and goes on.
+                output.WriteLine("[exception] " + e.GetType().Name + ": " + e.Message);
+            }
             StandIn.Frame();
         }
 

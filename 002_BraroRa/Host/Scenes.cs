@@ -24,7 +24,9 @@ namespace BraroRa.Host
         };
 
         /// <summary>Class.field to the game class the object in that field holds: a prefab ("Prefabs/Class",
-        /// from Resources) or an inactive popup or panel of the scene or prefab ("Class").</summary>
+        /// from Resources) or an inactive popup or panel of the scene or prefab ("Class"). "Class{field=value;...}"
+        /// adds the values the scene gives it (an object reference: a child path, "" for the object itself). An
+        /// array field lists its items with "|" between them, or "[N]" for N blank objects of an engine type ("[N/a,b]": each with blank children a, b; "[x|y]": named x, y).</summary>
         public static readonly Dictionary<string, string> Holds = new Dictionary<string, string>
         {
             { "Logo.pf_Data", "Prefabs/GameDataManager" },
@@ -76,23 +78,85 @@ namespace BraroRa.Host
                 string held;
                 if (!Holds.TryGetValue(component.GetType().Name + "." + field.Name, out held))
                     continue;
-                GameObject go;
-                if (held.Contains("/"))
-                {
-                    go = (GameObject)Resources.Load(held);
-                    held = held.Substring(held.LastIndexOf('/') + 1);
-                }
+                if (field.FieldType.IsArray)
+                    field.SetValue(component, Items(component, field, held));
                 else
-                {
-                    go = new GameObject(field.Name);
-                    go.SetActive(false);
-                    go.transform.parent = component.transform;
-                    go.AddComponent(GameType(held));
-                }
-                Component holder = go.GetComponent(GameType(held));
-                Wire(holder);
-                field.SetValue(component, field.FieldType == typeof(GameObject) ? (object)go : holder);
+                    field.SetValue(component, Hold(component, field.Name, held, field.FieldType));
             }
+        }
+
+        // An array field's hold lists its items with "|" between them, or "[N]": N blank objects (engine types),
+        // "[N/a,b]": each with the blank children a and b; "[x|y]": blank objects named x and y.
+        static Array Items(Component component, System.Reflection.FieldInfo field, string held)
+        {
+            Type element = field.FieldType.GetElementType();
+            if (held.StartsWith("["))
+            {
+                string[] spec = held.Trim('[', ']').Split('/');
+                string[] names = spec[0].Split('|');
+                int count;
+                Array blank = Array.CreateInstance(element, int.TryParse(spec[0], out count) ? count : names.Length);
+                for (int i = 0; i < blank.Length; i++)
+                {
+                    var go = new GameObject(count > 0 ? field.Name + i : names[i]);
+                    go.transform.parent = component.transform;
+                    for (int c = 1; c < spec.Length; c++)
+                        foreach (string child in spec[c].Split(','))
+                            go.transform.Find(child);
+                    blank.SetValue(element == typeof(GameObject) ? go : element == typeof(Transform) ? go.transform : (object)go.AddComponent(element), i);
+                }
+                return blank;
+            }
+            string[] parts = held.Split('|');
+            Array items = Array.CreateInstance(element, parts.Length);
+            for (int i = 0; i < parts.Length; i++)
+                items.SetValue(Hold(component, field.Name + i, parts[i], element), i);
+            return items;
+        }
+
+        // One held object; "Class{field=value;...}" also gives its component the values the scene sets.
+        static object Hold(Component component, string name, string held, Type type)
+        {
+            string values = null;
+            int brace = held.IndexOf('{');
+            if (brace >= 0)
+            {
+                values = held.Substring(brace + 1, held.Length - brace - 2);
+                held = held.Substring(0, brace);
+            }
+            GameObject go;
+            if (held.Contains("/"))
+            {
+                go = (GameObject)Resources.Load(held);
+                held = held.Substring(held.LastIndexOf('/') + 1);
+            }
+            else
+            {
+                go = new GameObject(name);
+                go.SetActive(false);
+                go.transform.parent = component.transform;
+                go.AddComponent(GameType(held));
+            }
+            Component holder = go.GetComponent(GameType(held));
+            if (values != null)
+            {
+                foreach (string value in values.Split(';'))
+                {
+                    var f = holder.GetType().GetField(value.Substring(0, value.IndexOf('=')));
+                    string text = value.Substring(value.IndexOf('=') + 1);
+                    if (typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType))
+                    {
+                        // An object reference names a child path of the held object ("" = the object itself).
+                        Transform t = text.Length == 0 ? holder.transform : holder.transform.Find(text);
+                        f.SetValue(holder, f.FieldType == typeof(Transform) ? t : f.FieldType == typeof(GameObject) ? t.gameObject : (object)t.GetComponent(f.FieldType));
+                    }
+                    else
+                        f.SetValue(holder, f.FieldType.IsEnum ? Enum.Parse(f.FieldType, text)
+                            : Convert.ChangeType(text, f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+                }
+            }
+            Wire(holder);
+            return type == typeof(GameObject) ? (object)go : holder;
         }
     }
 }

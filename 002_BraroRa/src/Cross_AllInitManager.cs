@@ -13,11 +13,11 @@ public class Cross_AllInitManager : MonoSingleton<Cross_AllInitManager>
     int nTotalMoney = 0; //전체 금액
 
     //스킬 도감
-    string[] sSkillType = new string[] { "idx1", "resource", "min_idx3", "idx4", "idx5", "idx6", "idx7", "idx8", "idx9" };
+    string[] sSkillType = new string[] {";/6Qsk6","*75U","</+Vr{'","*:#_~`6.","!31Gpo) \n","+;,Fnl-1","!0+W`y+>","!>-Lhl1","+62"};
     int[] nSkillLevel = new int[9];
 
     //유닛 도감
-    string[] sUnitType = new string[] { "base", "healer", "defender", "greatsword", "archer", "knight" };
+    string[] sUnitType = new string[] { ",?.", "%,7Iu", ")'2Iiv", " 9.Qqn", ". 7Jdl1", "</.Xo" };
     int[] nUnitLevel = new int[6];
 
     //총 장비

@@ -189,7 +189,7 @@ public class Cross_DailyManager : MonoBehaviour
         {
             if (PlayerPrefs.GetInt("admob1", 0) == 1)
             {
-                StartCoroutine("DailyWait");
+                MonoSingleton<AdmobManager>.inst.Invoke("AdmobOn", 1f);
             }
         }
         else
@@ -197,9 +197,8 @@ public class Cross_DailyManager : MonoBehaviour
             PlayerPrefs.SetInt("FirstDaily", 1);
         }
 
-        // Closes after the ad coroutine starts; it still runs because it is started on this
-        // component before deactivation ends it only if the object is disabled first, so keep this
-        // order in mind when moving it.
+        // Closes after the ad is scheduled on AdmobManager, which stays active (a coroutine on
+        // this popup would stop when it closes).
         BackPopupOff();
     }
 

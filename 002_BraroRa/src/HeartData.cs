@@ -288,12 +288,12 @@ public class HeartData : MonoBehaviour
                 int heartCount = local_heart_profile["life"];
                 //최대 하트 수 - 하트갯수
                 int needHeart = ProjectParameters.main.lifes_limit - heartCount;
-                //남은 시간(30분)
+                //남은 시간
                 TimeSpan timeTillNextHeart = local_heart_profile.next_life_time - DateTime.Now;
 
-                // Seconds until full: with a cap of 5, 2 hearts and 600 s to the next,
-                // (3-1)*1800+600 = 4200. A full or over-full bag gives a negative result.
-                return ( (needHeart - 1) * (30 * 60) ) + (int)timeTillNextHeart.TotalSeconds;
+                // Seconds until full: with a cap of 5, 2 hearts, a HeartCoolTime of 20 and 600 s to
+                // the next, (3-1)*1200+600 = 3000. A full or over-full bag gives a negative result.
+                return ( (needHeart - 1) * (GameDataManager.inst.HeartCoolTime * 60) ) + (int)timeTillNextHeart.TotalSeconds;
             }
             else
             {

@@ -19,6 +19,7 @@ public class Logo : MonoBehaviour {
     }
     private void GoMain()
     {
+        GameDataManager.LoadingComplete -= LogoAppear;  // the legacy menu instead of the title
         Application.LoadLevel("_main");
     }
 

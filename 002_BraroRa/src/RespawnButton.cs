@@ -38,6 +38,13 @@ public class RespawnButton : MonoBehaviour {
 
   public GameObject Message;
   public GameObject Hand;
+  float fBaseDelay;
+
+  void Awake()
+  {
+    fBaseDelay = fDelay;
+  }
+
   void OnEnable()
   {
     txt_Point.text = iPoint.ToString();
@@ -61,14 +68,14 @@ public class RespawnButton : MonoBehaviour {
         case RespawnButton.TYPE.dog:
           // Each shown level cuts the refill time by 0.1 s for the dog and by 0.2 s for the
           // others. A mummy with fDelay 10 at Lv.3 refills in 9.4 s. The cut is taken from the
-          // current fDelay, so every call lowers it again.
-          fDelay -= (int.Parse(TextMeshExtension.Descryption(CharacterStats.GetLevel(sUnitType[(int)type]))) + 1) * 0.1f;
+          // scene's fDelay, so every call gives the same time.
+          fDelay = fBaseDelay - (int.Parse(TextMeshExtension.Descryption(CharacterStats.GetLevel(sUnitType[(int)type]))) + 1) * 0.1f;
           break;
         case RespawnButton.TYPE.mummy:
         case RespawnButton.TYPE.archer:
         case RespawnButton.TYPE.healer:
         case RespawnButton.TYPE.franken:
-          fDelay -= (int.Parse(TextMeshExtension.Descryption(CharacterStats.GetLevel(sUnitType[(int)type]))) + 1) * 0.2f;
+          fDelay = fBaseDelay - (int.Parse(TextMeshExtension.Descryption(CharacterStats.GetLevel(sUnitType[(int)type]))) + 1) * 0.2f;
           break;
       }
 
@@ -93,13 +100,13 @@ public class RespawnButton : MonoBehaviour {
     switch (type)
     {
       case RespawnButton.TYPE.dog:
-        fDelay -= (int.Parse(TextMeshExtension.Descryption(CharacterStats.GetLevel(sUnitType[(int)type]))) + 1) * 0.1f;
+        fDelay = fBaseDelay - (int.Parse(TextMeshExtension.Descryption(CharacterStats.GetLevel(sUnitType[(int)type]))) + 1) * 0.1f;
         break;
       case RespawnButton.TYPE.mummy:
       case RespawnButton.TYPE.archer:
       case RespawnButton.TYPE.healer:
       case RespawnButton.TYPE.franken:
-        fDelay -= (int.Parse(TextMeshExtension.Descryption(CharacterStats.GetLevel(sUnitType[(int)type]))) + 1) * 0.2f;
+        fDelay = fBaseDelay - (int.Parse(TextMeshExtension.Descryption(CharacterStats.GetLevel(sUnitType[(int)type]))) + 1) * 0.2f;
         break;
     }
   }

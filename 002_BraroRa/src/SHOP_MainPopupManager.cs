@@ -698,9 +698,7 @@ public class SHOP_MainPopupManager : MonoSingleton<SHOP_MainPopupManager> {
 				{
 					tHitCountS.SetActive(true);
 					Label_CurHitCountS.text = "0";
-					// This next-level hit count is computed from SkillCurrentData, not
-					// SkillNextData, just as on the upgrade branch below.
-					Label_NextHitCountS.text = (float.Parse(SkillCurrentData.duringtime.Descryption())*2).ToString();
+					Label_NextHitCountS.text = (float.Parse(SkillNextData.duringtime.Descryption())*2).ToString();
 				}
 				
 				if(eType != ePopupType.SKILL_5 && eType != ePopupType.SKILL_7)
@@ -751,7 +749,7 @@ public class SHOP_MainPopupManager : MonoSingleton<SHOP_MainPopupManager> {
 				{
 					tHitCountS.SetActive(true);
 					Label_CurHitCountS.text = (float.Parse(SkillCurrentData.duringtime.Descryption())*2).ToString();
-					Label_NextHitCountS.text = (float.Parse(SkillCurrentData.duringtime.Descryption())*2).ToString();
+					Label_NextHitCountS.text = (float.Parse(SkillNextData.duringtime.Descryption())*2).ToString();
 				}
 				
 				if(eType != ePopupType.SKILL_5 && eType != ePopupType.SKILL_7)
@@ -768,9 +766,9 @@ public class SHOP_MainPopupManager : MonoSingleton<SHOP_MainPopupManager> {
 		Label_InfoS.text = Localization.Get(eType.ToString() + "_INFO_SHOP", true);		
 		
 		SkillSInfo.spriteName = eType.ToString() + "_INFO";
-		// The price always comes from SkillNextData. On the max branch SkillNextData is not
-		// reloaded in this call, so it still holds whatever an earlier call left there.
-		Label_ValueGoldS.text = SkillNextData.price.Descryption();
+		// The price comes from SkillNextData, which is not loaded at max (the MAX layout), where
+		// the price is cleared.
+		Label_ValueGoldS.text = Btn_MAXS.gameObject.activeSelf ? string.Empty : SkillNextData.price.Descryption();
 		
 		Grid_PositionSetS.enabled = true;
 	}

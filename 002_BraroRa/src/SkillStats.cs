@@ -1,6 +1,6 @@
 // The game's SkillStats, missing from the source and written from its callers (Cross_SkillInfoManager,
 // SkillInfoManager, Corss_SkillInfoManager, SHOP_MainPopupManager): one skill button. Its GameObject name
-// is its skill index 0..8, as those callers already require.
+// is its skill index 0..8, as those callers already require; its shop button opens the shop's skill popup.
 using UnityEngine;
 
 public class SkillStats : MonoBehaviour
@@ -31,6 +31,29 @@ public class SkillStats : MonoBehaviour
     /// button unselectable in Cross_SkillInfoManager.
     /// </summary>
     public GameObject[] ButtonType;
+
+    /// <summary>
+    /// The shop's buy / upgrade button of this skill: it opens the shop's skill popup
+    /// (SHOP_MainPopupManager.PopupSkillSetting), as a buy while the skill is not owned. It sits under the
+    /// lock cover while isLock.
+    /// </summary>
+    public UIEventListener btn_Shop;
+
+    void OnEnable()
+    {
+        btn_Shop.onClick = ShopClicked;
+    }
+
+    void ShopClicked(GameObject go)
+    {
+        if (isLock)
+        {
+            return;
+        }
+        MonoSingleton<GameDataManager>.inst.SfxSoundPlay(GameDataManager.SfxAudioClipName.CLICK);
+        MonoSingleton<SHOP_MainPopupManager>.inst.PopupSkillSetting(ePopupType.SKILL_1 + int.Parse(name),
+            int.Parse(SkillDataStats.GetSkillLevel(type).Descryption()) < 0, this, null);
+    }
 
     /// <summary>
     /// Reads the stored level again (after a buy or an upgrade, or when the menu opens).

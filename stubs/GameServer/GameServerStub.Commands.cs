@@ -69,6 +69,7 @@ namespace GameServer
                 receiptIds = new HashSet<string>();
                 receipts = new List<Hashtable>();
                 notices = new List<Hashtable>();
+                endless = new List<KeyValuePair<string, long>>();
                 nextAcctId = 100001;
                 nextOrder = 0;
             }

@@ -1,6 +1,7 @@
 // Stand-in for the game's server (SERVICES.md A.5) and its data-table host: plain HTTP on 127.0.0.1, state in
 // memory only. POST .../galsafen takes the form field "data" = Utils.EncryptAES(JSON packet, true) and answers the
-// encrypted JSON reply; GET .../version.txt and GET .../<table file> serve the data tables. Any host name, by path.
+// encrypted JSON reply; GET .../version.txt and GET .../<table file> serve the data tables; POST .../endless_*
+// the legacy endless board (GameServerStub.Endless.cs). Any host name, by path.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -140,6 +141,8 @@ namespace GameServer
                     Respond(net, 200, "text/plain; charset=utf-8", Encoding.UTF8.GetBytes(reply));
                 return;
             }
+            if (method == "POST" && name.StartsWith("endless_") && Endless(net, name, body))
+                return;
             if (method == "GET" && name == "version.txt")
             {
                 Respond(net, 200, "text/plain; charset=utf-8", Encoding.UTF8.GetBytes(VersionText()));

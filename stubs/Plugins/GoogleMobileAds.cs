@@ -2,7 +2,7 @@
 // Every ad loads: LoadAd raises OnAdLoaded on the next frame and IsLoaded is then true. Show raises
 // OnAdOpening at once and, on the next frame, OnAdClosed (a rewarded video raises OnAdStarted and
 // OnAdRewarded with a Reward of 1 "reward" before it closes); a shown ad is no longer loaded.
-// Banners keep no state beyond that.
+// Banners keep no state beyond that. InterstitialAd.Shown counts the interstitials shown (for tests).
 using System;
 using UnityEngine;
 
@@ -99,6 +99,8 @@ namespace GoogleMobileAds.Api
         public event EventHandler<EventArgs> OnAdClosed;
         public event EventHandler<EventArgs> OnAdLeavingApplication;
 
+        internal static int Shown;
+
         bool loaded;
 
         public InterstitialAd(string adUnitId)
@@ -125,6 +127,7 @@ namespace GoogleMobileAds.Api
             if (!loaded)
                 return;
             loaded = false;
+            Shown++;
             if (OnAdOpening != null)
                 OnAdOpening(this, EventArgs.Empty);
             StandIn.NextFrame(() => { if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty); });

@@ -1,7 +1,7 @@
 // Stand-in for the Google Play Games plug-in (GooglePlayGames, GooglePlayGames.BasicApi).
 // PlayGamesPlatform hands every call on to the engine's local social platform, whose sign-in succeeds
 // with StandIn.PlayerId; Activate makes it UnityEngine.Social.Active. The leaderboard and achievement
-// screens show nothing.
+// screens show nothing; Shown records which was asked for ("achievements", "leaderboard:<id>").
 using System;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
@@ -28,6 +28,8 @@ namespace GooglePlayGames
         static PlayGamesPlatform instance;
 
         internal readonly LocalSocialPlatform local = new LocalSocialPlatform();
+
+        internal readonly System.Collections.Generic.List<string> Shown = new System.Collections.Generic.List<string>();
 
         public static bool DebugLogEnabled { get; set; }
 
@@ -69,10 +71,12 @@ namespace GooglePlayGames
 
         public void ShowAchievementsUI()
         {
+            Shown.Add("achievements");
         }
 
         public void ShowLeaderboardUI(string leaderboardId)
         {
+            Shown.Add("leaderboard:" + leaderboardId);
         }
     }
 }

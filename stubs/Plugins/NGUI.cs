@@ -1,7 +1,10 @@
-// Stand-in for NGUI (Tasharen): widgets, toggles, inputs, listeners and tweens keep their state only.
+// Stand-in for NGUI (Tasharen): widgets, toggles, inputs, listeners and tweens keep their state only (a progress
+// bar's value stays within 0..1, as NGUI's does).
 // No localisation file ships, so Localization.Get returns the key itself.
-// Events are raised when the code or the host triggers them: UIToggle.value / Set raises onChange,
-// UIEventListener's onClick / onPress are public fields the host invokes.
+// Events are raised when the code or the host triggers them: UIToggle.value / Set raises onChange (a click,
+// the host's OnClick message, flips a toggle; a group of toggles acts as tabs), UIEventListener's onClick /
+// onPress are public fields the host invokes, UIInput takes typed text through Insert (the host's
+// `send NAME Insert TEXT`).
 // A tween plays only after PlayForward / PlayReverse: it runs for `duration` seconds of Time.deltaTime,
 // then holds its end value and disables itself (style PingPong runs until disabled).
 using System.Collections.Generic;
@@ -83,15 +86,25 @@ public class UILocalize : MonoBehaviour
 {
 }
 
+// The value stays within 0..1, as NGUI's does (code that fills a bar in steps ends on exactly 1).
 public class UIProgressBar : MonoBehaviour
 {
     public UIWidget foregroundWidget;
-    public float value = 1f;
+    [SerializeField] float mValue = 1f;
+
+    public float value
+    {
+        get { return mValue; }
+        set { mValue = Mathf.Clamp(value, 0f, 1f); }
+    }
 }
 
+// A click flips a toggle. Toggles of one group (not 0; the scene sets it) are tabs: the one turned on turns its
+// sibling toggles of that group off, and a click leaves the one that is on as it is.
 public class UIToggle : MonoBehaviour
 {
     public List<EventDelegate> onChange = new List<EventDelegate>();
+    public int group;
 
     bool mValue;
 
@@ -106,7 +119,19 @@ public class UIToggle : MonoBehaviour
         if (mValue == state)
             return;
         mValue = state;
+        Transform parent = transform.parent;
+        if (state && group != 0 && parent != null)
+            for (int i = 0; i < parent.childCount; i++)
+                foreach (UIToggle other in parent.GetChild(i).gameObject.GetComponents<UIToggle>())
+                    if (other != this && other.group == group)
+                        other.Set(false);
         EventDelegate.Execute(onChange);
+    }
+
+    void OnClick()
+    {
+        if (group == 0 || !mValue)
+            value = !value;
     }
 }
 
@@ -118,6 +143,13 @@ public class UIInput : MonoBehaviour
     {
         if (label != null)
             label.text = value;
+    }
+
+    // Typed text goes in at the end of the label (NGUI's Insert); the host types with `send NAME Insert TEXT`.
+    protected virtual void Insert(string text)
+    {
+        if (label != null)
+            label.text += text;
     }
 }
 

@@ -3,8 +3,9 @@
 // call (internal, visible to BraroRa.Tests) can make purchases succeed; then purchaseSucceededEvent gets a
 // GooglePurchase of that sku. init raises billingSupportedEvent; queryInventory raises
 // queryInventorySucceededEvent with no purchases and one GoogleSkuInfo (price SkuPrice) per sku asked;
-// consumeProduct raises consumePurchaseSucceededEvent with the purchase of that sku (a bare one if none
-// was made). Every call is recorded in GoogleIAB.Requests as "method:argument". Events come on the next frame.
+// consumeProduct raises consumePurchaseSucceededEvent with the purchase of that sku, or, when none is owned
+// (a consume of every sku on entering the world map), consumePurchaseFailedEvent as the store answers an item
+// not owned. Every call is recorded in GoogleIAB.Requests as "method:argument". Events come on the next frame.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -68,6 +69,12 @@ namespace Prime31
             if (consumePurchaseSucceededEvent != null)
                 consumePurchaseSucceededEvent(purchase);
         }
+
+        internal static void RaiseConsumePurchaseFailed(string error)
+        {
+            if (consumePurchaseFailedEvent != null)
+                consumePurchaseFailedEvent(error);
+        }
     }
 
     public static class GoogleIAB
@@ -129,10 +136,12 @@ namespace Prime31
         {
             Requests.Add("consumeProduct:" + sku);
             GooglePurchase purchase;
-            if (owned.TryGetValue(sku, out purchase))
-                owned.Remove(sku);
-            else
-                purchase = new GooglePurchase { productId = sku };
+            if (!owned.TryGetValue(sku, out purchase))
+            {
+                StandIn.NextFrame(() => GoogleIABManager.RaiseConsumePurchaseFailed("item not owned: " + sku));
+                return;
+            }
+            owned.Remove(sku);
             StandIn.NextFrame(() => GoogleIABManager.RaiseConsumePurchaseSucceeded(purchase));
         }
     }

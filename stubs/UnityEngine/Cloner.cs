@@ -92,6 +92,8 @@ namespace UnityEngine
                 else
                 {
                     copy = (Component)c.ShallowCopy();
+                    if (copy is Collider col)
+                        Triggers.Register(col);
                 }
                 copy.go = go;
                 copy.destroyed = false;

@@ -1,6 +1,8 @@
 // Stand-in for Unity's engine components and assets (colliders, renderer, audio, camera, rigidbody, particles,
 // animation, audio clip, text asset): state only. Nothing is drawn, heard or simulated; the camera is an
-// orthographic one at its transform's position, for the screen/world conversions the scripts make.
+// orthographic one at its transform's position, for the screen/world conversions the scripts make. An audio
+// source's volume stays within 0..1. A collider has a size the scene may set, for the trigger messages
+// (Triggers.cs).
 using System;
 using System.Text;
 
@@ -9,6 +11,14 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
+
+        // The extent (x by y) a scene or prefab would give; a blank collider has none (see Triggers.cs).
+        public Vector3 size;
+
+        public Collider()
+        {
+            Triggers.Register(this);
+        }
     }
 
     public class BoxCollider : Collider
@@ -48,7 +58,14 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
         public bool playOnAwake { get; set; } = true;
-        public float volume { get; set; } = 1f;
+        float mVolume = 1f;
+
+        // Kept within 0..1 as Unity keeps it (the game's zero-length fades step the volume by an infinity).
+        public float volume
+        {
+            get { return mVolume; }
+            set { mVolume = Mathf.Clamp01(value); }
+        }
 
         public bool isPlaying
         {

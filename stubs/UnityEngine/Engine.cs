@@ -1,7 +1,8 @@
 // Stand-in for Unity's player loop: the scene's objects, the order of script messages (Awake, OnEnable, Start,
-// FixedUpdate, Update, LateUpdate, OnDisable, OnDestroy), Invoke, destroys and scene loads.
-// Frame order: WWW completions, NextFrame actions, Start, FixedUpdate steps, Update, Invoke, coroutines
-// (yield null / WaitForSeconds / ...), LateUpdate, WaitForEndOfFrame, destroys, scene loads.
+// FixedUpdate, Update, LateUpdate, OnGUI, OnDisable, OnDestroy), Invoke, destroys and scene loads.
+// Frame order: WWW completions, NextFrame actions, Start, FixedUpdate steps (each followed by the trigger
+// messages, Triggers.cs), Update, Invoke, coroutines (yield null / WaitForSeconds / ...), LateUpdate, OnGUI
+// (once a frame; scripts keep state there, e.g. the heart bar), WaitForEndOfFrame, destroys, scene loads.
 // Destroy and scene loads (also LoadLevel) take effect at the end of the current frame, or of the next frame
 // when asked for between frames (so the host boots with Application.LoadLevel(name) and then Frame()).
 using System;
@@ -386,6 +387,7 @@ namespace UnityEngine
                     try
                     {
                         Each("FixedUpdate");
+                        Triggers.Step();
                     }
                     finally
                     {
@@ -397,6 +399,7 @@ namespace UnityEngine
                 RunInvokes();
                 Coroutines.Run(false);
                 Each("LateUpdate");
+                Each("OnGUI");
                 Coroutines.Run(true);
 
                 while (destroyQueue.Count > 0)
@@ -483,6 +486,7 @@ namespace UnityEngine
             invokes.Clear();
             loads.Clear();
             Coroutines.Reset();
+            Triggers.Reset();
             WWW.Reset();
             Camera.ResetMain();
             frameCount = 0;

@@ -1,4 +1,5 @@
-// Stand-in for Unity's math types: Vector2, Vector3, Quaternion, Color, Mathf and Random, with plain arithmetic.
+// Stand-in for Unity's math types: Vector2, Vector3, Quaternion, Color, Mathf and Random (seeded by InitState, as
+// Unity's, for repeatable runs), with plain arithmetic.
 using System;
 
 namespace UnityEngine
@@ -272,7 +273,12 @@ namespace UnityEngine
 
     public static class Random
     {
-        static readonly System.Random rng = new System.Random();
+        static System.Random rng = new System.Random();
+
+        public static void InitState(int seed)
+        {
+            rng = new System.Random(seed);
+        }
 
         // Max is exclusive.
         public static int Range(int min, int max)

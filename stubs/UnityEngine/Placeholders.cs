@@ -12,8 +12,10 @@
 //     up to 200 over some of them);
 //   other assets (AudioClip, TextAsset, ...) -> a blank one; a [Serializable] plain class -> a new instance,
 //     filled in turn.
-// Components made this way are filled in turn, down to MaxDepth levels. Placeholder GameObjects are flagged:
-// Transform.Find of a missing child makes it, GetComponent of a missing engine or plug-in type adds it.
+// Before that, StandIn.SceneContent lets the host set what the scene or prefab would have set (objects it
+// makes then are placeholders too). Components made this way are filled in turn, down to MaxDepth levels.
+// Placeholder GameObjects are flagged: Transform.Find of a missing child makes it, GetComponent of a missing
+// engine or plug-in type adds it.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -56,6 +58,18 @@ namespace UnityEngine
 
         internal static void Fill(MonoBehaviour mb)
         {
+            if (StandIn.SceneContent != null)
+            {
+                filling++;      // what the host makes there is scene content too (placeholders)
+                try
+                {
+                    Engine.Safe(() => StandIn.SceneContent(mb));
+                }
+                finally
+                {
+                    filling--;
+                }
+            }
             Fill(mb, mb.gameObject);
         }
 

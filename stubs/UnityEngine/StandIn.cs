@@ -10,6 +10,10 @@
 //     FrameTime     unscaled seconds of one frame (0.02).
 //   SceneBuilder    Action<string>: called on every scene load with the scene name; it creates the scene's
 //                   manager objects with new GameObject(name).AddComponent(type).
+//   SceneContent    Action<MonoBehaviour> (add with +=): called for every script of a scene, of a Resources
+//                   prefab or added at run time, before its blank fields are filled (Placeholders.cs) and
+//                   before its Awake: the host sets there what the missing scene or prefab would have set
+//                   (strings, numbers, layers, sizes). Clones copy what their original got.
 //   Frame()         one frame: WWW completions and NextFrame actions, Start, FixedUpdate steps, Update,
 //                   Invoke, coroutines, LateUpdate, end of frame, destroys, scene loads.
 //   Run(seconds)    frames for that much unscaled time.
@@ -38,6 +42,8 @@ namespace UnityEngine
         public static float FrameTime { get; set; } = 0.02f;
 
         public static Action<string> SceneBuilder { get; set; }
+
+        public static Action<MonoBehaviour> SceneContent { get; set; }
 
         public static bool QuitRequested { get; internal set; }
         public static List<string> OpenedUrls { get; } = new List<string>();

@@ -1,6 +1,7 @@
 // Stand-in for Unity's Time (frames stepped by the host: one frame is StandIn.FrameTime unscaled seconds,
 // deltaTime = frame x timeScale, FixedUpdate per 0.02 s of scaled time), Input (keys the host presses for one
-// frame; no mouse or touch input) and Debug (one line a message on standard output).
+// frame; a tap anywhere on the screen is the key Mouse0, the left mouse button, down for that frame; no touch
+// input) and Debug (one line a message on standard output).
 using System;
 using System.Collections.Generic;
 
@@ -77,12 +78,12 @@ namespace UnityEngine
 
         public static bool GetMouseButton(int button)
         {
-            return false;
+            return button == 0 && down.Contains(KeyCode.Mouse0);
         }
 
         public static bool GetMouseButtonDown(int button)
         {
-            return false;
+            return button == 0 && down.Contains(KeyCode.Mouse0);
         }
 
         internal static void Press(KeyCode key)
@@ -126,7 +127,8 @@ namespace UnityEngine
         Keypad7,
         Keypad8,
         LeftArrow,
-        RightArrow
+        RightArrow,
+        Mouse0
     }
 
     public interface ILogger

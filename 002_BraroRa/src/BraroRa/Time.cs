@@ -84,7 +84,7 @@ namespace BraroRa
 		/// </summary>
 		public static System.DateTime GetDateFromRankModeDayCode( int rankModeDayCode )
 		{
-			int dayCode = rankModeDayCode / 10;
+			int dayCode = rankModeDayCode / 20;
 
 			System.DateTime retVal = cCriteriaDate_.AddDays( dayCode );
 

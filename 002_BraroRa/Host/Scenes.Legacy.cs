@@ -1,0 +1,60 @@
+// The legacy tk2d front end: the menu scene `_main` (reached from the boot through Logo's animation event
+// GoMain) with the volume sliders of its option panel and the ID registration of the endless ranking, and the
+// opening intro `_openning` that the menu loads additively. Scene content: the endless board's urls (scene
+// fields; any host name, mapped onto the server stand-in's endless_* paths), the intro's seven steps, blank,
+// and the panels that start hidden: the ID's confirmation and the popups the back button opens or waits on (N8).
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace BraroRa.Host
+{
+    public static partial class Scenes
+    {
+        const string EndlessServer = "http://endless.gamedata.example/";
+
+        static partial void AddLegacy(Dictionary<string, string[]> managers, Dictionary<string, string> holds)
+        {
+            managers["_main"] = new[] { "MainManager", "MenuController", "VolumeController", "IDMaker", "IdInputManager" };
+            managers["_openning"] = new[] { "OpenningManager" };
+            holds["MenuController.go_Credit"] = "Credit";
+            holds["MenuController.go_Rank"] = "RankingManager";
+            holds["MenuController.ResetPopup"] = "ResetPopup";
+            StandIn.SceneContent += LegacyContent;
+        }
+
+        static void LegacyContent(MonoBehaviour mb)
+        {
+            if (mb is ScoreManager score)
+            {
+                score.PostUrl = EndlessServer + "endless_post";
+                score.GetUrl = EndlessServer + "endless_rank";
+            }
+            else if (mb is IDMaker maker)
+            {
+                maker.CheckUrl = EndlessServer + "endless_check";
+                maker.go_Warning = Hidden(mb, "go_Warning");   // the name's confirmation, shown once it is free
+            }
+            else if (mb is OpenningManager intro)
+            {
+                intro.comment = new[] { "", "", "", "", "", "", "" };
+                intro.CameramovePosition = new Vector3[7];
+            }
+            // Popups the back button opens or waits on start hidden (GameDataManager.BackButtonCheck).
+            else if (mb is GameDataManager data)
+                data.EXIT_Popup = Hidden(mb, "EXIT_Popup");
+            else if (mb is Cross_WorldMapManager world)
+            {
+                world.Pvp_Talk = Hidden(mb, "Pvp_Talk");
+                world.Upgrade_Popup = Hidden(mb, "Upgrade_Popup");
+            }
+        }
+
+        static GameObject Hidden(MonoBehaviour owner, string name)
+        {
+            var go = new GameObject(name);
+            go.SetActive(false);
+            go.transform.parent = owner.transform;
+            return go;
+        }
+    }
+}
