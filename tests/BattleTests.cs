@@ -269,6 +269,20 @@ public class BattleTests
     }
 
     [Fact]
+    public void J68_WinningTheLastStoryBattlePlaysTheEndingAndReturnsToTheWorld()
+    {
+        using var game = Battle(99, before: () => PlayerPrefs.SetInt("nSpeedNum", 4));
+        Until(game, () =>
+        {
+            foreach (var enemy in Live<SkeletonData>()) enemy.SendMessage("Hit", 1000000);
+            foreach (var archer in Live<SkelArcherData>()) archer.SendMessage("Hit", 1000000);
+            return Interface.gameState == GAMESTATE.win;
+        }, 120);
+        Until(game, () => game.Scene == "WORLD", 60);
+        Assert.Equal(100, Game.Stage);
+    }
+
+    [Fact]
     public void J54_TheRewardBoxGrantsTheStagesReward()
     {
         using var game = Battle(2, before: () => PlayerPrefs.SetInt("nSpeedNum", 4));
