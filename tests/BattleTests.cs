@@ -359,7 +359,7 @@ public class BattleTests
         Assert.Contains("GameInterface/Label_DragonPoint: " + score.ToString("###,#"), game.Show());
         Assert.Equal(GAMESTATE.lose, Interface.gameState);
         game.Run("wait 1");
-        Assert.Equal(score, GameServerStub.DragonScore(game.PlayerId, Today));
+        Assert.Equal(score, GameServerStub.Score("dragon", game.PlayerId, Today));
         Assert.Equal(4, Data.bWeaponUpgrade);
         Assert.False(Active("btn_DragonReGame"));
         game.Run("click btn_DragonWorld", "wait 4");
@@ -382,7 +382,7 @@ public class BattleTests
     [Fact]
     public void J62_ARankingRewardIsClaimedOnce()
     {
-        using var game = DragonGameOver(true, player => GameServerStub.SeedDragonScore(player, Today - 10, 100));
+        using var game = DragonGameOver(true, player => GameServerStub.SeedScore("dragon", player, Today - 10, 100));
         game.Run("click btn_DragonReGame", "wait 1");
         Assert.True(Active("RewardBtn"));
         game.Run("click RewardButton", "wait 1");
@@ -390,7 +390,7 @@ public class BattleTests
         int money = int.Parse(MoneyData.GetValue());
         game.Run("click RewardBtn3", "wait 1");
         Assert.Equal(money + 90 * 500, int.Parse(MoneyData.GetValue()));    // first of the round: stage x 500
-        Assert.True(GameServerStub.DragonRewardClaimed(game.PlayerId, Today - 10));
+        Assert.True(GameServerStub.RewardClaimed("dragon", game.PlayerId, Today - 10));
         game.Run("click RewardBtn3");
         Assert.Equal(money + 90 * 500, int.Parse(MoneyData.GetValue()));
     }

@@ -107,7 +107,7 @@ public class PvpTests
         Assert.Equal(5000 - 140 + 420, Money);
         Assert.Equal(1, PlayerPrefs.GetInt("Match"));
         Assert.Equal(1, PlayerPrefs.GetInt("Win"));
-        Assert.Equal(3L, GameServerStub.PvpScore(game.PlayerId, Round));
+        Assert.Equal(3L, GameServerStub.Score("pvp", game.PlayerId, Round));
         game.Run("click Btn_WinBack", "wait 4");
         Assert.Equal("WORLD", game.Scene);
     }
@@ -124,20 +124,20 @@ public class PvpTests
         game.Run("wait 13", "click btn_Pause", "click btn_Quit", "click Btn_GiveUp", "wait 5");
         Assert.Equal("WORLD", game.Scene);
         Assert.Equal(1, PlayerPrefs.GetInt("Lose"));
-        Assert.Equal(1L, GameServerStub.PvpScore(game.PlayerId, Round));
+        Assert.Equal(1L, GameServerStub.Score("pvp", game.PlayerId, Round));
     }
 
     [Fact]
     public void ARankInAPastRoundPaysItsRewardOnce()
     {
         using var game = new Game();
-        GameServerStub.SeedPvpScore(game.PlayerId, Round - 10, 7);
+        GameServerStub.SeedScore("pvp", game.PlayerId, Round - 10, 7);
         Lobby(game);
         game.Run("click Pvp_Popup/RankButton", "wait 1", "click RewardButton", "wait 1");
         Assert.Contains("Reward_Popup/RightRank: PVP_RANK : 1", game.Show());
         game.Run("click RewardBtn3", "wait 5");
         Assert.Equal(5000 + 5 * 500, Money);
-        Assert.True(GameServerStub.PvpRewardClaimed(game.PlayerId, Round - 10));
+        Assert.True(GameServerStub.RewardClaimed("pvp", game.PlayerId, Round - 10));
         game.Run("click RewardOKClose", "click RewardBtn3", "wait 5");
         Assert.Equal(5000 + 5 * 500, Money);
     }
@@ -172,15 +172,15 @@ public class PvpTests
         Assert.Equal(new[] { 4, 1, 1, 2 }, Data.nRecord);
         Assert.Equal(4, PlayerPrefs.GetInt("Match"));
         Assert.Equal(2, PlayerPrefs.GetInt("Lose"));
-        Assert.Equal(3 + 2 + 2L, GameServerStub.PvpScore(game.PlayerId, Round));
+        Assert.Equal(3 + 2 + 2L, GameServerStub.Score("pvp", game.PlayerId, Round));
     }
 
     [Fact]
     public void SecondInARoundPaysTheStageTimesTheSecondRankReward()
     {
         using var game = new Game();
-        GameServerStub.SeedPvpScore("first-" + game.PlayerId, Round - 20, 10);
-        GameServerStub.SeedPvpScore(game.PlayerId, Round - 20, 5);
+        GameServerStub.SeedScore("pvp", "first-" + game.PlayerId, Round - 20, 10);
+        GameServerStub.SeedScore("pvp", game.PlayerId, Round - 20, 5);
         Lobby(game);
         game.Run("click Pvp_Popup/RankButton", "wait 1", "click RewardButton", "wait 1");
         Assert.Contains("Reward_Popup/CenterRank: PVP_RANK : 2", game.Show());
