@@ -1,5 +1,6 @@
 // The legacy tk2d front end: the menu scene `_main` (reached from the boot through Logo's animation event
-// GoMain) with the volume sliders of its option panel and the ID registration of the endless ranking, and the
+// GoMain) with its data loader (MainGameManager: the key and the tables, which the title path loads otherwise),
+// the volume sliders of its option panel and the ID registration of the endless ranking, and the
 // opening intro `_openning` that the menu loads additively. Scene content: the endless board's urls (scene
 // fields; any host name, mapped onto the server stand-in's endless_* paths), the intro's seven steps, blank,
 // and the panels that start hidden: the ID's confirmation and the popups the back button opens or waits on (N8).
@@ -14,7 +15,7 @@ namespace BraroRa.Host
 
         static partial void AddLegacy(Dictionary<string, string[]> managers, Dictionary<string, string> holds)
         {
-            managers["_main"] = new[] { "MainManager", "MenuController", "VolumeController", "IDMaker", "IdInputManager" };
+            managers["_main"] = new[] { "MainManager", "MenuController", "MainGameManager", "VolumeController", "IDMaker", "IdInputManager" };
             managers["_openning"] = new[] { "OpenningManager" };
             holds["MenuController.go_Credit"] = "Credit";
             holds["MenuController.go_Rank"] = "RankingManager";
