@@ -57,7 +57,8 @@ namespace GoogleMobileAds.Api
         }
     }
 
-    public class BannerView
+    /// <summary>What the three ad kinds share: their events and their loaded state.</summary>
+    public abstract class AdEvents
     {
         public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
@@ -65,6 +66,38 @@ namespace GoogleMobileAds.Api
         public event EventHandler<EventArgs> OnAdClosed;
         public event EventHandler<EventArgs> OnAdLeavingApplication;
 
+        protected bool loaded;
+
+        protected void Load()
+        {
+            StandIn.NextFrame(() =>
+            {
+                loaded = true;
+                if (OnAdLoaded != null)
+                    OnAdLoaded(this, EventArgs.Empty);
+            });
+        }
+
+        /// <summary>Opens a loaded ad (false when none is loaded).</summary>
+        protected bool Open()
+        {
+            if (!loaded)
+                return false;
+            loaded = false;
+            if (OnAdOpening != null)
+                OnAdOpening(this, EventArgs.Empty);
+            return true;
+        }
+
+        protected void Close()
+        {
+            if (OnAdClosed != null)
+                OnAdClosed(this, EventArgs.Empty);
+        }
+    }
+
+    public class BannerView : AdEvents
+    {
         public BannerView(string adUnitId, AdSize adSize, AdPosition position)
         {
         }
@@ -75,7 +108,7 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request)
         {
-            StandIn.NextFrame(() => { if (OnAdLoaded != null) OnAdLoaded(this, EventArgs.Empty); });
+            Load();
         }
 
         public void Show()
@@ -91,17 +124,9 @@ namespace GoogleMobileAds.Api
         }
     }
 
-    public class InterstitialAd
+    public class InterstitialAd : AdEvents
     {
-        public event EventHandler<EventArgs> OnAdLoaded;
-        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-        public event EventHandler<EventArgs> OnAdOpening;
-        public event EventHandler<EventArgs> OnAdClosed;
-        public event EventHandler<EventArgs> OnAdLeavingApplication;
-
         internal static int Shown;
-
-        bool loaded;
 
         public InterstitialAd(string adUnitId)
         {
@@ -109,12 +134,7 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request)
         {
-            StandIn.NextFrame(() =>
-            {
-                loaded = true;
-                if (OnAdLoaded != null)
-                    OnAdLoaded(this, EventArgs.Empty);
-            });
+            Load();
         }
 
         public bool IsLoaded()
@@ -124,13 +144,10 @@ namespace GoogleMobileAds.Api
 
         public void Show()
         {
-            if (!loaded)
+            if (!Open())
                 return;
-            loaded = false;
             Shown++;
-            if (OnAdOpening != null)
-                OnAdOpening(this, EventArgs.Empty);
-            StandIn.NextFrame(() => { if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty); });
+            StandIn.NextFrame(Close);
         }
 
         public void Destroy()
@@ -139,19 +156,12 @@ namespace GoogleMobileAds.Api
         }
     }
 
-    public class RewardBasedVideoAd
+    public class RewardBasedVideoAd : AdEvents
     {
-        public event EventHandler<EventArgs> OnAdLoaded;
-        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-        public event EventHandler<EventArgs> OnAdOpening;
         public event EventHandler<EventArgs> OnAdStarted;
         public event EventHandler<Reward> OnAdRewarded;
-        public event EventHandler<EventArgs> OnAdClosed;
-        public event EventHandler<EventArgs> OnAdLeavingApplication;
 
         public static RewardBasedVideoAd Instance { get; } = new RewardBasedVideoAd();
-
-        bool loaded;
 
         RewardBasedVideoAd()
         {
@@ -159,12 +169,7 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request, string adUnitId)
         {
-            StandIn.NextFrame(() =>
-            {
-                loaded = true;
-                if (OnAdLoaded != null)
-                    OnAdLoaded(this, EventArgs.Empty);
-            });
+            Load();
         }
 
         public bool IsLoaded()
@@ -174,19 +179,15 @@ namespace GoogleMobileAds.Api
 
         public void Show()
         {
-            if (!loaded)
+            if (!Open())
                 return;
-            loaded = false;
-            if (OnAdOpening != null)
-                OnAdOpening(this, EventArgs.Empty);
             StandIn.NextFrame(() =>
             {
                 if (OnAdStarted != null)
                     OnAdStarted(this, EventArgs.Empty);
                 if (OnAdRewarded != null)
                     OnAdRewarded(this, new Reward { Type = "reward", Amount = 1 });
-                if (OnAdClosed != null)
-                    OnAdClosed(this, EventArgs.Empty);
+                Close();
             });
         }
     }
