@@ -109,15 +109,9 @@ namespace BraroRa.Host
         static void BattleContent(MonoBehaviour mb)
         {
             string cls = mb.GetType().Name;
-            // A fighter's walking dust: eight puffs (one starts every 0.2 s); its ten damage labels.
+            // A fighter's walking dust: eight puffs (MoveDustShow spins while none is free; one lasts 1 s, one
+            // starts every 0.2 s); its ten damage labels.
             BattleBlanks<Spine.Unity.SkeletonAnimation>(mb, "pf_Dust", 8);
-            // A puff hides itself once played (DelayHide, as the dust prefab would), so MoveDustShow, which spins
-            // without yielding while every puff is shown, always finds a free one.
-            FieldInfo dust = mb.GetType().GetField("pf_Dust");
-            if (dust != null && dust.GetValue(mb) is Spine.Unity.SkeletonAnimation[] puffs)
-                foreach (var puff in puffs)
-                    if (puff.GetComponents<DelayHide>().Length == 0)
-                        puff.gameObject.AddComponent<DelayHide>();
             BattleBlanks<tk2dTextMesh>(mb, "txt_Damage", 10);
             // A fighter's or the castle's HP bar hides itself after a while (HpViewer on the bar).
             FieldInfo bar = mb.GetType().GetField("pgb_HP");
