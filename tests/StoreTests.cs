@@ -186,16 +186,16 @@ public class StoreTests
         using var game = World();
         PlayerPrefs.SetInt("admob3", 1);
         int shown = InterstitialAd.Shown;
-        StandIn.Pause(false);
+        game.Run("resume");
         Assert.Equal(shown + 1, InterstitialAd.Shown);
         game.Run("wait 0.1", "click Cross_LifeIcon/Btn_BuyLife", "click LifePopup/Btn_BuyLif5", "wait 0.1");
-        StandIn.Pause(false);
+        game.Run("resume");
         Assert.Equal(shown + 1, InterstitialAd.Shown);
         PlayerPrefs.SetInt("noad", 1);
-        StandIn.Pause(false);
+        game.Run("resume");
         Assert.Equal(shown + 1, InterstitialAd.Shown);
         PlayerPrefs.SetInt("noad", 0);
-        StandIn.Pause(false);
+        game.Run("resume");
         Assert.Equal(shown + 2, InterstitialAd.Shown);
     }
 
@@ -206,7 +206,7 @@ public class StoreTests
         NotificationManager.CancelAll();
         HeartData.SetHeart(3);
         game.Run("wait 1.1");
-        StandIn.Pause(true);
+        game.Run("pause");
         Assert.Equal(4, NotificationManager.Sent.Count);
         var daily = NotificationManager.Sent.Single(n => n.Message == "PUSH_DAILY");
         Assert.Equal(DateTime.UtcNow.Date.AddDays(1), DateTime.UtcNow + daily.Delay, TimeSpan.FromSeconds(5));
@@ -214,7 +214,7 @@ public class StoreTests
         // Two hearts short with a 20-minute cool time: the next one within 20 minutes, the last 20 after it.
         var full = NotificationManager.Sent.Single(n => n.Message == "PUSH_HEARTFULL");
         Assert.InRange(full.Delay.TotalMinutes, 39, 40);
-        StandIn.Pause(false);
+        game.Run("resume");
         Assert.Empty(NotificationManager.Sent);
     }
 

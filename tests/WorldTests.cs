@@ -315,7 +315,8 @@ public class WorldTests : IDisposable
     public void OptionsSaveTheSoundAndOpenGooglePlayAndTheStory()
     {
         using var game = new Game();
-        game.ToWorld(2).Run("click Btn_Option", "click BGM", "click SFX", "click ACHIVEMENT", "click LEADERBOARD");
+        game.ToWorld(2).Run("click Btn_Option", "click BGM", "click SFX", "click ACHIVEMENT", "click LEADERBOARD", "click Btn_MoreApps_Nutjob");
+        Assert.Contains("[android] goDownloadLink com.zenlalix.nutjob.puzzle", game.Output.ToString());
         Assert.Equal(1, PlayerPrefs.GetInt("BGMSound"));
         Assert.Equal(1, PlayerPrefs.GetInt("EffectSound"));
         Assert.Equal(new[] { "achievements", "leaderboard:YOUR_LEADERBOARD_ID" }, ((GooglePlayGames.PlayGamesPlatform)Social.Active).Shown);

@@ -2,6 +2,7 @@
 // player's commands:
 //   wait SECONDS | click NAME | press NAME | release NAME | key KEYCODE | send NAME METHOD [ARG] | show | quit
 // NAME is an active object's name, or the end of its path ("Parent/Child").
+//   pause | resume: the app goes to the background (OnApplicationPause true) and comes back (false).
 using System;
 using System.IO;
 using System.Linq;
@@ -19,6 +20,7 @@ namespace BraroRa.Host
         public HostRunner(TextWriter output)
         {
             this.output = output;
+            StandIn.Output = output;
         }
 
         /// <summary>Starts the server stand-in (on the port of BRARORA_SERVER when set, else a free one) unless
@@ -65,6 +67,13 @@ namespace BraroRa.Host
                     break;
                 case "key":
                     StandIn.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1]));
+                    StandIn.Frame();
+                    break;
+                case "pause":
+                    StandIn.Pause(true);
+                    break;
+                case "resume":
+                    StandIn.Pause(false);
                     StandIn.Frame();
                     break;
                 case "send":

@@ -2,7 +2,8 @@
 // Every ad loads: LoadAd raises OnAdLoaded on the next frame and IsLoaded is then true. Show raises
 // OnAdOpening at once and, on the next frame, OnAdClosed (a rewarded video raises OnAdStarted and
 // OnAdRewarded with a Reward of 1 "reward" before it closes); a shown ad is no longer loaded.
-// Banners keep no state beyond that. InterstitialAd.Shown counts the interstitials shown (for tests).
+// Banners keep only their size. InterstitialAd.Shown counts the interstitials shown (for tests).
+// A shown ad and a banner's Show and Hide print a line to StandIn.Output ("[ad] interstitial shown").
 using System;
 using UnityEngine;
 
@@ -98,12 +99,16 @@ namespace GoogleMobileAds.Api
 
     public class BannerView : AdEvents
     {
+        readonly string size;
+
         public BannerView(string adUnitId, AdSize adSize, AdPosition position)
         {
+            size = adSize.Width + "x" + adSize.Height;
         }
 
         public BannerView(string adUnitId, AdSize adSize, int x, int y)
         {
+            size = adSize.Width + "x" + adSize.Height;
         }
 
         public void LoadAd(AdRequest request)
@@ -113,10 +118,12 @@ namespace GoogleMobileAds.Api
 
         public void Show()
         {
+            StandIn.Output.WriteLine("[ad] banner " + size + " shown");
         }
 
         public void Hide()
         {
+            StandIn.Output.WriteLine("[ad] banner " + size + " hidden");
         }
 
         public void Destroy()
@@ -147,6 +154,7 @@ namespace GoogleMobileAds.Api
             if (!Open())
                 return;
             Shown++;
+            StandIn.Output.WriteLine("[ad] interstitial shown");
             StandIn.NextFrame(Close);
         }
 
@@ -181,6 +189,7 @@ namespace GoogleMobileAds.Api
         {
             if (!Open())
                 return;
+            StandIn.Output.WriteLine("[ad] rewarded video shown");
             StandIn.NextFrame(() =>
             {
                 if (OnAdStarted != null)

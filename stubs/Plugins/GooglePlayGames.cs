@@ -1,7 +1,8 @@
 // Stand-in for the Google Play Games plug-in (GooglePlayGames, GooglePlayGames.BasicApi).
 // PlayGamesPlatform hands every call on to the engine's local social platform, whose sign-in succeeds
 // with StandIn.PlayerId; Activate makes it UnityEngine.Social.Active. The leaderboard and achievement
-// screens show nothing; Shown records which was asked for ("achievements", "leaderboard:<id>").
+// screens show nothing; Shown records which was asked for ("achievements", "leaderboard:<id>") and it is
+// printed to StandIn.Output ("[play games] leaderboard:<id> view opened").
 using System;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
@@ -71,12 +72,18 @@ namespace GooglePlayGames
 
         public void ShowAchievementsUI()
         {
-            Shown.Add("achievements");
+            Show("achievements");
         }
 
         public void ShowLeaderboardUI(string leaderboardId)
         {
-            Shown.Add("leaderboard:" + leaderboardId);
+            Show("leaderboard:" + leaderboardId);
+        }
+
+        void Show(string view)
+        {
+            Shown.Add(view);
+            StandIn.Output.WriteLine("[play games] " + view + " view opened");
         }
     }
 }

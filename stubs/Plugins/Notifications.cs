@@ -1,5 +1,6 @@
 // Stand-in for Simple Android Notifications (Assets.SimpleAndroidNotifications): nothing is shown; each
-// notification sent is recorded (NotificationManager.Sent) and CancelAll clears the record.
+// notification sent is recorded (NotificationManager.Sent) and CancelAll clears the record; both print a
+// line to StandIn.Output ("[notification] scheduled in 3600 s: <title>: <message>").
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -35,12 +36,14 @@ namespace Assets.SimpleAndroidNotifications
         {
             lastId++;
             sent.Add(new Notification { Id = lastId, Delay = delay, Title = title, Message = message, SmallIconColor = smallIconColor, SmallIcon = smallIcon });
+            StandIn.Output.WriteLine("[notification] scheduled in " + (int)delay.TotalSeconds + " s: " + title + ": " + message);
             return lastId;
         }
 
         public static void CancelAll()
         {
             sent.Clear();
+            StandIn.Output.WriteLine("[notification] all cancelled");
         }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for Unity Ads (UnityEngine.Advertisements): ads are supported and ready; Show reports
-// ShowResult.Finished to the options' callback on the next frame.
+// ShowResult.Finished to the options' callback on the next frame. Show prints "[ad] video shown: <placement>".
 using System;
 
 namespace UnityEngine.Advertisements
@@ -34,6 +34,7 @@ namespace UnityEngine.Advertisements
 
         public static void Show(string placementId, ShowOptions showOptions)
         {
+            StandIn.Output.WriteLine("[ad] video shown: " + placementId);
             if (showOptions != null && showOptions.resultCallback != null)
                 StandIn.NextFrame(() => showOptions.resultCallback(ShowResult.Finished));
         }

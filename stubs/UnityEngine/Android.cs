@@ -1,4 +1,6 @@
-// Stand-in for Unity's Android Java bridge: plain objects whose calls do nothing and return default(T).
+// Stand-in for Unity's Android Java bridge: plain objects. A call asking for a bridge object gets a blank
+// one, other calls return default(T); a void call (what the device does, e.g. an app jump) prints
+// "[android] <method> <args>".
 using System;
 
 namespace UnityEngine
@@ -7,16 +9,17 @@ namespace UnityEngine
     {
         public void Call(string methodName, params object[] args)
         {
+            StandIn.Output.WriteLine("[android] " + methodName + " " + string.Join(" ", args));
         }
 
         public T Call<T>(string methodName, params object[] args)
         {
-            return default(T);
+            return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject() : default(T);
         }
 
         public T CallStatic<T>(string methodName, params object[] args)
         {
-            return default(T);
+            return Call<T>(methodName, args);
         }
 
         public void Dispose()

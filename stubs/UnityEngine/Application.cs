@@ -61,7 +61,7 @@ namespace UnityEngine
         public static void OpenURL(string url)
         {
             StandIn.OpenedUrls.Add(url);
-            Debug.Log("OpenURL " + url);
+            StandIn.Output.WriteLine("[url] " + url);
         }
 
         public static void Quit()

@@ -21,6 +21,9 @@
 //   NextFrame(a)    run a at the start of the next frame (plug-ins raise their events this way).
 //   SceneObjects()  every live scene GameObject (active or not), in creation order.
 //   QuitRequested   set by Application.Quit.       OpenedUrls   every url given to Application.OpenURL.
+//   Output          the host's output (HostRunner sets it; default standard output): the stand-ins for what
+//                   a player sees outside the game's screens (ads, urls, notifications, Play Games views,
+//                   the Android bridge) print one line there when used, whatever the game's log setting.
 //   Pause(bool)     broadcasts OnApplicationPause. Shutdown()   OnApplicationQuit + PlayerPrefs saved.
 //   Reset()         for tests: drops every object (no messages), clears scene, time, keys, pending work and
 //                   the loaded PlayerPrefs (the next use reloads them from DataPath).
@@ -47,6 +50,7 @@ namespace UnityEngine
 
         public static bool QuitRequested { get; internal set; }
         public static List<string> OpenedUrls { get; } = new List<string>();
+        public static TextWriter Output { get; set; } = Console.Out;
 
         static string Env(string name, string fallback)
         {
