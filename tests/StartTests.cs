@@ -98,6 +98,32 @@ public class StartTests
     }
 
     [Fact]
+    public void TheServerReadsItsOperatorsNoticesAndBansFromItsFile()
+    {
+        string file = Path.Combine(Directory.CreateTempSubdirectory("brarora").FullName, "operator.txt");
+        File.WriteAllLines(file, new[] { "# the operator's", "notice 1 Notice | Welcome back to the crossroad, hero!",
+            "notice 2 Notice EN | Welcome back to the crossroad, player!", "notice 3 version:121", "ban banned-player" });
+        GameServerStub.OperatorFile = file;
+        try
+        {
+            using (var game = new Game())
+            {
+                game.ToTitle();
+                Assert.Equal("Welcome back to the crossroad, player!", NoticeManager.sharedInstance.Notice_Info_English());
+                Assert.Equal(1, PlayerPrefs.GetInt("update"));
+                Assert.Equal(0, PlayerPrefs.GetInt("banned"));
+            }
+            using var banned = new Game("banned-player", keepServer: true);
+            banned.ToTitle();
+            Assert.Equal(1, PlayerPrefs.GetInt("banned"));
+        }
+        finally
+        {
+            GameServerStub.OperatorFile = null;
+        }
+    }
+
+    [Fact]
     public void WorldMapAppliesTheServerSettingsFromNotices()
     {
         using var game = new Game();

@@ -21,8 +21,9 @@ namespace BraroRa.Host
             this.output = output;
         }
 
-        /// <summary>Starts the server stand-in (on the port of BRARORA_SERVER when set, else a free one) unless
-        /// one is already running, and loads the boot scene.</summary>
+        /// <summary>Uses the server stand-in already running in this program, else the server answering at
+        /// BRARORA_SERVER, else starts one (on the port of BRARORA_SERVER when set, else a free one); loads the
+        /// boot scene.</summary>
         public void Start()
         {
             CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
@@ -30,7 +31,17 @@ namespace BraroRa.Host
             if (ServerPort == 0)
             {
                 string server = Environment.GetEnvironmentVariable("BRARORA_SERVER");
-                ServerPort = GameServer.GameServerStub.Start(string.IsNullOrEmpty(server) ? 0 : int.Parse(server.Substring(server.LastIndexOf(':') + 1)));
+                ServerPort = string.IsNullOrEmpty(server) ? 0 : int.Parse(server.Substring(server.LastIndexOf(':') + 1));
+                try
+                {
+                    using (new System.Net.Sockets.TcpClient("127.0.0.1", ServerPort))
+                    {
+                    }
+                }
+                catch (System.Net.Sockets.SocketException)
+                {
+                    ServerPort = GameServer.GameServerStub.Start(ServerPort);
+                }
             }
             StandIn.Server = "127.0.0.1:" + ServerPort;
             StandIn.SceneBuilder = Scenes.Build;

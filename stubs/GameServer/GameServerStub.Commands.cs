@@ -95,6 +95,28 @@ namespace GameServer
                 banned.Add(id);
         }
 
+        /// <summary>The operator's file Start reads; default the file BRARORA_SERVER_FILE names. One setting a line:
+        /// "notice SEQ TITLE[ | MESSAGE[ | EVENT]]" (AddNotice) or "ban ID" (Ban); other lines are skipped.</summary>
+        public static string OperatorFile { get; set; } = Environment.GetEnvironmentVariable("BRARORA_SERVER_FILE");
+
+        static void ReadOperatorFile()
+        {
+            if (string.IsNullOrEmpty(OperatorFile) || !System.IO.File.Exists(OperatorFile))
+                return;
+            foreach (string line in System.IO.File.ReadAllLines(OperatorFile).Select(l => l.Trim()))
+            {
+                string[] words = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+                if (words.Length == 2 && words[0] == "ban")
+                    Ban(words[1]);
+                else if (words.Length == 3 && words[0] == "notice")
+                {
+                    string[] fields = words[2].Split('|').Select(f => f.Trim()).ToArray();
+                    AddNotice(long.Parse(words[1]), fields[0], fields.Length > 1 ? fields[1] : string.Empty,
+                        fields.Length > 2 ? int.Parse(fields[2]) : null);
+                }
+            }
+        }
+
         /// <summary>The logged receipts, one per orderId, in arrival order.</summary>
         public static List<Hashtable> Receipts
         {

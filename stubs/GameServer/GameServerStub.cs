@@ -49,11 +49,13 @@ namespace GameServer
 
         public static int Port { get; private set; }
 
-        /// <summary>Starts serving on 127.0.0.1 (port 0 = a free one) with fresh, empty state; returns the port.</summary>
+        /// <summary>Starts serving on 127.0.0.1 (port 0 = a free one) with fresh state, empty but for the
+        /// operator's file (OperatorFile); returns the port.</summary>
         public static int Start(int port = 0)
         {
             Stop();
             ResetState();
+            ReadOperatorFile();
             TcpListener l = new TcpListener(IPAddress.Loopback, port);
             l.Start();
             listener = l;
