@@ -449,7 +449,7 @@ public class BattleTests
         Cross_NewMonster intro = Game.Find<Cross_NewMonster>();
         Assert.True(intro.go_Monster[8].activeSelf);                       // stage 31's new enemy
         Assert.Contains("NewMonster/Label_Info_Text: WAVE_31", game.Show());
-        game.Run("send NewMonster HideObject", "wait 6.5");
+        game.Run("wait 7.5");                                              // the intro hides once played
         Assert.Null(Game.Find<Cross_NewMonster>());
     }
 

@@ -77,13 +77,12 @@ public class LegacyTests
     public void AFreeIdIsRegisteredWithTheEndlessScoreAndTheRankingShowsIt()
     {
         using var game = ToMain(new Game());
-        On<tk2dUITextInput>("IdInputManager/input_Text").Text = "my;id";
-        Assert.Equal(string.Empty, On<tk2dUITextInput>("IdInputManager/input_Text").Text);
+        game.Run("type IDMaker/input_Text my;id");
+        Assert.Equal(string.Empty, On<tk2dUITextInput>("IDMaker/input_Text").Text);
         Assert.Contains("words that can not be", game.Show());
 
         EndressTimer.time = "1230";   // the endless run's score (nothing reaches the endless stage)
-        On<tk2dUITextInput>("IDMaker/input_Text").Text = "zach";
-        game.Run("click IDMaker/btn_OK", "wait 0.1");
+        game.Run("type IDMaker/input_Text zach", "click IDMaker/btn_OK", "wait 0.1");
         Assert.True(HostRunner.Find("IDMaker/go_Warning") != null);
         Assert.Empty(GameServerStub.EndlessBoard);
         game.Run("click IDMaker/btn_OK", "wait 0.1");
@@ -103,8 +102,7 @@ public class LegacyTests
         using var game = ToMain(new Game());
         game.Run("click btn_Intro", "key Mouse0");
         Assert.Null(Game.Find<OpenningManager>());
-        On<tk2dUIScrollbar>("VolumeController/scrMusic").Value = 0.3f;
-        On<tk2dUIScrollbar>("VolumeController/scrSound").Value = 0.6f;
+        game.Run("wait 0.1", "slide VolumeController/scrMusic 0.3", "slide VolumeController/scrSound 0.6");
         Assert.Equal(0.3f, Music().volume);
         Assert.Equal(0.6f, Game.Find<MenuController>().GetComponent<AudioSource>().volume);
     }

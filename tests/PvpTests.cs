@@ -121,7 +121,9 @@ public class PvpTests
         Assert.Equal("PVP", game.Scene);
         Assert.Equal(2, Data.nPvpCount);
         Assert.Equal(5000 - 2 * 140, Money);
-        game.Run("wait 13", "click btn_Pause", "click btn_Quit", "click Btn_GiveUp", "wait 5");
+        game.Run("wait 13");
+        Assert.Equal(PVP_GAMESTATE.game, Game.Find<PVP_GameInterface>().gameState);    // no tutorial speech the second time
+        game.Run("click btn_Pause", "click btn_Quit", "click Btn_GiveUp", "wait 5");
         Assert.Equal("WORLD", game.Scene);
         Assert.Equal(1, PlayerPrefs.GetInt("Lose"));
         Assert.Equal(1L, GameServerStub.Score("pvp", game.PlayerId, Round));

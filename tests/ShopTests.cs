@@ -16,7 +16,7 @@ public class ShopTests
         if (seed != null)
             seed();
         MoneyData.SetValue(gold.ToString());
-        game.Run("send Cross_WorldMapManager onShopGo", "wait 5");
+        game.Run("click btn_Listener1", "wait 5");
         Assert.Equal("SHOP", game.Scene);
         return game;
     }
@@ -156,7 +156,7 @@ public class ShopTests
         Assert.False(Game.Find<SHOP_MainPopupManager>().toggleWeapon.value);
         game.Run("click TopUIManager/btn_Back", "wait 5");
         Assert.Equal("WORLD", game.Scene);
-        game.Run("send Cross_WorldMapManager onShopGo", "wait 5");
+        game.Run("click btn_Listener1", "wait 5");
         Assert.Equal("SHOP", game.Scene);
         Assert.True(Game.Find<SHOP_MainPopupManager>().toggleSkill.value);
         Assert.False(Game.Find<SHOP_MainPopupManager>().toggleUnit.value);

@@ -1,5 +1,6 @@
 // The start: boot, sign-in and login, the table download, the title gates and the way to the world map.
 using System.IO;
+using BraroRa.Host;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -54,7 +55,10 @@ public class StartTests
         using var game = new Game();
         game.ToTitle().Run("click IntroButton", "wait 1");
         Assert.True(Game.Find<GameDataManager>().isIntro);
-        game.Run("send Cross_TitleManager IntroEnd", "wait 1");
+        game.Run("wait 8.5");                                     // the scroll ends, then the intro text
+        Assert.NotNull(HostRunner.Find("SkipButton"));
+        Assert.Equal(0, PlayerPrefs.GetInt("Intro"));
+        game.Run("wait 1");
         Assert.Equal(1, PlayerPrefs.GetInt("Intro"));
         Assert.Equal("Title", game.Scene);
         game.Run("click AcceptButton", "wait 4");

@@ -60,7 +60,7 @@ public class StoreTests
     static void ToShop(Game game, int offer)
     {
         typeof(TopUIManager).GetField("nShowPopup", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, offer);
-        game.Run("send Cross_WorldMapManager onShopGo", "wait 5");
+        game.Run("click btn_Listener1", "wait 5");
         Assert.Equal("SHOP", game.Scene);
     }
 
@@ -107,7 +107,7 @@ public class StoreTests
     public void GoldPacksAskBillingForEachGoldButtonUnpaid()
     {
         using var game = World();
-        game.Run("send Cross_WorldMapManager onShopShow");
+        game.Run("click btn_Listener2", "wait 1.5");
         game.Run(Enumerable.Range(0, 5).Select(i => "click ALL_SHOP_Popup/Btn_Gold" + i)
             .Concat(Enumerable.Range(0, 3).Select(i => "click ALL_SHOP_Popup/Btn_Gold_Event" + i)).Append("wait 0.1").ToArray());
         Assert.Equal(new[] { "gold1", "gold2", "gold3", "gold4", "gold5", "gold7", "gold8", "gold9" }, Bought);
@@ -118,7 +118,7 @@ public class StoreTests
     public void SkillPacksAskBillingForEachSkillButtonUnpaid()
     {
         using var game = World();
-        game.Run("send Cross_WorldMapManager onShopShow");
+        game.Run("click btn_Listener2", "wait 1.5");
         game.Run(Enumerable.Range(0, 10).Select(i => "click ALL_SHOP_Popup/Btn_Skills" + i).Append("wait 0.1").ToArray());
         Assert.Equal(Enumerable.Range(1, 10).Select(i => "skill" + i), Bought);
         Assert.All(Items, n => Assert.Equal(0, n));
@@ -271,7 +271,7 @@ public class StoreTests
             int gold = Money, hearts = HeartData.HeartNum(), limit = ProjectParameters.main.lifes_limit;
             int[] items = Items;
             if (p.Click.StartsWith("ALL_SHOP"))
-                game.Run("send Cross_WorldMapManager onShopShow");
+                game.Run("click btn_Listener2", "wait 1.5");
             else if (p.Click.StartsWith("LifePopup"))
                 game.Run("click Cross_LifeIcon/Btn_BuyLife");
             else
@@ -323,8 +323,8 @@ public class StoreTests
     public void AnUnpaidPurchaseGrantsNothingWhenTheLobbyConsumesEveryProduct()
     {
         using var game = World();
-        game.Run("send Cross_WorldMapManager onShopShow", "click ALL_SHOP_Popup/Btn_Package1", "click ALL_SHOP_Popup/Btn_Gold_Event2", "wait 0.1");
-        game.Run("send Cross_WorldMapManager onShopGo", "wait 5", "click TopUIManager/btn_Back", "wait 5");
+        game.Run("click btn_Listener2", "wait 1.5", "click ALL_SHOP_Popup/Btn_Package1", "click ALL_SHOP_Popup/Btn_Gold_Event2", "wait 0.1");
+        game.Run("click btn_Listener1", "wait 5", "click TopUIManager/btn_Back", "wait 5");
         Assert.Equal("WORLD", game.Scene);
         Assert.Contains("consumeProduct:com.zenlalix.crossroad.package2", GoogleIAB.Requests);
         Assert.Equal(0, Money);

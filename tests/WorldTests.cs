@@ -29,7 +29,7 @@ public class WorldTests : IDisposable
     /// <summary>Types a nick into the open nick popup and submits it.</summary>
     static void SubmitNick(Game game, string typed)
     {
-        game.Run("send Nickname Insert " + typed, "click Nick_Popup/InitButton", "wait 1");
+        game.Run("type Nickname " + typed, "click Nick_Popup/InitButton", "wait 1");
     }
 
     /// <summary>Sends a score for this round as the battle scenes do.</summary>
@@ -117,12 +117,12 @@ public class WorldTests : IDisposable
     public void TheDailyRewardPaysTheDaysGoldOncePerDay()
     {
         using var game = new Game();
-        game.ToWorld(2).Run("send Cross_WorldMapManager onDailyShow", "click DailyPopup/tDayObject0/GET", "wait 0.2");
+        game.ToWorld(2).Run("click DailyPopup/tDayObject0/GET", "wait 0.2");   // the due reward opens by itself
         Assert.Equal("1000", MoneyData.GetValue());
         Assert.Equal(1, PlayerPrefs.GetInt("DayCount"));
         Assert.Equal(DateTime.UtcNow.AddDays(1).Date, Convert.ToDateTime(PlayerPrefs.GetString("DailyTime", "")));
         Assert.Null(Game.Find<Cross_DailyManager>());
-        game.Run("send Cross_WorldMapManager onDailyShow");
+        game.Run("click btn_Listener0", "wait 1.5");
         Cross_DailyManager daily = Game.Find<Cross_DailyManager>();
         Assert.True(Active(daily.Btn_EXIT.gameObject));
         Assert.False(Active(daily.tDayObject[1].Find("GET").gameObject));
@@ -133,11 +133,11 @@ public class WorldTests : IDisposable
     {
         using var game = new Game();
         PlayerPrefs.SetInt("DayCount", 6);
-        game.ToWorld(2).Run("send Cross_WorldMapManager onDailyShow", "click DailyPopup/tDayObject6/GET", "wait 0.2");
+        game.ToWorld(2).Run("click DailyPopup/tDayObject6/GET", "wait 0.2");
         Assert.Equal("20000", MoneyData.GetValue());
         Assert.Equal(7, PlayerPrefs.GetInt("DayCount"));
         PlayerPrefs.SetString("DailyTime", DateTime.UtcNow.Date.ToShortDateString());   // the next day
-        game.Run("send Cross_WorldMapManager onDailyShow", "click DailyPopup/tDayObject0/GET", "wait 0.2");
+        game.Run("click btn_Listener0", "wait 1.5", "click DailyPopup/tDayObject0/GET", "wait 0.2");
         Assert.Equal("21000", MoneyData.GetValue());
         Assert.Equal(1, PlayerPrefs.GetInt("DayCount"));
     }
@@ -150,7 +150,7 @@ public class WorldTests : IDisposable
         PlayerPrefs.SetInt("admob1", 1);
         game.ToWorld(2);
         int shown = GoogleMobileAds.Api.InterstitialAd.Shown;
-        game.Run("send Cross_WorldMapManager onDailyShow", "click DailyPopup/tDayObject0/GET", "wait 1.5");
+        game.Run("click DailyPopup/tDayObject0/GET", "wait 1.5");
         Assert.Equal(shown + 1, GoogleMobileAds.Api.InterstitialAd.Shown);
     }
 
@@ -267,7 +267,7 @@ public class WorldTests : IDisposable
     public void TheShopButtonLoadsTheShopScene()
     {
         using var game = new Game();
-        game.ToWorld(2).Run("click btn_Listener1", "send Cross_WorldMapManager onShopGo", "wait 5");
+        game.ToWorld(2).Run("click btn_Listener1", "wait 5");
         Assert.Equal("SHOP", game.Scene);
     }
 
@@ -275,7 +275,7 @@ public class WorldTests : IDisposable
     public void TheGoldShopButtonOpensTheGoldTab()
     {
         using var game = new Game();
-        game.ToWorld(2).Run("click btn_Listener2", "send Cross_WorldMapManager onShopShow");
+        game.ToWorld(2).Run("click btn_Listener2", "wait 1.5");
         Cross_AllShopManager shop = Game.Find<Cross_AllShopManager>();
         Assert.NotNull(shop);
         Assert.True(shop.toggleGold.value);
@@ -289,7 +289,7 @@ public class WorldTests : IDisposable
         using var game = new Game();
         game.ToWorld(2);
         Submit(game, "zach_rank_submit1", 7);
-        game.Run("click btn_RankListener1", "send Cross_WorldMapManager onPvpRankShow", "wait 0.5");
+        game.Run("click btn_RankListener1", "wait 1.5");
         string shown = game.Show();
         Assert.Contains("PvpRank_Popup/myRank: 1", shown);
         Assert.Contains("PvpRank_Popup/go_template(Clone)/Score/Score: SCORE : 7", shown);
@@ -302,7 +302,7 @@ public class WorldTests : IDisposable
         using var game = new Game();
         game.ToWorld(5);
         Submit(game, "zach_dragon_submit", 1234);
-        game.Run("click btn_RankListener0", "send Cross_WorldMapManager onDragonRankShow", "wait 0.5");
+        game.Run("click btn_RankListener0", "wait 1.5");
         string shown = game.Show();
         Assert.Contains("DragonRank_Popup/myRank: 1", shown);
         Assert.Contains("DragonRank_Popup/go_template(Clone)/Score/Score: SCORE : 1,234", shown);
@@ -340,7 +340,7 @@ public class WorldTests : IDisposable
     public void EscapeOnTheWorldMapAsksBeforeExiting()
     {
         using var game = new Game();
-        game.ToWorld(2).Run("key Escape");                      // closes the notice first
+        game.ToWorld(2).Run("key Escape", "key Escape");        // closes the daily reward and the notice first
         Assert.Null(Game.Find<NoticePopup>());
         game.Run("key Escape");
         Assert.True(Active(GameDataManager.inst.EXIT_Popup));
@@ -361,8 +361,7 @@ public class WorldTests : IDisposable
             first.ToWorld(1).Run("click btn_GameListener2");
             SubmitNick(first, "Zach");
             first.Run("click Btn_Close_Message1", "click Pvp_Popup/Nick_Re");
-            Game.Find<Nick_Popup>().All_Flag[3].GetComponent<UISprite>().spriteName = "Japan";
-            first.Run("click All_Flag3");
+            first.Run("click Nick_Popup/Japan");
             SubmitNick(first, "2");
             Assert.Equal("Zach2", PlayerPrefs.GetString("UserNick", ""));
             Assert.Equal("Japan", PlayerPrefs.GetString("flag", ""));

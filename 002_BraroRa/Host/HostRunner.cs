@@ -1,7 +1,9 @@
 // Plays Unity's part for one run: the settings, the game-server stand-in, the boot scene, frames, and the
 // player's commands:
-//   wait SECONDS | click NAME | press NAME | release NAME | key KEYCODE | send NAME METHOD [ARG] | show | quit
-// NAME is an active object's name, or the end of its path ("Parent/Child").
+//   wait SECONDS | click NAME | press NAME | release NAME | key KEYCODE | send NAME METHOD [ARG]
+//   | type NAME TEXT (into an NGUI or tk2d text field) | slide NAME VALUE (a tk2d slider) | show | quit
+// NAME is an active object's name, or the end of its path ("Parent/Child"); click takes the rest of the line
+// as the name (a flag named "Republic of Korea").
 using System;
 using System.IO;
 using System.Linq;
@@ -55,7 +57,7 @@ namespace BraroRa.Host
                     StandIn.Run(words.Length > 1 ? float.Parse(words[1], CultureInfo.InvariantCulture) : StandIn.FrameTime);
                     break;
                 case "click":
-                    Act(words, go => Click(go));
+                    Act(words, go => Click(go), string.Join(" ", words.Skip(1)));
                     break;
                 case "press":
                     Act(words, go => Press(go, true));
@@ -76,6 +78,12 @@ namespace BraroRa.Host
                             go.SendMessage(words[2]);
                     });
                     break;
+                case "type":
+                    Act(words, go => TypeInto(go, string.Join(" ", words.Skip(2))));
+                    break;
+                case "slide":
+                    Act(words, go => Has<tk2dUIScrollbar>(go).Value = float.Parse(words[2], CultureInfo.InvariantCulture));
+                    break;
                 case "show":
                     Show();
                     break;
@@ -90,17 +98,18 @@ namespace BraroRa.Host
                 Finished = true;
         }
 
-        void Act(string[] words, Action<GameObject> act)
+        void Act(string[] words, Action<GameObject> act, string name = null)
         {
             if (words.Length < 2)
             {
                 output.WriteLine("missing name");
                 return;
             }
-            GameObject go = Find(words[1]);
+            name = name ?? words[1];
+            GameObject go = Find(name);
             if (go == null)
             {
-                output.WriteLine("no active object: " + words[1]);
+                output.WriteLine("no active object: " + name);
                 return;
             }
             try
@@ -154,6 +163,16 @@ namespace BraroRa.Host
                 if (button.ButtonUpEvent != null) button.ButtonUpEvent(button);
             }
             go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+        }
+
+        // Typed text goes in at the end of the field: NGUI's UIInput (its Insert), a tk2d text input.
+        static void TypeInto(GameObject go, string text)
+        {
+            if (Has<UIInput>(go) != null)
+                go.SendMessage("Insert", text);
+            tk2dUITextInput input = Has<tk2dUITextInput>(go);
+            if (input != null)
+                input.Text += text;
         }
 
         static void Press(GameObject go, bool pressed)

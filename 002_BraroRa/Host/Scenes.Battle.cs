@@ -217,6 +217,7 @@ namespace BraroRa.Host
                 monster.go_Monster = new GameObject[monster.nWave.Length];
                 for (int i = 0; i < monster.nWave.Length; i++)
                     monster.go_Monster[i] = BattleChild(monster, "go_Monster" + i);
+                monster.tp_Position = EndsIn<TweenPosition>(monster, "tp_Position", monster.HideObject);   // the intro's end
             }
             else if (mb is SkillManager skills)
             {

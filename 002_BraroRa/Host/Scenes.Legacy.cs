@@ -3,7 +3,8 @@
 // the volume sliders of its option panel and the ID registration of the endless ranking, and the
 // opening intro `_openning` that the menu loads additively. Scene content: the endless board's urls (scene
 // fields; any host name, mapped onto the server stand-in's endless_* paths), the intro's seven steps, blank,
-// and the panels that start hidden: the ID's confirmation and the popups the back button opens or waits on (N8).
+// and the panels that start hidden: the ID's confirmation and the popups the back button opens or waits on (N8);
+// the ID field's filter (IdInputManager) on the ID's own input.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -35,6 +36,8 @@ namespace BraroRa.Host
                 maker.CheckUrl = EndlessServer + "endless_check";
                 maker.go_Warning = Hidden(mb, "go_Warning");   // the name's confirmation, shown once it is free
             }
+            else if (mb is IdInputManager filter)
+                filter.input_Text = ((IDMaker)Object.FindObjectOfType(typeof(IDMaker))).input_Text;
             else if (mb is OpenningManager intro)
             {
                 intro.comment = new[] { "", "", "", "", "", "", "" };

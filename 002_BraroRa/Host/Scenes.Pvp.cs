@@ -36,7 +36,10 @@ namespace BraroRa.Host
 
         static void PvpContent(MonoBehaviour mb)
         {
-            if (mb is PVP_CharacterData unit)
+            // The tutorial speech starts hidden; the battle's loading waits while it is shown.
+            if (mb is PVP_GameInterface pvp)
+                pvp.goZachTuto = Hidden(mb, "goZachTuto");
+            else if (mb is PVP_CharacterData unit)
             {
                 // The side's layer, the Targetable the other side finds on the unit itself, and (Spine art) the
                 // renderer switched off, so a healer's heal lands without the SmoothMoves event.

@@ -1,7 +1,9 @@
 // World part of the scenes (N1, J13-J24, J34): the lobby's heart bar (HeartData, with its UISprite) and project
 // parameters (the heart limit), the option buttons named as OptionButtonEvent dispatches on, the popups the world
 // map opens (daily reward with its seven days, notice, account deletion, nickname, dragon ranking) and the shared
-// popups it shows (LifePopup, the gold shop).
+// popups it shows (LifePopup, the gold shop); the press tweens of the lobby's buttons with the work the editor
+// wires to their end (onFinished), and the nickname popup's flag buttons, each named after its nation with that
+// flag's sprite.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -24,11 +26,45 @@ namespace BraroRa.Host
             StandIn.SceneContent += WorldContent;
         }
 
+        // The nations of the flag buttons: the code's default first (Nick_Popup holds 200 slots; the rest hidden).
+        static readonly string[] Nations = { "Republic of Korea", "Japan", "China", "United States", "United Kingdom", "France", "Germany", "Brazil" };
+
         // The heart bar draws on a UISprite of its own object (HeartData.OnGUI).
         static void WorldContent(MonoBehaviour mb)
         {
             if (mb is HeartData)
                 mb.gameObject.AddComponent<UISprite>();
+            else if (mb is Cross_WorldMapManager world)
+            {
+                EventDelegate.Callback[] ends = { world.onDailyShow, world.onShopGo, world.onShopShow };
+                world.btn_Tween = new TweenScale[ends.Length];
+                for (int i = 0; i < ends.Length; i++)
+                    world.btn_Tween[i] = EndsIn<TweenScale>(world, "btn_Tween" + i, ends[i]);
+                world.pvpRankTween = EndsIn<TweenScale>(world, "pvpRankTween", world.onPvpRankShow);
+                world.dragonRankTween = EndsIn<TweenScale>(world, "dragonRankTween", world.onDragonRankShow);
+            }
+            else if (mb is Nick_Popup nick)
+            {
+                nick.All_Flag = new UIEventListener[200];
+                for (int i = 0; i < nick.All_Flag.Length; i++)
+                {
+                    var flag = new GameObject(i < Nations.Length ? Nations[i] : "All_Flag" + i);
+                    flag.transform.parent = nick.transform;
+                    flag.SetActive(i < Nations.Length);
+                    flag.AddComponent<UISprite>().spriteName = flag.name;
+                    nick.All_Flag[i] = flag.AddComponent<UIEventListener>();
+                }
+            }
+        }
+
+        // A tween child of the owner whose end runs the given work, as the editor wires its onFinished.
+        static T EndsIn<T>(Component owner, string name, EventDelegate.Callback end) where T : UITweener
+        {
+            var go = new GameObject(name);
+            go.transform.parent = owner.transform;
+            T tween = go.AddComponent<T>();
+            EventDelegate.Add(tween.onFinished, end);
+            return tween;
         }
     }
 }

@@ -55,6 +55,21 @@ namespace BraroRa.Host
             AddPvp(Managers, Holds);
             AddStore(Managers, Holds);
             AddLegacy(Managers, Holds);
+            StandIn.SceneContent += TitleContent;
+        }
+
+        // The title's UI sits under NGUI's UI root, scaled to the screen's height (2 / 720), so the intro's scroll
+        // (IntroStart moves TitleSpineObject in world units) takes seconds; the intro text's tween ends in IntroEnd.
+        static void TitleContent(MonoBehaviour mb)
+        {
+            if (mb is Cross_TitleManager title)
+            {
+                var root = new GameObject("UI Root");
+                root.transform.localScale = Vector3.one * (2f / Screen.height);
+                title.transform.parent = root.transform;
+                title.transform.localScale = Vector3.one;
+                title.IntroText = EndsIn<TweenPosition>(title, "IntroText", title.IntroEnd);
+            }
         }
 
         public static Type GameType(string name)

@@ -4,9 +4,9 @@
 // Events are raised when the code or the host triggers them: UIToggle.value / Set raises onChange (a click,
 // the host's OnClick message, flips a toggle; a group of toggles acts as tabs), UIEventListener's onClick /
 // onPress are public fields the host invokes, UIInput takes typed text through Insert (the host's
-// `send NAME Insert TEXT`).
+// `type NAME TEXT`).
 // A tween plays only after PlayForward / PlayReverse: it runs for `duration` seconds of Time.deltaTime,
-// then holds its end value and disables itself (style PingPong runs until disabled).
+// then holds its end value, disables itself and runs onFinished (style PingPong runs until disabled).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -145,7 +145,7 @@ public class UIInput : MonoBehaviour
             label.text = value;
     }
 
-    // Typed text goes in at the end of the label (NGUI's Insert); the host types with `send NAME Insert TEXT`.
+    // Typed text goes in at the end of the label (NGUI's Insert); the host types with `type NAME TEXT`.
     protected virtual void Insert(string text)
     {
         if (label != null)
@@ -187,6 +187,7 @@ public class UITweener : MonoBehaviour
 
     public float duration = 1f;
     public Style style = Style.Once;
+    public List<EventDelegate> onFinished = new List<EventDelegate>();
 
     bool mPlaying;
     float mFactor;
@@ -211,6 +212,7 @@ public class UITweener : MonoBehaviour
             Sample(mFactor);
             mPlaying = false;
             enabled = false;
+            EventDelegate.Execute(onFinished);
             return;
         }
         Sample(mFactor);
