@@ -233,6 +233,9 @@ public class BattleTests
         Assert.Equal(0f, Time.timeScale);
         game.Run("click btn_UnPause");
         Assert.Equal(1f, Time.timeScale);
+        Until(game, () => PointTimer.GetPoint() > 31f, 20);
+        game.Run("click Healer/btn_Gauge");                                 // a healer on the field as the battle is left
+        Assert.Single(Live<PlayerHealer>());
         int hearts = HeartData.HeartNum();
         GameInterface before = Interface;
         game.Run("click btn_Pause", "click btn_ReGame", "wait 1", "click Btn_BATTLE");
@@ -302,7 +305,10 @@ public class BattleTests
     public void J55_NextStageCostsAHeartAndStartsTheNextBattle()
     {
         using var game = Battle(1);
+        Until(game, () => PointTimer.GetPoint() > 51f, 30);
+        game.Run("click Franken/btn_Gauge");                                // a franken on the field as the battle is left
         Win(game);
+        Assert.Single(Live<PlayerFranken>());
         int hearts = HeartData.HeartNum();
         game.Run("click btn_Play", "wait 1", "click Btn_BATTLE");
         Until(game, () => Interface != null && Interface.gameState == GAMESTATE.game, 12);
@@ -312,15 +318,28 @@ public class BattleTests
     }
 
     [Fact]
-    public void J56_TheHeroFallingLosesTheStageAndCountsTheDeath()
+    public void J56_ALostBattleOpensTheLosePopupToRetryForAHeartOrGoToTheWorld()
     {
-        using var game = Battle(41);
+        using var game = Battle(41, before: () => PlayerPrefs.SetInt("nSpeedNum", 4));
         Until(game, () => Interface.gameState == GAMESTATE.lose, 90);
         Until(game, () => !Hero.gameObject.activeSelf, 10);
         Assert.Equal(1, PlayerPrefs.GetInt("ContinueFail"));
         Assert.Equal(1, PlayerPrefs.GetInt("nDieCount"));
         Assert.Equal(1, PlayerPrefs.GetInt("nMaxDieCount"));
         Assert.Equal(41, Game.Stage);
+        Assert.True(Active("go_bloodPopup"));
+        Assert.False(Active("btn_UnPause"));
+        int hearts = HeartData.HeartNum();
+        game.Run("click btn_ReGame", "wait 1", "click Btn_BATTLE");
+        Until(game, () => Interface != null && Interface.gameState == GAMESTATE.game, 12);
+        Assert.Equal(hearts - 1, HeartData.HeartNum());
+        // The hero behind the castle: the enemies bring the castle down.
+        game.Run("press MoveLeft");
+        Until(game, () => Interface.gameState == GAMESTATE.lose, 90);
+        Assert.True(Hero.gameObject.activeSelf);
+        Assert.True(Active("go_bloodPopup"));
+        game.Run("click btn_Quit", "wait 4");
+        Assert.Equal("WORLD", game.Scene);
     }
 
     static int Today => BraroRa.Time.GetRankModeDayCode(DateTime.UtcNow);
@@ -514,6 +533,7 @@ public class BattleTests
         Assert.True(gauge.value < 0.01f);
         game.Run("wait 10");
         Assert.InRange(gauge.value, 0.45f, 0.55f);                           // shotgun Lv.1: 20 s
+        Assert.Single(StandIn.SceneObjects(), go => go.name == "go_ShotGun(Clone)");    // one blast, with no target yet
         Until(game, () => !skills.skills[0].gameObject.activeSelf || Hero.state != CharacterData.ANIMSTATE.shot, 5);
         skills.skills[0].gameObject.SetActive(false);
         game.Run("click Skill_Left");

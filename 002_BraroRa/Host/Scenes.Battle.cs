@@ -155,7 +155,10 @@ namespace BraroRa.Host
                     player.fMoveSpeed = 0.4f;
                     player.tf_EnemyMain = BattleScene<EnemyRespawner>().parent_Enemy;
                     player.Tutorial_Move = BattleChild(player, "Tutorial_Move", false);
-                    player.go_bloodPopup = BattleChild(player, "go_bloodPopup", false);
+                    // The lose popup, not on the hero (it hides as it falls): retry for a heart or the world map.
+                    player.go_bloodPopup = BattleChild(BattleScene<GameInterface>(), "go_bloodPopup", false);
+                    player.go_bloodPopup.AddComponent<OptionManager>().btn_UnPause.gameObject.SetActive(false);
+                    player.go_bloodPopup.AddComponent<LoseTween>();
                 }
                 else
                     unit.tTargetable = BattleBody(mb, FriendLayer, 3f, 10f);

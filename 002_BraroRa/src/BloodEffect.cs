@@ -7,7 +7,7 @@ using UnityEngine;
 public class BloodEffect : MonoBehaviour
 {
     /// <summary>
-    /// Set when the castle falls: the effect then stays on screen.
+    /// Set when the castle falls: the effect then stays on screen and the lose popup opens.
     /// </summary>
     public bool isCastleDestroy;
 
@@ -27,6 +27,7 @@ public class BloodEffect : MonoBehaviour
         fStrength = 1f - hpRatio;
         if (isCastleDestroy)
         {
+            MonoSingleton<GameInterface>.inst.managerPlayer.go_bloodPopup.SetActive(true);
             return;
         }
         if (isHeal)

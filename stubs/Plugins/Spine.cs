@@ -1,8 +1,8 @@
 // Stand-in for the Spine runtime (spine-csharp, namespace Spine, and spine-unity, namespace Spine.Unity): state only.
 // No skeleton data ships, so every animation exists and lasts a fixed 1 second (Animation.FixedDuration).
-// Setting an animation raises Start on the next Update of its SkeletonAnimation, and Complete once the
-// animation has run its duration on the frame loop (each loop again while it loops); a queued
-// AddAnimation then starts. Skeleton.data is public (the scripts read it in lower case).
+// Setting an animation raises Start at once (as spine-csharp does), and Complete once the animation has run
+// its duration on the frame loop (each loop again while it loops); a queued AddAnimation then starts (and
+// raises Start). Skeleton.data is public (the scripts read it in lower case).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -79,6 +79,7 @@ namespace Spine
             if (queued.ContainsKey(trackIndex))
                 queued[trackIndex].Clear();
             SetCurrent(trackIndex, entry);
+            RaiseStarted();
             return entry;
         }
 
@@ -88,6 +89,7 @@ namespace Spine
             if (!current.ContainsKey(trackIndex))
             {
                 SetCurrent(trackIndex, entry);
+                RaiseStarted();
                 return entry;
             }
             if (!queued.ContainsKey(trackIndex))

@@ -303,12 +303,12 @@ namespace UnityEngine
             if (!additive)
             {
                 Compact();
-                foreach (var go in objects.ToArray())
-                {
-                    if (go.destroyed || go.transform.parentT != null || go.dontDestroyOnLoad)
-                        continue;
+                var old = objects.FindAll(go => !go.destroyed && go.transform.parentT == null && !go.dontDestroyOnLoad);
+                // As Unity does, every object of the old scene is disabled before any is destroyed.
+                foreach (var go in old)
+                    DeactivateTree(go);
+                foreach (var go in old)
                     DestroyNow(go);
-                }
                 destroyQueue.Clear();
                 Camera.ResetMain();
             }
