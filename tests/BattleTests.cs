@@ -396,41 +396,50 @@ public class BattleTests
     }
 
     [Fact]
-    public void J57_TheTutorialStepsTheCodeAdvances()
+    public void J57_ANewPlayerPlaysTheTutorialThroughItsPageWinsItAndPlaysStage1FromTheWorld()
     {
         using var game = new Game();
         game.ToTitle().Run("click StartButton", "click AcceptButton", "wait 4");
         Until(game, () => Interface != null && Interface.gameState == GAMESTATE.game, 12);
         Assert.Equal(0, Data.Tutorial_State);
-        game.Run("press MoveRight");
-        Until(game, () => Data.Tutorial_State == 1, 5);
-        game.Run("release MoveRight");
-        // The steps between come from the scene's tutorial pages (not in the source); set as they would.
-        Data.Tutorial_State = 3;
-        game.Run("press MoveLeft");
-        Until(game, () => Data.Tutorial_State == 4, 5);
+        game.Run("press MoveRight", "wait 2", "release MoveRight");
+        Assert.Equal(1, Data.Tutorial_State);
+        game.Run("click btn_Next", "click btn_Next", "click btn_Next");    // the page moves 1 and 2 on, not 3
+        Assert.Equal(3, Data.Tutorial_State);
+        game.Run("press MoveLeft", "wait 2", "release MoveLeft");
+        Assert.Equal(4, Data.Tutorial_State);
         Assert.Equal(0f, Time.timeScale);
-        game.Run("release MoveLeft");
-        Data.Tutorial_State = 7;
-        Time.timeScale = 1.3f;
-        game.Run("send GameInterface Enemy_Respawn_Start");
-        Until(game, () => Data.Tutorial_State == 8, 30);
+        game.Run("click btn_Next", "click btn_Next", "click btn_Next");
+        Assert.Equal(7, Data.Tutorial_State);
+        Assert.Equal(1.3f, Time.timeScale);
+        Until(game, () => Data.Tutorial_State == 8, 15);                   // the wave's first skeleton is shot
         Assert.Equal(0f, Time.timeScale);
-        Data.Tutorial_State = 13;
-        Time.timeScale = 1.3f;
-        game.Run("click Skill_Left");
+        game.Run("click btn_Next", "click btn_Next", "press MoveRight", "wait 2", "release MoveRight");
+        Until(game, () => Data.Tutorial_State == 50, 5);                  // one the hero walked past hits the castle
+        Assert.Equal(11, Data.Tutorial_State_Backup);                      // after the hero's first blow
+        Assert.Equal(600, Game.Find<PlayerGateManager>().hp);              // the castle cannot fall in the tutorial
+        game.Run("click btn_Next", "click btn_Next", "click btn_Next", "click Skill_Left");
         Assert.Equal(14, Data.Tutorial_State);
-        Data.Tutorial_State = 17;
-        game.Run("wait 0.1");
+        game.Run("click btn_Next", "click btn_Next", "click btn_Next");
         Assert.Equal(18, Data.Tutorial_State);
         Assert.Contains("Dog/Message/Label: TUTORIAL_UNIT6", game.Show());
-        game.Run("click Dog/btn_Gauge");
-        Assert.Contains(Live<PlayerDog>(), d => d.gameObject.activeSelf);
-        PlayerGateManager gate = Game.Find<PlayerGateManager>();
-        game.Run("send PlayerGateManager Hit 50");                       // the castle cannot fall in the tutorial
-        Assert.Equal(50, Data.Tutorial_State);
-        Assert.Equal(18, Data.Tutorial_State_Backup);
-        Assert.Equal(600, gate.hp);
+        foreach (string unit in new[] { "Dog", "Mummy", "Archer" })
+            game.Run("click " + unit + "/btn_Gauge", "click btn_Next", "click btn_Next");
+        Assert.NotEmpty(Live<PlayerArcher>());                              // summoned in its lesson (25 on)
+        game.Run("click btn_Next", "click btn_Next", "click btn_Next");
+        Assert.Equal(36, Data.Tutorial_State);
+        Win(game);
+        Assert.Null(Game.Find<TutorialManager>());                         // the page ended the tutorial at 36
+        Assert.Equal(1, Game.Stage);
+        Assert.True(Active("PvpPopup") && Active("RewardOpenPopup"));
+        Assert.Contains("go_Win/Label_Reward: TUTORIAL_COMPLETE", game.Show());
+        game.Run("click Btn_GetReward", "wait 1.5");
+        Assert.True(HeartData.GetUnlimitedHeart() > DateTime.UtcNow);
+        game.Run("click Btn_PvpPopupExit", "click btn_Quit", "wait 4");
+        Assert.Equal("WORLD", game.Scene);
+        game.Run("click btn_GameListener1", "wait 1", "click Btn_BATTLE");
+        Until(game, () => Interface != null && Interface.gameState == GAMESTATE.game, 12);
+        Until(game, () => Live<SkeletonData>().Length > 0, 10);             // stage 1's wave starts by itself
     }
 
     [Fact]
@@ -484,24 +493,6 @@ public class BattleTests
         Assert.True(Hero.eff_Blood.isCastleDestroy);
         game.Run("click btn_Pause");
         Assert.False(Active("go_Pause"));
-    }
-
-    [Fact]
-    public void WinningTheTutorialBattleOpensThePvpHintAndTheBoxGivesUnlimitedHearts()
-    {
-        using var game = new Game();
-        game.ToTitle().Run("click StartButton", "click AcceptButton", "wait 4");
-        Until(game, () => Interface != null && Interface.gameState == GAMESTATE.game, 12);
-        Data.Tutorial_State = 36;                                           // the tutorial's pages done
-        game.Run("send GameInterface Enemy_Respawn_Start");
-        Win(game);
-        Assert.Equal(1, Game.Stage);
-        Assert.True(Active("PvpPopup") && Active("RewardOpenPopup"));
-        Assert.Contains("go_Win/Label_Reward: TUTORIAL_COMPLETE", game.Show());
-        game.Run("click Btn_GetReward", "wait 1.5");
-        Assert.True(HeartData.GetUnlimitedHeart() > DateTime.UtcNow);
-        game.Run("click Btn_PvpPopupExit", "click btn_Quit", "wait 4");
-        Assert.Equal("WORLD", game.Scene);
     }
 
     [Fact]

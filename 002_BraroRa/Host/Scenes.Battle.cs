@@ -186,6 +186,14 @@ namespace BraroRa.Host
                 gi.btn_DragonWorld = BattleChild(gi.goDragonGameOver.transform, "btn_DragonWorld").AddComponent<UIEventListener>();
                 gi.btn_DragonReGame = BattleChild(gi.goDragonGameOver.transform, "btn_DragonReGame").AddComponent<UIEventListener>();
                 BattleBlanks<GameObject>(gi, "UnitIcon", 5);
+                if (Application.loadedLevelName == "_game")
+                    gi.managerTuto = BattleChild(gi, "managerTuto").AddComponent<TutorialManager>();
+            }
+            else if (mb is TutorialManager tuto)
+            {
+                // The stage-0 tutorial's page (shut until the battle starts), with its tap target btn_Next.
+                tuto.go_Tuto = new[] { BattleChild(tuto, "Tutorial_Step", false) };
+                tuto.go_Tuto[0].AddComponent<Tutorial_Step>();
             }
             else if (mb is GameShopUpgradeCheck check)
             {

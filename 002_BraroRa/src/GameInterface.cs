@@ -315,7 +315,7 @@ public class GameInterface : MonoSingleton<GameInterface>
 		Time.timeScale = 1f;
 		yield return new WaitForSeconds(0.3f);
 		// Current stage number. Below 1 it resets the tutorial; respawn is only started here for
-		// stages above 0, and Enemy_Respawn_Start is the public way to start it otherwise.
+		// stages above 0, and the tutorial's page starts it with Enemy_Respawn_Start otherwise.
 		int nValue = int.Parse(MonoSingleton<GameDataManager>.inst.GetCurrentStage().Descryption());
 		if (nValue < 1)
 		{
@@ -379,6 +379,10 @@ public class GameInterface : MonoSingleton<GameInterface>
 		if (nValue > 0)
 		{
 			managerEnemyRespawner.StartRespawn();
+		}
+		else
+		{
+			managerTuto.OnTutorial();
 		}
 		// The shop hint shows once per install, from stage 2 on; the flag is saved before it
 		// appears.
