@@ -385,9 +385,11 @@ public class BattleTests
         using var game = DragonGameOver(true, player => GameServerStub.SeedScore("dragon", player, Today - 10, 100));
         game.Run("click btn_DragonReGame", "wait 1");
         Assert.True(Active("RewardBtn"));
-        game.Run("click RewardButton", "wait 1");
+        game.Run("click RewardBtn", "wait 1");
         Assert.True(Active("goReward"));
         int money = int.Parse(MoneyData.GetValue());
+        game.Run("click RewardBtn1", "wait 1");     // an unranked round pays nothing
+        Assert.DoesNotContain("Exception", game.Output.ToString());
         game.Run("click RewardBtn3", "wait 1");
         Assert.Equal(money + 90 * 500, int.Parse(MoneyData.GetValue()));    // first of the round: stage x 500
         Assert.True(GameServerStub.RewardClaimed("dragon", game.PlayerId, Today - 10));

@@ -133,8 +133,11 @@ public class PvpTests
         using var game = new Game();
         GameServerStub.SeedScore("pvp", game.PlayerId, Round - 10, 7);
         Lobby(game);
-        game.Run("click Pvp_Popup/RankButton", "wait 1", "click RewardButton", "wait 1");
+        game.Run("click Pvp_Popup/RankButton", "wait 1", "click RewardBtn", "wait 1");
         Assert.Contains("Reward_Popup/RightRank: PVP_RANK : 1", game.Show());
+        game.Run("click RewardBtn1", "wait 1");
+        Assert.DoesNotContain("Exception", game.Output.ToString());
+        Assert.False(GameServerStub.RewardClaimed("pvp", game.PlayerId, Round - 30));
         game.Run("click RewardBtn3", "wait 5");
         Assert.Equal(5000 + 5 * 500, Money);
         Assert.True(GameServerStub.RewardClaimed("pvp", game.PlayerId, Round - 10));
@@ -182,7 +185,7 @@ public class PvpTests
         GameServerStub.SeedScore("pvp", "first-" + game.PlayerId, Round - 20, 10);
         GameServerStub.SeedScore("pvp", game.PlayerId, Round - 20, 5);
         Lobby(game);
-        game.Run("click Pvp_Popup/RankButton", "wait 1", "click RewardButton", "wait 1");
+        game.Run("click Pvp_Popup/RankButton", "wait 1", "click RewardBtn", "wait 1");
         Assert.Contains("Reward_Popup/CenterRank: PVP_RANK : 2", game.Show());
         game.Run("click RewardBtn2", "wait 1");
         Assert.Equal(5000 + 5 * 300, Money);

@@ -27,7 +27,7 @@ namespace BraroRa.Host
             holds["GameInterface.NewMonster"] = "Cross_NewMonster";
             holds["EnemyRespawner.go_Win"] = "WinEffect";
             holds["GameInterface.goShopPopup"] = "SHOP_MainPopupManager";
-            holds["GameInterface.go_DragonRank"] = "Dragon_Rank_Popup";
+            holds["GameInterface.go_DragonRank"] = "Dragon_Rank_Popup{RewardBtn=RewardBtn;RewardButton=RewardBtn}";
             holds["GameInterface.goReward"] = "DragonReward_Popup";
             holds["_GameUIManager.go_Pause"] = "OptionManager";
             holds["EnemyRespawner.pf_Money"] = "Prefabs/ItemManager";

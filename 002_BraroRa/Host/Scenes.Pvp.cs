@@ -16,11 +16,11 @@ namespace BraroRa.Host
             managers["PVP"] = new[] { "PVP_GameInterface", "_GameUIManager", "Cross_MoneyShow" };
             holds["_GameUIManager.go_Pause"] = "OptionManager";
             holds["Cross_WorldMapManager.Pvp_Popup"] = "Pvp_Popup";
-            holds["Cross_WorldMapManager.PvpRank_Popup"] = "Pvp_Rank_Popup";
+            holds["Cross_WorldMapManager.PvpRank_Popup"] = "Pvp_Rank_Popup{RewardBtn=RewardBtn;RewardButton=RewardBtn}";
             holds["Cross_WorldMapManager.Reward_Popup"] = "Reward_Popup";
             holds["Cross_WorldMapManager.Nick_Popup"] = "Nick_Popup";
             holds["PVP_GameInterface.goPVP"] = "Pvp_Popup";
-            holds["PVP_GameInterface.goRank"] = "Pvp_Rank_Popup";
+            holds["PVP_GameInterface.goRank"] = "Pvp_Rank_Popup{RewardBtn=RewardBtn;RewardButton=RewardBtn}";
             holds["PVP_GameInterface.goReward"] = "Reward_Popup";
             holds["PVP_GameInterface.goNick"] = "Nick_Popup";
             holds["Pvp_Popup.BetMoney"] = "[100]";

@@ -17,7 +17,7 @@ namespace BraroRa.Host
             managers["SHOP"] = managers["SHOP"].Concat(new[] { "Cross_WeaponInitManager", "Cross_SkillInfoManager" }).ToArray();
             holds["SHOP_MainPopupManager.goPVP"] = "Pvp_Popup";
             holds["SHOP_MainPopupManager.goNick"] = "Nick_Popup";
-            holds["SHOP_MainPopupManager.goDragonRank"] = "Dragon_Rank_Popup";
+            holds["SHOP_MainPopupManager.goDragonRank"] = "Dragon_Rank_Popup{RewardBtn=RewardBtn;RewardButton=RewardBtn}";
             holds["Cross_WeaponInitManager.weapon_Gun"] = Weapons("gun", "GUN");
             holds["Cross_WeaponInitManager.weapon_Sword"] = Weapons("sw", "SWORD");
             holds["Cross_SkillInfoManager.btn_Skill"] = "[0|1|2|3|4|5|6|7|8]";

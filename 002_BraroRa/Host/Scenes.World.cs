@@ -18,7 +18,7 @@ namespace BraroRa.Host
             holds["Cross_WorldMapManager.Init_Popup"] = "Init_Popup";
             holds["Cross_WorldMapManager.Btn_Option_Listener"] = "[BGM|SFX|NOTI|ACHIVEMENT|LEADERBOARD|QA|INIT|EXIT|STORY]";
             holds["Cross_WorldMapManager.Nick_Popup"] = "Nick_Popup";
-            holds["Cross_WorldMapManager.DragonRank_Popup"] = "Dragon_Rank_Popup";
+            holds["Cross_WorldMapManager.DragonRank_Popup"] = "Dragon_Rank_Popup{RewardBtn=RewardBtn;RewardButton=RewardBtn}";
             holds["GameDataManager.LifePopup"] = "Cross_LifeShop";
             holds["GameDataManager.ALL_SHOP_Popup"] = "Cross_AllShopManager";
             StandIn.SceneContent += WorldContent;

@@ -455,7 +455,7 @@ public class DragonReward_Popup : MonoBehaviour
 		if( myReward.nReward1 != 0 )
 			return;
 
-		if( myReward.Rank1 > 3 && !MonoSingleton<GameDataManager>.inst.bDragonRankReward )
+		if( myReward.Rank1 < 0 || ( myReward.Rank1 > 3 && !MonoSingleton<GameDataManager>.inst.bDragonRankReward ) )
 			return;
 
 		nRewardRequestRank = myReward.Rank1;
@@ -478,7 +478,7 @@ public class DragonReward_Popup : MonoBehaviour
 		if( myReward.nReward2 != 0 )
 			return;
 		
-		if( myReward.Rank2 > 3 && !MonoSingleton<GameDataManager>.inst.bDragonRankReward )
+		if( myReward.Rank2 < 0 || ( myReward.Rank2 > 3 && !MonoSingleton<GameDataManager>.inst.bDragonRankReward ) )
 			return;
 
 
@@ -502,7 +502,7 @@ public class DragonReward_Popup : MonoBehaviour
 		if( myReward.nReward3 != 0 )
 			return;
 		
-		if( myReward.Rank3 > 3 && !MonoSingleton<GameDataManager>.inst.bDragonRankReward )
+		if( myReward.Rank3 < 0 || ( myReward.Rank3 > 3 && !MonoSingleton<GameDataManager>.inst.bDragonRankReward ) )
 			return;
 		
 		

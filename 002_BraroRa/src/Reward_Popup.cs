@@ -484,7 +484,7 @@ public class Reward_Popup : MonoBehaviour {
         if( myReward.nReward1 != 0 )
             return;
 
-        if (myReward.Rank1 > 3 && !GameDataManager.inst.bRankReward)
+        if (myReward.Rank1 < 0 || (myReward.Rank1 > 3 && !GameDataManager.inst.bRankReward))
             return;
         nRewardRequestRank = myReward.Rank1;
         RewardComplete(1);                
@@ -506,7 +506,7 @@ public class Reward_Popup : MonoBehaviour {
         if( myReward.nReward2 != 0 )
             return;
 
-        if (myReward.Rank2 > 3 && !GameDataManager.inst.bRankReward)
+        if (myReward.Rank2 < 0 || (myReward.Rank2 > 3 && !GameDataManager.inst.bRankReward))
             return;
         nRewardRequestRank = myReward.Rank2;
         RewardComplete(2);        
@@ -529,7 +529,7 @@ public class Reward_Popup : MonoBehaviour {
         if( myReward.nReward3 != 0 )
             return;
 
-        if (myReward.Rank3 > 3 && !GameDataManager.inst.bRankReward)
+        if (myReward.Rank3 < 0 || (myReward.Rank3 > 3 && !GameDataManager.inst.bRankReward))
             return;
         nRewardRequestRank = myReward.Rank3;
         RewardComplete(3);        
