@@ -154,6 +154,13 @@ public class PvpTests
         Assert.Equal("ENDING", game.Scene);
         game.Run("wait 14");
         Assert.Equal("WORLD", game.Scene);
+        // After the ending the top bet is the last of the table (index 99), and Up stays there.
+        PlayerPrefs.SetInt("Pvp_Player", 1);
+        PlayerPrefs.SetString("UserNick", "Tester");
+        MoneyData.SetValue("30000");
+        game.Run("click btn_GameListener2", "click Pvp_Popup/UpButton", "click Pvp_Popup/BattleButton", "wait 6");
+        Assert.Equal(20000 * 3, Data.nPVP_Reward);
+        Assert.Equal("PVP", game.Scene);
     }
 
     // ---- rules ----

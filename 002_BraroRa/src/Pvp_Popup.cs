@@ -117,8 +117,8 @@ public class Pvp_Popup : MonoBehaviour
                 // capped by the current stage.
                 nCurBetValue = (int)(Mathf.Abs(BetScrollView.transform.localPosition.y) / 40);
 
-                int nMaxStage = int.Parse(TextMeshExtension.Descryption(MonoSingleton<GameDataManager>.inst.GetCurrentStage()));
-                // A player can't bet above the index of their current stage.
+                int nMaxStage = System.Math.Min(int.Parse(TextMeshExtension.Descryption(MonoSingleton<GameDataManager>.inst.GetCurrentStage())), nTemp.Length - 1);
+                // A player can't bet above the index of their current stage, nor above the last bet.
                 if (nCurBetValue >= nMaxStage)
                 {
                     nCurBetValue = nMaxStage;
@@ -571,11 +571,11 @@ public class Pvp_Popup : MonoBehaviour
         if (isSceneChange)
             return;
 
-        int nMaxStage = int.Parse(TextMeshExtension.Descryption(MonoSingleton<GameDataManager>.inst.GetCurrentStage()));
+        int nMaxStage = System.Math.Min(int.Parse(TextMeshExtension.Descryption(MonoSingleton<GameDataManager>.inst.GetCurrentStage())), nTemp.Length - 1);
 
         MonoSingleton<GameDataManager>.inst.SfxSoundPlay(GameDataManager.SfxAudioClipName.CLICK);
 
-        // The bet can't go above the current stage index.
+        // The bet can't go above the current stage index, nor above the last bet.
         if (nCurBetValue >= nMaxStage)
             return;
 
