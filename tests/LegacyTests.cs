@@ -48,6 +48,15 @@ public class LegacyTests
     }
 
     [Fact]
+    public void PlayAtStageZeroStartsTheBattle()
+    {
+        using var game = ToMain(new Game());
+        game.Run("click btn_Play", "wait 10");
+        Assert.Equal("_game", game.Scene);
+        Assert.Equal(GAMESTATE.game, Game.Find<GameInterface>().gameState);
+    }
+
+    [Fact]
     public void TheOpeningIntroStopsTheMenuMusicPlaysThroughAndIsMarkedSeen()
     {
         using var game = ToMain(new Game());

@@ -20,6 +20,7 @@ public class Logo : MonoBehaviour {
     private void GoMain()
     {
         GameDataManager.LoadingComplete -= LogoAppear;  // the legacy menu instead of the title
+        MonoSingleton<AdmobManager>.inst.Admob_Connect();   // the ads the title would have set up
         Application.LoadLevel("_main");
     }
 
