@@ -90,7 +90,6 @@ public class LegacyTests
         Assert.Equal(string.Empty, On<tk2dUITextInput>("IdInputManager/input_Text").Text);
         Assert.Contains("words that can not be", game.Show());
 
-        EndressTimer.time = "1230";   // the endless run's score (nothing reaches the endless stage)
         On<tk2dUITextInput>("IDMaker/input_Text").Text = "zach";
         game.Run("click IDMaker/btn_OK", "wait 0.1");
         Assert.True(HostRunner.Find("IDMaker/go_Warning") != null);
@@ -98,12 +97,12 @@ public class LegacyTests
         game.Run("click IDMaker/btn_OK", "wait 0.1");
         Assert.Equal("zach", PlayerPrefs.GetString("USERID", ""));
         Assert.Null(Game.Find<IDMaker>());
-        Assert.Equal(1230, GameServerStub.EndlessBoard.Single(e => e.Key == "zach").Value);
+        Assert.Equal(0, GameServerStub.EndlessBoard.Single(e => e.Key == "zach").Value);     // no endless run yet
 
         game.Run("click btn_Ranking", "wait 0.1");
         string shown = game.Show();
-        Assert.Contains("go_Rank/txt_Rank: 1. zach 1230", shown);
-        Assert.Contains("go_Rank/txt_MyRank: 1. zach 1230", shown);
+        Assert.Contains("go_Rank/txt_Rank: 1. zach 0", shown);
+        Assert.Contains("go_Rank/txt_MyRank: 1. zach 0", shown);
     }
 
     [Fact]
