@@ -7,7 +7,7 @@ using UnityEngine;
 public class EndressTimer : MonoBehaviour {
 
     public tk2dTextMesh txt_Timer;
-    public static string time;
+    public static string time = "0";
     float timer;
 
 
