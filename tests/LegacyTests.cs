@@ -109,11 +109,11 @@ public class LegacyTests
     public void AfterATapSkipsTheIntroTheOptionSlidersSetTheMusicAndSoundVolumes()
     {
         using var game = ToMain(new Game());
-        game.Run("click btn_Intro", "key Mouse0");
-        Assert.Null(Game.Find<OpenningManager>());
         On<tk2dUIScrollbar>("VolumeController/scrMusic").Value = 0.3f;
+        game.Run("click btn_Intro", "key Mouse0", "wait 0.1");
+        Assert.Null(Game.Find<OpenningManager>());
+        Assert.Equal(0.3f, Music().volume);     // the menu music comes back at the slider's volume
         On<tk2dUIScrollbar>("VolumeController/scrSound").Value = 0.6f;
-        Assert.Equal(0.3f, Music().volume);
         Assert.Equal(0.6f, Game.Find<MenuController>().GetComponent<AudioSource>().volume);
     }
 

@@ -62,9 +62,9 @@ public static class SoundPlayManager {
 		
 		audioSource.volume = 0;
 
-		// Volume may overshoot targetVolume by one step, since it is not clamped.
+		// Each step stops at targetVolume (a zero duration reaches it in one step).
 		while (audioSource.volume < targetVolume) {
-			audioSource.volume += Time.deltaTime * targetVolume / duration;
+			audioSource.volume = System.Math.Min(audioSource.volume + Time.deltaTime * targetVolume / duration, targetVolume);
 			yield return null;
 		}
 		
