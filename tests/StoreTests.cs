@@ -175,7 +175,7 @@ public class StoreTests
         Assert.Equal("WORLD", game.Scene);
         game.Run("click btn_GameListener1", "wait 0.5");
         Assert.Equal(4, HeartData.HeartNum());
-        game.Run("click ADPopup/Btn_ADSHOW", "wait 4");
+        game.Run("click ADPopup/Btn_ADSHOW", "wait 0.5", "click ADPopup/Btn_BATTLE", "wait 4");   // Battle waits for the points
         Assert.Equal(50f, Game.Find<GameDataManager>().nSetPoint);
         Assert.Equal("_game", game.Scene);
     }
