@@ -165,13 +165,13 @@ public class ShopTests
     [Fact]
     public void J42_TheShopOpensTheGoldShopPvpAndDragonRankAndPlaysForAHeart()
     {
-        using var game = Shop(5, 0, () => PlayerPrefs.SetString("UserNick", "tester"));
+        using var game = Shop(5, 0);
         game.Run("click TopUIManager/btn_CoinShop");
         Assert.NotNull(Game.Find<Cross_AllShopManager>());
+        game.Run("click btn_Dragon", "send Nickname Insert tester", "click goNick/InitButton", "wait 1");   // no nick yet
+        Assert.NotNull(Game.Find<Dragon_Rank_Popup>());
         game.Run("click btn_Pvp", "wait 1");
         Assert.NotNull(Game.Find<Pvp_Popup>());
-        game.Run("click btn_Dragon", "wait 1");
-        Assert.NotNull(Game.Find<Dragon_Rank_Popup>());
         int hearts = HeartData.HeartNum();
         game.Run("click Btn_Start", "wait 1", "click ADPopup/Btn_BATTLE", "wait 5");
         Assert.Equal("_game", game.Scene);

@@ -1271,6 +1271,6 @@ public class SHOP_MainPopupManager : MonoSingleton<SHOP_MainPopupManager> {
 	}
 	
 	public void Go_DragonMode(){
-		
+		MonoSingleton<GameDataManager>.inst.onDragonRankShow();
 	}
 }
