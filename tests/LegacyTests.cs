@@ -48,6 +48,15 @@ public class LegacyTests
     }
 
     [Fact]
+    public void PlayAtStageZeroStartsTheBattle()
+    {
+        using var game = ToMain(new Game());
+        game.Run("click btn_Play", "wait 10");
+        Assert.Equal("_game", game.Scene);
+        Assert.Equal(GAMESTATE.game, Game.Find<GameInterface>().gameState);
+    }
+
+    [Fact]
     public void TheOpeningIntroStopsTheMenuMusicPlaysThroughAndIsMarkedSeen()
     {
         using var game = ToMain(new Game());
@@ -81,29 +90,28 @@ public class LegacyTests
         Assert.Equal(string.Empty, On<tk2dUITextInput>("IDMaker/input_Text").Text);
         Assert.Contains("words that can not be", game.Show());
 
-        EndressTimer.time = "1230";   // the endless run's score (nothing reaches the endless stage)
         game.Run("type IDMaker/input_Text zach", "click IDMaker/btn_OK", "wait 0.1");
         Assert.True(HostRunner.Find("IDMaker/go_Warning") != null);
         Assert.Empty(GameServerStub.EndlessBoard);
         game.Run("click IDMaker/btn_OK", "wait 0.1");
         Assert.Equal("zach", PlayerPrefs.GetString("USERID", ""));
         Assert.Null(Game.Find<IDMaker>());
-        Assert.Equal(1230, GameServerStub.EndlessBoard.Single(e => e.Key == "zach").Value);
+        Assert.Equal(0, GameServerStub.EndlessBoard.Single(e => e.Key == "zach").Value);     // no endless run yet
 
         game.Run("click btn_Ranking", "wait 0.1");
         string shown = game.Show();
-        Assert.Contains("go_Rank/txt_Rank: 1. zach 1230", shown);
-        Assert.Contains("go_Rank/txt_MyRank: 1. zach 1230", shown);
+        Assert.Contains("go_Rank/txt_Rank: 1. zach 0", shown);
+        Assert.Contains("go_Rank/txt_MyRank: 1. zach 0", shown);
     }
 
     [Fact]
     public void AfterATapSkipsTheIntroTheOptionSlidersSetTheMusicAndSoundVolumes()
     {
         using var game = ToMain(new Game());
-        game.Run("click btn_Intro", "key Mouse0");
+        game.Run("slide VolumeController/scrMusic 0.3", "click btn_Intro", "key Mouse0", "wait 0.1");
         Assert.Null(Game.Find<OpenningManager>());
-        game.Run("wait 0.1", "slide VolumeController/scrMusic 0.3", "slide VolumeController/scrSound 0.6");
-        Assert.Equal(0.3f, Music().volume);
+        Assert.Equal(0.3f, Music().volume);     // the menu music comes back at the slider's volume
+        game.Run("slide VolumeController/scrSound 0.6");
         Assert.Equal(0.6f, Game.Find<MenuController>().GetComponent<AudioSource>().volume);
     }
 

@@ -135,8 +135,11 @@ public class PvpTests
         using var game = new Game();
         GameServerStub.SeedScore("pvp", game.PlayerId, Round - 10, 7);
         Lobby(game);
-        game.Run("click Pvp_Popup/RankButton", "wait 1", "click RewardButton", "wait 1");
+        game.Run("click Pvp_Popup/RankButton", "wait 1", "click RewardBtn", "wait 1");
         Assert.Contains("Reward_Popup/RightRank: PVP_RANK : 1", game.Show());
+        game.Run("click RewardBtn1", "wait 1");
+        Assert.DoesNotContain("Exception", game.Output.ToString());
+        Assert.False(GameServerStub.RewardClaimed("pvp", game.PlayerId, Round - 30));
         game.Run("click RewardBtn3", "wait 5");
         Assert.Equal(5000 + 5 * 500, Money);
         Assert.True(GameServerStub.RewardClaimed("pvp", game.PlayerId, Round - 10));
@@ -153,6 +156,13 @@ public class PvpTests
         Assert.Equal("ENDING", game.Scene);
         game.Run("wait 14");
         Assert.Equal("WORLD", game.Scene);
+        // After the ending the top bet is the last of the table (index 99), and Up stays there.
+        PlayerPrefs.SetInt("Pvp_Player", 1);
+        PlayerPrefs.SetString("UserNick", "Tester");
+        MoneyData.SetValue("30000");
+        game.Run("click btn_GameListener2", "click Pvp_Popup/UpButton", "click Pvp_Popup/BattleButton", "wait 6");
+        Assert.Equal(20000 * 3, Data.nPVP_Reward);
+        Assert.Equal("PVP", game.Scene);
     }
 
     // ---- rules ----
@@ -184,7 +194,7 @@ public class PvpTests
         GameServerStub.SeedScore("pvp", "first-" + game.PlayerId, Round - 20, 10);
         GameServerStub.SeedScore("pvp", game.PlayerId, Round - 20, 5);
         Lobby(game);
-        game.Run("click Pvp_Popup/RankButton", "wait 1", "click RewardButton", "wait 1");
+        game.Run("click Pvp_Popup/RankButton", "wait 1", "click RewardBtn", "wait 1");
         Assert.Contains("Reward_Popup/CenterRank: PVP_RANK : 2", game.Show());
         game.Run("click RewardBtn2", "wait 1");
         Assert.Equal(5000 + 5 * 300, Money);
