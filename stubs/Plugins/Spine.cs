@@ -115,11 +115,10 @@ namespace Spine
             started.Add(entry);
         }
 
-        // Called by SkeletonAnimation each frame: raises Start for the entries set since the last
-        // call, then Complete for each entry whose duration has elapsed, then starts the queued entry.
+        // Called by SkeletonAnimation each frame: raises Complete for each entry whose duration has
+        // elapsed, then starts the queued entry and raises its Start.
         internal void Update(float deltaTime)
         {
-            RaiseStarted();
             foreach (int trackIndex in new List<int>(current.Keys))
             {
                 TrackEntry entry = current[trackIndex];
