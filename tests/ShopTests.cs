@@ -71,6 +71,15 @@ public class ShopTests
     }
 
     [Fact]
+    public void J36_TheHeroLevelBoughtInTheShopIsItsLevelInBattle()
+    {
+        using var game = Shop(5, 1000);
+        game.Run("click PLAYER/go_Button2", "click CharUpgrade/Btn_UPGRADE", "click Btn_Start", "wait 1", "click ADPopup/Btn_BATTLE", "wait 10");
+        Assert.Contains("_GameUIManager/Label_Player: Lv.2", game.Show());
+        Assert.Equal("21", Game.Find<Cross_AngrySkillBtn>().mData.dataAttackDamage.Descryption());     // the rage skill's Lv.2 row
+    }
+
+    [Fact]
     public void J36_TheTutorialUnitUpgradeIsFreeOnce()
     {
         using var game = Shop(5, 1000, () => GameDataManager.inst.bWeaponUpgrade = 3);

@@ -9,7 +9,8 @@
 // unit: player, dog, mummy, archer, healer, franken or castle. A healer's attack and arrow are negative (its
 // heal); an attack of 0 means the unit only shoots. price is the gold that buys the level (0 for level 1).
 // A unit's rows are found under the unit key the code uses for it (GameDataManager's sUnitType, kept as
-// written there) and under its name made with Encryption() (the callers also ask for "player".Encryption()).
+// written there) and under its name made with Encryption() (the callers also ask for "player".Encryption());
+// both names keep one level, the unit key's.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -93,9 +94,18 @@ public static class CharacterStats
         };
     }
 
+    /// <summary>
+    /// The unit key of a unit's name made with Encryption(), else encType as it is.
+    /// </summary>
+    static string LevelKey(string encType)
+    {
+        int unit = Array.FindIndex(sUnitName, name => name.Encryption() == encType);
+        return unit < 0 ? encType : sUnitKey[unit];
+    }
+
     public static string GetLevel(string encType)
     {
-        return PlayerPrefs.GetString(encType + "Lv", "0".Encryption());
+        return PlayerPrefs.GetString(LevelKey(encType) + "Lv", "0".Encryption());
     }
 
     public static string GetLevel(CHARACTER_ID id)
@@ -108,14 +118,14 @@ public static class CharacterStats
     /// </summary>
     public static void SetLevel(string encType)
     {
-        PlayerPrefs.SetString(encType + "Lv", (int.Parse(GetLevel(encType).Descryption()) + 1).ToString().Encryption());
+        PlayerPrefs.SetString(LevelKey(encType) + "Lv", (int.Parse(GetLevel(encType).Descryption()) + 1).ToString().Encryption());
         PlayerPrefs.Save();
         MonoSingleton<GameDataManager>.inst.Save_Units_Info();
     }
 
     public static void InitLevel(string encType)
     {
-        PlayerPrefs.SetString(encType + "Lv", "0".Encryption());
+        PlayerPrefs.SetString(LevelKey(encType) + "Lv", "0".Encryption());
         PlayerPrefs.Save();
     }
 
