@@ -330,7 +330,9 @@ public class BattleTests
         Assert.True(Active("go_bloodPopup"));
         Assert.False(Active("btn_UnPause"));
         int hearts = HeartData.HeartNum();
-        game.Run("click btn_ReGame", "wait 1", "click Btn_BATTLE");
+        game.Run("click btn_ReGame", "wait 1");
+        Assert.Contains("ADPopup/Label_UpPoint: +75", game.Show());     // the pre-battle bonus after one loss
+        game.Run("click Btn_BATTLE");
         Until(game, () => Interface != null && Interface.gameState == GAMESTATE.game, 12);
         Assert.Equal(hearts - 1, HeartData.HeartNum());
         // The hero behind the castle: the enemies bring the castle down.
@@ -338,8 +340,9 @@ public class BattleTests
         Until(game, () => Interface.gameState == GAMESTATE.lose, 90);
         Assert.True(Hero.gameObject.activeSelf);
         Assert.True(Active("go_bloodPopup"));
-        game.Run("click btn_Quit", "wait 4");
+        game.Run("click btn_Quit", "wait 4", "click btn_GameListener1", "wait 1");
         Assert.Equal("WORLD", game.Scene);
+        Assert.Contains("ADPopup/Label_UpPoint: +125", game.Show());
     }
 
     static int Today => BraroRa.Time.GetRankModeDayCode(DateTime.UtcNow);

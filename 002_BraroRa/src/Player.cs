@@ -573,6 +573,7 @@ public class Player : CharacterData
 					else
 					{
 						go_bloodPopup.SetActive(value: true);
+						PlayerPrefs.SetInt("WaveDie", PlayerPrefs.GetInt("WaveDie", 0) + 1);
 					}
 					base.gameObject.SetActive(value: false);
 					PlayerPrefs.SetInt("nDieCount", PlayerPrefs.GetInt("nDieCount", 0) + 1);

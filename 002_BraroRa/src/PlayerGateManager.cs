@@ -85,6 +85,7 @@ public class PlayerGateManager : MonoBehaviour {
 					MonoSingleton<GameInterface>.inst.managerPlayer.eff_Blood.OnEffect(0, false);
 					
 					PlayerPrefs.SetInt("nDieCount", PlayerPrefs.GetInt("nDieCount", 0) + 1);
+					PlayerPrefs.SetInt("WaveDie", PlayerPrefs.GetInt("WaveDie", 0) + 1);
 					PlayerPrefs.SetInt("nMaxDieCount", PlayerPrefs.GetInt("nMaxDieCount", 0) + 1);
 					PlayerPrefs.Save();
 					
