@@ -1,4 +1,4 @@
-// PVP (the lobby's bet and rival search, the slot-spin battle, its result and record, give up and rematch, the
+// PVP (the lobby's bet and rival search, the slot-spin battle, its result and record, give up, the
 // ranking and its rewards) and the ending.
 using System;
 using GameServer;
@@ -113,16 +113,13 @@ public class PvpTests
     }
 
     [Fact]
-    public void GiveUpRecordsALossAndARematchSkipsTheSearch()
+    public void GiveUpAsksFirstAndRecordsALoss()
     {
         using var game = Lobby();
         Battle(game);
-        game.Run("click Btn_Replay", "click goPVP/BattleButton", "wait 3");
+        game.Run("click Btn_Replay", "click Btn_GiveUp");     // the lose panel and the give-up popup are hidden
         Assert.Equal("PVP", game.Scene);
-        Assert.Equal(2, Data.nPvpCount);
-        Assert.Equal(5000 - 2 * 140, Money);
-        game.Run("wait 13");
-        Assert.Equal(PVP_GAMESTATE.game, Game.Find<PVP_GameInterface>().gameState);    // no tutorial speech the second time
+        Assert.Equal(PVP_GAMESTATE.game, Game.Find<PVP_GameInterface>().gameState);
         game.Run("click btn_Pause", "click btn_Quit", "click Btn_GiveUp", "wait 5");
         Assert.Equal("WORLD", game.Scene);
         Assert.Equal(1, PlayerPrefs.GetInt("Lose"));
@@ -180,7 +177,7 @@ public class PvpTests
         PlayerPrefs.SetString("Record", string.Format(Localization.Get("PVP_RECORD"), 3, 1, 1, 1));
         Lobby(game);
         Battle(game);
-        game.Run("click Btn_GiveUp", "wait 5");
+        game.Run("click btn_Pause", "click btn_Quit", "click Btn_GiveUp", "wait 5");
         Assert.Equal(new[] { 4, 1, 1, 2 }, Data.nRecord);
         Assert.Equal(4, PlayerPrefs.GetInt("Match"));
         Assert.Equal(2, PlayerPrefs.GetInt("Lose"));

@@ -108,7 +108,7 @@ public class WorldTests : IDisposable
         game.Run("click btn_GameListener1", "wait 0.2");
         Assert.True(Active(GameDataManager.inst.ADPopup));
         Assert.Equal(0, HeartsOnDevice);
-        Assert.Contains("HeartData/HeartCoolTimeText: 00:29:", game.Show());
+        Assert.Contains("HeartData/HeartCoolTimeBoard/HeartCoolTimeText: 00:29:", game.Show());
     }
 
     // ---- daily reward (J13) ----

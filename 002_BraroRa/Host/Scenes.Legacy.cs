@@ -3,7 +3,8 @@
 // the volume sliders of its option panel and the ID registration of the endless ranking, and the
 // opening intro `_openning` that the menu loads additively. Scene content: the endless board's urls (scene
 // fields; any host name, mapped onto the server stand-in's endless_* paths), the intro's seven steps, blank,
-// and the panels that start hidden: the ID's confirmation and the popups the back button opens or waits on (N8);
+// and the panels that start hidden: the ID's confirmation, the alert (with its message and Close) and the popups
+// the back button opens or waits on (N8);
 // the ID field's filter (IdInputManager) on the ID's own input.
 using System.Collections.Generic;
 using UnityEngine;
@@ -36,6 +37,12 @@ namespace BraroRa.Host
                 maker.CheckUrl = EndlessServer + "endless_check";
                 maker.go_Warning = Hidden(mb, "go_Warning");   // the name's confirmation, shown once it is free
             }
+            else if (mb is AlertPopup alert)
+            {
+                alert.go_Alert = Hidden(mb, "go_Alert");    // shown with its message, hidden on Close
+                alert.txt_Message = In<tk2dTextMesh>(alert.go_Alert, "txt_Message");
+                alert.btn_Close = In<tk2dUIItem>(alert.go_Alert, "btn_Close");
+            }
             else if (mb is IdInputManager filter)
                 filter.input_Text = ((IDMaker)Object.FindObjectOfType(typeof(IDMaker))).input_Text;
             else if (mb is OpenningManager intro)
@@ -59,6 +66,12 @@ namespace BraroRa.Host
             go.SetActive(false);
             go.transform.parent = owner.transform;
             return go;
+        }
+
+        // A part the scene keeps inside a panel: a child of that name holding the given engine or plug-in type.
+        static T In<T>(GameObject panel, string name) where T : Component
+        {
+            return panel.transform.Find(name).GetComponent<T>();
         }
     }
 }

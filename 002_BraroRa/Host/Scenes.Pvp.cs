@@ -1,8 +1,8 @@
 // PVP part of the scenes (J63-J68): the PVP lobby, rank and reward popups the world map and the PVP scene open,
-// the lobby's 100 bets, the PVP scene's pause panel, money display, six reels and six unit templates a side
-// (hero, dog, mummy, archer, healer, franken: the unit keys of GameDataManager.sUnitType, kept as written
-// there), and (PvpContent, through StandIn.SceneContent) what the unit prefabs would have set: each side's
-// layer and body, the reach of their trackers and their speed.
+// the lobby's 100 bets, the PVP scene's pause panel, result panels and give-up popup, money display, six reels
+// and six unit templates a side (hero, dog, mummy, archer, healer, franken: the unit keys of
+// GameDataManager.sUnitType, kept as written there), and (PvpContent, through StandIn.SceneContent) what the
+// unit prefabs would have set: each side's layer and body, the reach of their trackers and their speed.
 using System.Collections.Generic;
 using TargetPro;
 using UnityEngine;
@@ -36,9 +36,27 @@ namespace BraroRa.Host
 
         static void PvpContent(MonoBehaviour mb)
         {
-            // The tutorial speech starts hidden; the battle's loading waits while it is shown.
+            // The tutorial speech starts hidden; the battle's loading waits while it is shown. The result panels
+            // and the give-up popup start hidden, each holding its buttons (the win panel also its money label).
             if (mb is PVP_GameInterface pvp)
+            {
                 pvp.goZachTuto = Hidden(mb, "goZachTuto");
+                pvp.goWIN = Hidden(mb, "goWIN");
+                pvp.WinMoney = In<UILabel>(pvp.goWIN, "WinMoney");
+                pvp.Btn_WinBack = In<UIEventListener>(pvp.goWIN, "Btn_WinBack");
+                pvp.Btn_NewBattle = In<UIEventListener>(pvp.goWIN, "Btn_NewBattle");
+                pvp.goFAIL = Hidden(mb, "goFAIL");
+                pvp.Btn_Replay = In<UIEventListener>(pvp.goFAIL, "Btn_Replay");
+                pvp.Btn_FailBack = In<UIEventListener>(pvp.goFAIL, "Btn_FailBack");
+                pvp.Btn_FailPlay = In<UIEventListener>(pvp.goFAIL, "Btn_FailPlay");
+                pvp.goDRAW = Hidden(mb, "goDRAW");
+                pvp.Btn_DrawBack = In<UIEventListener>(pvp.goDRAW, "Btn_DrawBack");
+                pvp.Btn_DrawReplay = In<UIEventListener>(pvp.goDRAW, "Btn_DrawReplay");
+                pvp.Btn_DrawPlay = In<UIEventListener>(pvp.goDRAW, "Btn_DrawPlay");
+                pvp.GiveUpPopup = Hidden(mb, "GiveUpPopup");
+                pvp.Btn_GiveUp = In<UIEventListener>(pvp.GiveUpPopup, "Btn_GiveUp");
+                pvp.Btn_NoGiveUP = In<UIEventListener>(pvp.GiveUpPopup, "Btn_NoGiveUP");
+            }
             else if (mb is PVP_CharacterData unit)
             {
                 // The side's layer, the Targetable the other side finds on the unit itself, and (Spine art) the
