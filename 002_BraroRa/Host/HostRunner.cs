@@ -4,7 +4,8 @@
 //   | type NAME TEXT (into an NGUI or tk2d text field) | slide NAME VALUE (a tk2d slider) | show | quit
 //   pause | resume: the app goes to the background (OnApplicationPause true) and comes back (false).
 // NAME is an active object's name, or the end of its path ("Parent/Child"); click takes the rest of the line
-// as the name (a flag named "Republic of Korea").
+// as the name (a flag named "Republic of Korea"). A tap (click, press) does not reach an object whose collider
+// is disabled.
 using System;
 using System.IO;
 using System.Linq;
@@ -70,10 +71,10 @@ namespace BraroRa.Host
                     StandIn.Run(words.Length > 1 ? float.Parse(words[1], CultureInfo.InvariantCulture) : StandIn.FrameTime);
                     break;
                 case "click":
-                    Act(words, go => Click(go), string.Join(" ", words.Skip(1)));
+                    Act(words, go => Click(go), string.Join(" ", words.Skip(1)), true);
                     break;
                 case "press":
-                    Act(words, go => Press(go, true));
+                    Act(words, go => Press(go, true), null, true);
                     break;
                 case "release":
                     Act(words, go => Press(go, false));
@@ -118,7 +119,7 @@ namespace BraroRa.Host
                 Finished = true;
         }
 
-        void Act(string[] words, Action<GameObject> act, string name = null)
+        void Act(string[] words, Action<GameObject> act, string name = null, bool tap = false)
         {
             if (words.Length < 2)
             {
@@ -130,6 +131,12 @@ namespace BraroRa.Host
             if (go == null)
             {
                 output.WriteLine("no active object: " + name);
+                return;
+            }
+            Collider collider = Has<Collider>(go);
+            if (tap && collider != null && !collider.enabled)
+            {
+                output.WriteLine("collider disabled: " + name);
                 return;
             }
             try
