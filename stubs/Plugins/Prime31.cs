@@ -1,7 +1,8 @@
 // Stand-in for Prime31's Google In-App Billing (GoogleIAB, GoogleIABManager) and Etcetera (EtceteraAndroidManager).
 // Billing answers UNPAID: purchaseProduct raises purchaseFailedEvent on the next frame. Only a test's own
 // call (internal, visible to BraroRa.Tests) can make purchases succeed; then purchaseSucceededEvent gets a
-// GooglePurchase of that sku. init raises billingSupportedEvent; queryInventory raises
+// GooglePurchase of that sku. Each purchase prints the store's answer to StandIn.Output
+// ("[billing] <sku>: not paid", or ": paid"). init raises billingSupportedEvent; queryInventory raises
 // queryInventorySucceededEvent with no purchases and one GoogleSkuInfo (price SkuPrice) per sku asked;
 // consumeProduct raises consumePurchaseSucceededEvent with the purchase of that sku, or, when none is owned
 // (a consume of every sku on entering the world map), consumePurchaseFailedEvent as the store answers an item
@@ -113,6 +114,7 @@ namespace Prime31
         public static void purchaseProduct(string sku)
         {
             Requests.Add("purchaseProduct:" + sku);
+            StandIn.Output.WriteLine("[billing] " + sku + (PurchasesSucceed ? ": paid" : ": not paid"));
             if (!PurchasesSucceed)
             {
                 StandIn.NextFrame(() => GoogleIABManager.RaisePurchaseFailed("purchase not paid: " + sku, FailedResponse));
