@@ -24,11 +24,13 @@ public class PvpTests
         get { return BraroRa.Time.GetRankModeDayCode(DateTime.UtcNow); }
     }
 
-    /// <summary>A PVP player (nick set) at stage 5 with 5000 gold, in the PVP lobby opened from the world map.</summary>
-    static Game Lobby(Game game = null)
+    /// <summary>A PVP player (nick set) at stage 5 with 5000 gold, in the PVP lobby opened from the world map;
+    /// seed runs on the world map first.</summary>
+    static Game Lobby(Game game = null, Action seed = null)
     {
         game = game ?? new Game();
         game.ToWorld(5);
+        seed?.Invoke();
         PlayerPrefs.SetInt("Pvp_Player", 1);
         PlayerPrefs.SetString("UserNick", "Tester");
         MoneyData.SetValue("5000");
@@ -124,6 +126,27 @@ public class PvpTests
         Assert.Equal("WORLD", game.Scene);
         Assert.Equal(1, PlayerPrefs.GetInt("Lose"));
         Assert.Equal(1L, GameServerStub.Score("pvp", game.PlayerId, Round));
+    }
+
+    [Fact]
+    public void ALostBattleOffersARematchThatSkipsTheSearch()
+    {
+        using var game = Lobby(seed: () =>
+        {
+            TopUnits();
+            Data.Save_Units_Info();     // the rival, built from the player's snapshot, has every unit at Lv.30
+            foreach (CharacterStats.CHARACTER_ID id in Enum.GetValues(typeof(CharacterStats.CHARACTER_ID)))
+                PlayerPrefs.SetString(UnitKey(id) + "Lv", (id == CharacterStats.CHARACTER_ID.CHARACTER_6 ? "19" : "0").Encryption());
+        });     // the player's at Lv.1, but Franken's Lv.20 keeps the replay button
+        Battle(game);
+        game.Run("click btn_Speed", "click btn_Speed", "click Btn_Spin", "wait 16", "click Btn_Spin", "wait 60");
+        Assert.Equal(PVP_GAMESTATE.lose, Game.Find<PVP_GameInterface>().gameState);
+        game.Run("click Btn_Replay", "click goPVP/BattleButton", "wait 3");
+        Assert.Equal("PVP", game.Scene);
+        Assert.Equal(2, Data.nPvpCount);
+        Assert.Equal(5000 - 2 * 140, Money);
+        game.Run("wait 13");
+        Assert.Equal(PVP_GAMESTATE.game, Game.Find<PVP_GameInterface>().gameState);    // no tutorial speech the second time
     }
 
     [Fact]
