@@ -188,6 +188,29 @@ public class ShopTests
     }
 
     [Fact]
+    public void TheShopsPvpAndDragonRanksPayAPastRoundsFirstPlaceOnce()
+    {
+        using var game = new Game();
+        int round = BraroRa.Time.GetRankModeDayCode(DateTime.UtcNow) - 10;
+        GameServer.GameServerStub.SeedScore("pvp", game.PlayerId, round, 7);
+        GameServer.GameServerStub.SeedScore("dragon", game.PlayerId, round, 100);
+        game.ToWorld(5);
+        PlayerPrefs.SetInt("Pvp_Player", 1);
+        PlayerPrefs.SetString("UserNick", "tester");
+        MoneyData.SetValue("0");
+        game.Run("click btn_Listener1", "wait 5");
+        game.Run("click btn_Pvp", "wait 1", "click goPVP/RankButton", "wait 1");
+        Assert.Contains("goRank/myNick: tester", game.Show());
+        game.Run("click goRank/RewardBtn", "wait 1");
+        Assert.Contains("goReward/RightRank: PVP_RANK : 1", game.Show());
+        game.Run("click goReward/RewardBtn3", "wait 5");
+        Assert.Equal(5 * 500, Gold);
+        game.Run("click goReward/RewardOKClose", "click goReward/CloseButton", "click btn_Dragon", "wait 1", "click goDragonRank/RewardBtn", "wait 1");    // the PVP reward leaves the Dragon mark
+        game.Run("click goDragonReward/RewardBtn3", "wait 5", "click goDragonReward/RewardOKClose", "click goDragonReward/RewardBtn3", "wait 5");
+        Assert.Equal(2 * 5 * 500, Gold);
+    }
+
+    [Fact]
     public void PricesAndLevelsComeFromTheTableRowOfTheNextLevel()
     {
         using var game = Shop(5, 5000, () =>

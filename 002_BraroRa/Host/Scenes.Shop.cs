@@ -1,5 +1,5 @@
 // Shop part of the scenes (J36-J42): the SHOP scene's weapon and skill tabs beside its popup manager, the
-// popups it opens (PVP lobby, nickname, dragon rank), and what the missing scene sets
+// popups it opens (PVP lobby, nickname, PVP and dragon ranks and rewards), and what the missing scene sets
 // (StandIn.SceneContent): the three tabs as one toggle group, the unit upgrade popup shown in place, the unit
 // tab's seven cards (hero, five units, tower: the unit keys of GameDataManager.sUnitType), the five guns and
 // five swords (each kind a toggle group), the hero's weapon models, and the nine skill buttons named by
@@ -18,6 +18,9 @@ namespace BraroRa.Host
             holds["SHOP_MainPopupManager.goPVP"] = "Pvp_Popup";
             holds["SHOP_MainPopupManager.goNick"] = "Nick_Popup";
             holds["SHOP_MainPopupManager.goDragonRank"] = "Dragon_Rank_Popup{RewardBtn=RewardBtn;RewardButton=RewardBtn}";
+            holds["SHOP_MainPopupManager.goDragonReward"] = "DragonReward_Popup";
+            holds["SHOP_MainPopupManager.goRank"] = "Pvp_Rank_Popup{RewardBtn=RewardBtn;RewardButton=RewardBtn}";
+            holds["SHOP_MainPopupManager.goReward"] = "Reward_Popup";
             holds["Cross_WeaponInitManager.weapon_Gun"] = Weapons("gun", "GUN");
             holds["Cross_WeaponInitManager.weapon_Sword"] = Weapons("sw", "SWORD");
             holds["Cross_SkillInfoManager.btn_Skill"] = "[0|1|2|3|4|5|6|7|8]";

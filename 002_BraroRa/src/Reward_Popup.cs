@@ -440,7 +440,7 @@ public class Reward_Popup : MonoBehaviour {
 
         JoinRewardLabel.text = Localization.Get("BOX");
 
-        GameDataManager.inst.nDragonMyRankReward = 0;
+        GameDataManager.inst.nMyRankReward = 0;
     }
 
     void OnDisable()
