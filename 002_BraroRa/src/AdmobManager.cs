@@ -252,7 +252,7 @@ public class AdmobManager : MonoSingleton<AdmobManager>
     public void ShowRewardBasedVideo()
     {
         // When nothing is loaded this only logs; it does not request a new video.
-        if (rewardBasedVideo.IsLoaded())
+        if (rewardBasedVideo != null && rewardBasedVideo.IsLoaded())
         {
             rewardBasedVideo.Show();
         }
@@ -324,9 +324,9 @@ public class AdmobManager : MonoSingleton<AdmobManager>
         print("HandleFailedToReceiveAd event received with message: " + args.Message);
 		Debug.Log ("HandleOnAdFailedToLoad");
         bBannerLoad = false;
-        // Retries immediately. RequestBanner destroys and recreates the view; when offline it does
+        // Retries after 7 seconds. RequestBanner destroys and recreates the view; when offline it does
         // nothing, which ends the retry chain.
-        RequestBanner();
+        Invoke("RequestBanner", 7f);
     }
 
     public void HandleOnAdOpened(object sender, System.EventArgs args)
@@ -420,7 +420,7 @@ public class AdmobManager : MonoSingleton<AdmobManager>
     {
         print("HandleFailedToReceiveAd event received with message: " + args.Message);
 		Debug.Log ("HandleOnAdFailedToLoad");  
-        RequestBanner2();
+        Invoke("RequestBanner2", 7f);
     }
 
     public void HandleOnAdOpened2(object sender, System.EventArgs args)
@@ -526,7 +526,7 @@ public class AdmobManager : MonoSingleton<AdmobManager>
         print("HandleFailedToReceiveAd event received with message: " + args.Message);
         Debug.Log("HandleOnAdFailedToLoad");
         bBannerLoad3 = false;
-        RequestBanner3();
+        Invoke("RequestBanner3", 7f);
     }
 
     public void HandleOnAdOpened3(object sender, System.EventArgs args)
