@@ -53,6 +53,7 @@ namespace BraroRa
 				return;
 			}
 			pDataArea[ pDataIndex2[ (int)pType ]] = (pDataArea[ pDataIndex1[ (int)pType ]] ^ iAmount);
+			SaveData();
 			iAmount = Random.Range( int.MinValue, int.MaxValue );
 		}
 
