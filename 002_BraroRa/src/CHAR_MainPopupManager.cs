@@ -289,6 +289,8 @@ public class CHAR_MainPopupManager : MonoBehaviour
             else if (CurrentData.dataAttackDamage.Descryption() != "0")
             {
                 Label_NextDamage.text = Localization.Get("MAX");
+                Label_NextAtk.text = Localization.Get("MAX");
+                Label_NextShot.text = Localization.Get("MAX");
             }
             else
             {
