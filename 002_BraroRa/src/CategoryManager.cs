@@ -6,8 +6,9 @@ public class CategoryManager : MonoBehaviour {
 
     private void OnEnable()
     {
-        tgl_Category.SelectedIndex = 1;
         tgl_Category.OnChange += ChangedCategory;
+        tgl_Category.SelectedIndex = 1;
+        ChangedCategory(tgl_Category);
     }
 
     private void OnDisable()
