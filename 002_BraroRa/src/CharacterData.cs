@@ -659,7 +659,10 @@ public class CharacterData : MonoBehaviour
 
 	public virtual void OnDisable()
 	{
-		SpineBoneAnim.skeleton.SetColor(Color.white);
+		if (SpineBoneAnim != null)
+		{
+			SpineBoneAnim.skeleton.SetColor(Color.white);
+		}
 		if (SpineBoneSword != null)
 		{
 			SpineBoneSword.skeleton.SetColor(Color.white);
@@ -736,7 +739,10 @@ public class CharacterData : MonoBehaviour
 		}
 		// The Spine playback speed is re-rolled between 1.1 and 1.3 every frame, so the units do
 		// not animate in lockstep.
-		SpineBoneAnim.state.TimeScale = Random.Range(1.1f, 1.3f);
+		if (SpineBoneAnim != null)
+		{
+			SpineBoneAnim.state.TimeScale = Random.Range(1.1f, 1.3f);
+		}
 		if (_state == ANIMSTATE.die)
 		{
 			// While dying, the unit is pushed to diePosition.z each frame so the corpse sorts at
@@ -1079,6 +1085,7 @@ public class CharacterData : MonoBehaviour
 					yield return new WaitForSeconds(0.2f);
 				}
 			}
+			yield return null;
 		}
 	}
 
@@ -1097,7 +1104,10 @@ public class CharacterData : MonoBehaviour
 		{
 			num = int.Parse(TextMeshExtension.Descryption(mData.dataMaxHP));
 		}
-		MonoSingleton<DamageLabelManager>.inst.HitEvent(num2, pgb_HP.transform.position);
+		if (pgb_HP != null)
+		{
+			MonoSingleton<DamageLabelManager>.inst.HitEvent(num2, pgb_HP.transform.position);
+		}
 		iHP = num.ToString();
 		if (pgb_HP != null)
 		{
