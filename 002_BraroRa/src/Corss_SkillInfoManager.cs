@@ -53,7 +53,7 @@ public class Corss_SkillInfoManager : MonoBehaviour
             SelectSkill(1);
         }
 
-        CheckSkill(btn_Skill[selectedIndex[0]].gameObject);
+        currentSkill = btn_Skill[selectedIndex[0]].GetComponent<SkillStats>();
     }
 
     void SelectSkill( int index )
@@ -121,7 +121,7 @@ public class Corss_SkillInfoManager : MonoBehaviour
         {
             if (selectedIndex[a] == index)
             {
-                RemoveSkill(btn_Skill[index].gameObject);
+                RemoveSkill(btn_Skill[a].gameObject);
                 return false;
             }
         }
