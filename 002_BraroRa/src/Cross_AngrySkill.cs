@@ -19,8 +19,12 @@ public class Cross_AngrySkill : MonoBehaviour {
 			if(enemy == null)
 			{
 				// Any capsule without SkeletonData is treated as an archer; if it has no
-				// SkelArcherData either, the calls below throw.
+				// SkelArcherData either, it is ignored.
 				SkelArcherData enemys = other.GetComponent<SkelArcherData>();
+				if(enemys == null)
+				{
+					return;
+				}
 				if(TypeNum == 1)
 				{
 				}
