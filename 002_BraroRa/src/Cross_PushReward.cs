@@ -3,8 +3,8 @@ using System.Collections;
 using Spine.Unity;
 
 /// <summary>
-/// The reward type and count come from GameDataManager; the per-enable block below overwrites them
-/// with a rotating set.
+/// The reward type and count come from GameDataManager; when isTestReward is set, the per-enable
+/// block below overwrites them with a rotating set.
 /// </summary>
 public class Cross_PUSHReward : MonoBehaviour
 {
@@ -18,6 +18,7 @@ public class Cross_PUSHReward : MonoBehaviour
     public GameObject CoinSprite;
     public UIEventListener Btn_GetReward;
     int testNum = 0;
+    bool isTestReward = false;
     bool isReward = false;
     void Start()
     {
@@ -32,28 +33,31 @@ public class Cross_PUSHReward : MonoBehaviour
         {
             go_RewardObject[i].SetActive(false);
         }
-        // testNum cycles 0, 1, 2 and up to go_RewardObject.Length - 1: 0 gives one heart, 1 gives
-        // 10000 coins, the rest give 2 of that item.
-        if (testNum == 0)
+        if (isTestReward)
         {
-            MonoSingleton<GameDataManager>.inst.PushRewardItem = 0;
-            MonoSingleton<GameDataManager>.inst.PushRewardItemCount = 1;
-        }
-        else if (testNum == 1)
-        {
-            MonoSingleton<GameDataManager>.inst.PushRewardItem = 1;
-            MonoSingleton<GameDataManager>.inst.PushRewardItemCount = 10000;
-        }
-        else
-        {
-            MonoSingleton<GameDataManager>.inst.PushRewardItem = testNum;
-            MonoSingleton<GameDataManager>.inst.PushRewardItemCount = 2;
-        }
+            // testNum cycles 0, 1, 2 and up to go_RewardObject.Length - 1: 0 gives one heart, 1 gives
+            // 10000 coins, the rest give 2 of that item.
+            if (testNum == 0)
+            {
+                MonoSingleton<GameDataManager>.inst.PushRewardItem = 0;
+                MonoSingleton<GameDataManager>.inst.PushRewardItemCount = 1;
+            }
+            else if (testNum == 1)
+            {
+                MonoSingleton<GameDataManager>.inst.PushRewardItem = 1;
+                MonoSingleton<GameDataManager>.inst.PushRewardItemCount = 10000;
+            }
+            else
+            {
+                MonoSingleton<GameDataManager>.inst.PushRewardItem = testNum;
+                MonoSingleton<GameDataManager>.inst.PushRewardItemCount = 2;
+            }
 
-        testNum += 1;
-        if (go_RewardObject.Length <= testNum)
-        {
-            testNum = 0;
+            testNum += 1;
+            if (go_RewardObject.Length <= testNum)
+            {
+                testNum = 0;
+            }
         }
 
         MonoSingleton<GameDataManager>.inst.BackButtonEventAdd(BackGetReward);
