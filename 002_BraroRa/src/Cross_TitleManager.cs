@@ -171,7 +171,8 @@ public class Cross_TitleManager : MonoSingleton<Cross_TitleManager> {
 		CheckSkillInfo();
 		CheckWeaponInfo();
 		CheckRewardInfo();
-		NetworkConnect();
+		if (Social.localUser.authenticated)
+			NetworkConnect();
 
 		PlayerPrefs.SetInt("popupstate", 0);
 	}
@@ -324,6 +325,7 @@ public class Cross_TitleManager : MonoSingleton<Cross_TitleManager> {
 			
 			Hashtable data = BraroRa.JSON.JsonDecode(resultmap.text) as Hashtable;
 			
+			if (data == null) { _EnemyInitComplete = true; yield break; }
 			int version = Convert.ToInt32(data["version"].ToString());
 			if (version > EnemyManager.inst.Version)
 			{
@@ -365,6 +367,7 @@ public class Cross_TitleManager : MonoSingleton<Cross_TitleManager> {
 			WWW resultmap = new WWW(string.Format("{0}", url));
 			yield return resultmap;
 			Hashtable data = BraroRa.JSON.JsonDecode(resultmap.text) as Hashtable;
+			if (data == null) { _RespawnInitComplete = true; yield break; }
 			int version = Convert.ToInt32(data["version2"].ToString());
 			if (version > RespawnManager.inst.Version)
 			{
@@ -406,6 +409,7 @@ public class Cross_TitleManager : MonoSingleton<Cross_TitleManager> {
 			WWW resultmap = new WWW(string.Format("{0}", url));
 			yield return resultmap;
 			Hashtable data = BraroRa.JSON.JsonDecode(resultmap.text) as Hashtable;
+			if (data == null) { _ArmyInitComplete = true; yield break; }
 			int version = Convert.ToInt32(data["version3"].ToString());
 			if (version > ArmyManager.inst.Version)
 			{
@@ -447,6 +451,7 @@ public class Cross_TitleManager : MonoSingleton<Cross_TitleManager> {
 			yield return resultmap;
 
 			Hashtable data = BraroRa.JSON.JsonDecode(resultmap.text) as Hashtable;
+			if (data == null) { _SkillInitComplete = true; yield break; }
 			int version = Convert.ToInt32(data["version4"].ToString());
 			if (version > SkillDataManager.inst.Version)
 			{
@@ -489,6 +494,7 @@ public class Cross_TitleManager : MonoSingleton<Cross_TitleManager> {
 			yield return resultmap;
 
 			Hashtable data = BraroRa.JSON.JsonDecode(resultmap.text) as Hashtable;
+			if (data == null) { _WeaponInitComplete = true; yield break; }
 			int version = Convert.ToInt32(data["version5"].ToString());
 			if (version > WeaponManager.inst.Version)
 			{
@@ -532,6 +538,7 @@ public class Cross_TitleManager : MonoSingleton<Cross_TitleManager> {
 			yield return resultmap;
 
 			Hashtable data = BraroRa.JSON.JsonDecode(resultmap.text) as Hashtable;
+			if (data == null) { _RewardInitComplete = true; yield break; }
 			int version = Convert.ToInt32(data["version6"].ToString());
 			if (version > RewardManager.inst.Version)
 			{
