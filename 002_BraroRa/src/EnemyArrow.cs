@@ -92,7 +92,8 @@ public class EnemyArrow : MonoBehaviour
 			if (fStartTime >= 1f) {
 				
 				// Damage is parsed from a string at impact; a non-numeric value throws here.
-				tTarget.SendMessage ("Hit", int.Parse (iDamage), SendMessageOptions.DontRequireReceiver);
+				if (tTarget != null)
+					tTarget.SendMessage ("Hit", int.Parse (iDamage), SendMessageOptions.DontRequireReceiver);
 				transform.parent = tParent;
 				gameObject.SetActive (false);
 			}
