@@ -215,6 +215,7 @@ public class EnemyRespawner : MonoBehaviour
         {
             HeroCount = 0;
 
+            fTime = 0;
             MonoSingleton<GameDataManager>.inst.fDragonTime = 0;
             StartCoroutine("DragonMode_Dragon");
         }
