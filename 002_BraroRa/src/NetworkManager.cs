@@ -113,6 +113,10 @@ public class NetworkManager : MonoSingleton<NetworkManager>
                 if (!string.IsNullOrEmpty(request.error))
                 {
                     Debug.Log(request.error);
+                    if (process._errorCallback != null)
+                        process._errorCallback(NetworkProcess.eError.WWW);
+                    else
+                        OpenNetworkFailPopup(RetrySend, GoToSplash);
                     break;
                 }
 
