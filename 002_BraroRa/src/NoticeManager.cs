@@ -204,23 +204,27 @@ public class NoticeManager : ScriptableObject
                 if (bGet == 0)
                 { GameDataManager.inst.bRankReward = false; }
                 else { GameDataManager.inst.bRankReward = true; }
+                IsNeedToShow = false;
             }
             else if(_title.StartsWith("heartcool:"))
             {
                 // Exactly two digits are read, so a cooldown of 5 must be sent as "heartcool:05".
                 int cooltime = Convert.ToInt32(_title.Substring(10, 2));
                 GameDataManager.inst.HeartCoolTime = cooltime;
+                IsNeedToShow = false;
             }
             else if (_title.StartsWith("LimitHeart:"))
             {
                 // Exactly three digits are read, e.g. "LimitHeart:030" for 30.
                 int limithearts = Convert.ToInt32(_title.Substring(11, 3));
                 GameDataManager.inst.UnLimitedHeart = limithearts;
+                IsNeedToShow = false;
             }
             else if (_title.StartsWith("localpush:"))
             {
                 int localpush = Convert.ToInt32(_title.Substring(10, 1));
                 GameDataManager.inst.LocalPush = localpush;
+                IsNeedToShow = false;
             }
         }
     }
@@ -330,7 +334,7 @@ public class NoticeManager : ScriptableObject
 
     public void BackButtonClicked()
     {
-        GameObject current = _noticeBoardStack.Pop();
+        GameObject current = _noticeBoardStack.Count > 0 ? _noticeBoardStack.Pop() : null;
         if (current != null)
         {
             
