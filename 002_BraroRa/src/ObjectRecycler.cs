@@ -108,6 +108,7 @@ public class ObjectRecycler {
         {
             freeObject = (GameObject)GameObject.Instantiate(objectToRecycle);
             freeObject.transform.parent = tParent;
+            listObject.Add(freeObject);
         }
 
         freeObject.SetActive(true);
