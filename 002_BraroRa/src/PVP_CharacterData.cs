@@ -850,14 +850,20 @@ public class PVP_CharacterData : MonoBehaviour
 						if (this.boneAnim.mMeshColor.a <= 0.01f)
 						{
 							this.boneAnim.updateColors = false;
-							this.pgb_HP.gameObject.SetActive(false);
+							if (this.pgb_HP != null)
+							{
+								this.pgb_HP.gameObject.SetActive(false);
+							}
 							base.gameObject.SetActive(false);
 						}
 					}
 				}
 				else
 				{
-					this.pgb_HP.gameObject.SetActive(false);
+					if (this.pgb_HP != null)
+					{
+						this.pgb_HP.gameObject.SetActive(false);
+					}
 					this.fDisAppearTime += Time.deltaTime * 0.1f;
 					this.SpineBoneAnim.skeleton.SetColor(Color.Lerp(this.SpineBoneAnim.Skeleton.GetColor(), this.outColor, this.fDisAppearTime));
 					if (this.SpineBoneAnim.Skeleton.a <= 0.01f)
@@ -1015,7 +1021,7 @@ public class PVP_CharacterData : MonoBehaviour
 			hp = int.Parse(this.mData.dataMaxHP.Descryption());
 		}
 		// This object name is left out of the floating damage labels.
-		if (base.transform.name != "Castle_CENTER")
+		if (base.transform.name != "Castle_CENTER" && this.pgb_HP != null)
 		{
 			MonoSingleton<DamageLabelManager>.inst.HitEvent(damage, this.pgb_HP.transform.position);
 		}
@@ -1318,7 +1324,7 @@ public class PVP_CharacterData : MonoBehaviour
 
 	/// <summary>
 	/// Each inactive dust puff is detached from the unit and played, with 0.2 s between puffs. If
-	/// every puff is active, the loop spins without yielding inside that frame. The loop runs until
+	/// every puff is active, the loop waits a frame and checks again. The loop runs until
 	/// it is stopped by name.
 	/// </summary>
 	public virtual IEnumerator MoveDustShow()
@@ -1335,6 +1341,7 @@ public class PVP_CharacterData : MonoBehaviour
 					yield return new WaitForSeconds(0.2f);
 				}
 			}
+			yield return null;
 		}
 	}
 
@@ -1363,7 +1370,10 @@ public class PVP_CharacterData : MonoBehaviour
 			"  transform.position : ",
 			Camera.main.ScreenToWorldPoint(base.transform.position)
 		}));
-		MonoSingleton<DamageLabelManager>.inst.HitEvent(halfHp, this.pgb_HP.transform.position);
+		if (this.pgb_HP != null)
+		{
+			MonoSingleton<DamageLabelManager>.inst.HitEvent(halfHp, this.pgb_HP.transform.position);
+		}
 		this.iHP = hp.ToString();
 		if (this.pgb_HP != null)
 		{
@@ -1454,10 +1464,13 @@ public class PVP_CharacterData : MonoBehaviour
 			this.SpineBoneGun.state.SetAnimation(0, this.FindSpineAnim("Get Freez"), true);
 		}
 		MonoSingleton<GameDataManager>.inst.SfxSoundPlay(GameDataManager.SfxAudioClipName.FREEZ);
-		MonoSingleton<DamageLabelManager>.inst.HitEvent(damage, this.pgb_HP.transform.position);
-		this.pgb_HP.gameObject.SetActive(true);
-		this.pgb_HP.GetComponent<HpViewer>().OnView();
-		this.pgb_HP.Value = (float)hp / float.Parse(this.mData.dataMaxHP.Descryption());
+		if (this.pgb_HP != null)
+		{
+			MonoSingleton<DamageLabelManager>.inst.HitEvent(damage, this.pgb_HP.transform.position);
+			this.pgb_HP.gameObject.SetActive(true);
+			this.pgb_HP.GetComponent<HpViewer>().OnView();
+			this.pgb_HP.Value = (float)hp / float.Parse(this.mData.dataMaxHP.Descryption());
+		}
 		if (hp <= 0)
 		{
 			iTween.Stop(base.gameObject);
