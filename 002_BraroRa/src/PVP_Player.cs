@@ -168,6 +168,7 @@ public class PVP_Player : PVP_CharacterData
 
         // Damage is triggered when the Spine animation starts, not on an event key: "Attack" is
         // melee and the "Attack2" variant is the shot.
+        if (SpineBoneAnim != null)
         SpineBoneAnim.state.Start += delegate (Spine.TrackEntry a)
         {
             if (SpineBoneAnim.AnimationName == "Attack")
@@ -632,8 +633,8 @@ public class PVP_Player : PVP_CharacterData
     #region Spine - Dust
     /// <summary>
     /// Cycles through the dust pool, showing one free puff every 0.2 s. Each puff is unparented so
-    /// it stays where it was dropped. If every puff is in use, the loop runs again in the same
-    /// frame without yielding, until one finishes.
+    /// it stays where it was dropped. If every puff is in use, the loop waits a frame and checks
+    /// again, until one finishes.
     /// </summary>
     IEnumerator MoveDustShow()
     {
@@ -654,6 +655,7 @@ public class PVP_Player : PVP_CharacterData
                     yield return new WaitForSeconds(0.2f);
                 }
             }
+            yield return null;
         }
     }
     #endregion
