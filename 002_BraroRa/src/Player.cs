@@ -179,6 +179,7 @@ public class Player : CharacterData
 		mData.dataArrowDamage = (int.Parse(mData.dataArrowDamage.Descryption()) + int.Parse(weaponData.damage.Descryption())).ToString().Encryption();
 		// Targeting is picked when a Spine animation starts, by name. "Attack" is melee, and the
 		// "Attack2" mapping is the ranged shot.
+		if (SpineBoneAnim != null)
 		SpineBoneAnim.state.Start += delegate(TrackEntry a)
 		{
 			if (SpineBoneAnim.AnimationName == "Attack")
@@ -1077,6 +1078,7 @@ public class Player : CharacterData
 					yield return new WaitForSeconds(0.2f);
 				}
 			}
+			yield return null;
 		}
 	}
 
