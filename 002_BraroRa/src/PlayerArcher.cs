@@ -134,7 +134,8 @@ public class PlayerArcher : CharacterData {
                 }
             }
 
-            Unit.gameObject.SetActive(false);
+            if (Unit != null)
+                Unit.gameObject.SetActive(false);
             return;
         }
 
