@@ -15,7 +15,7 @@ public class PointTimer : MonoBehaviour
     }
 
     static float point;
-    public float fPoint { set { point = 125.0f; } }
+    public float fPoint { set { point = value / MaxPoint; } }
     public float pointSpeed = 3;
 
     // Use this for initialization
