@@ -141,6 +141,7 @@ public class Reward_Popup : MonoBehaviour {
                 LeftNoneReward.SetActive(false);
                 LeftReward.gameObject.SetActive(true);
                 LeftRewardItemBox.SetActive(false);
+                LeftRewardBox.transform.Find("Box").gameObject.SetActive(true);
                 LeftReward.text = (int.Parse(GameDataManager.inst.GetCurrentStage().Descryption()) * arrRankReward[myReward.Rank1 - 1]).ToString("###,#");
                 LeftMessage.text = string.Format(Localization.Get("RANK_MESSAGE1"), myReward.Rank1);
                 
@@ -204,6 +205,7 @@ public class Reward_Popup : MonoBehaviour {
                 CenterReward.gameObject.SetActive(true);
                 CenterRewardItemBox.SetActive(false);
 
+                CenterRewardBox.transform.Find("Box").gameObject.SetActive(true);
                 CenterReward.text = (int.Parse(GameDataManager.inst.GetCurrentStage().Descryption()) * arrRankReward[myReward.Rank2 - 1]).ToString("#,###");
                 CenterMessage.text = string.Format(Localization.Get("RANK_MESSAGE1"), myReward.Rank2);
                 
@@ -265,6 +267,7 @@ public class Reward_Popup : MonoBehaviour {
                 RightReward.gameObject.SetActive(true);
                 RightRewardItemBox.SetActive(false);
 
+                RightRewardBox.transform.Find("Box").gameObject.SetActive(true);
                 RightReward.text = (int.Parse(GameDataManager.inst.GetCurrentStage().Descryption()) * arrRankReward[myReward.Rank3 - 1]).ToString("#,###");
                 RightMessage.text = string.Format(Localization.Get("RANK_MESSAGE1"), myReward.Rank3);                
                 
