@@ -465,6 +465,8 @@ public class SkelArcherData : MonoBehaviour {
 	/// sense includes the heal amount passed to the label.
 	/// </summary>
 	public void Hit(int damage) {
+		if(_state == ANIMSTATE.die)
+			return;
 		int temp = int.Parse(iHP);
 		temp -= damage;
 		if(temp > int.Parse(mData.dataMaxHP.Descryption())) {
@@ -485,7 +487,7 @@ public class SkelArcherData : MonoBehaviour {
 			iTween.Stop(gameObject);
 			StopAllCoroutines();
 			state = ANIMSTATE.die;
-			tTargetable.enabled = true;
+			tTargetable.enabled = false;
 			fDisAppearTime = 0f;
 			go_HitEffect.SetActive(true);
 			SoundPlayManager.playClip(source_Effect, clip_Die[UnityEngine.Random.Range(0, clip_Die.Length)]);
@@ -624,6 +626,8 @@ public class SkelArcherData : MonoBehaviour {
 	/// before the freeze clip is played, so Update leaves the unit alone while it is frozen.
 	/// </summary>
 	public void HitFreez(int damage) {
+		if(_state == ANIMSTATE.die)
+			return;
 		int temp = int.Parse(iHP);
 		temp -= damage;
 		if(temp > int.Parse(mData.dataMaxHP.Descryption())) {
@@ -649,7 +653,7 @@ public class SkelArcherData : MonoBehaviour {
 			iTween.Stop(gameObject);
 			StopAllCoroutines();
 			state = ANIMSTATE.die;
-			tTargetable.enabled = true;
+			tTargetable.enabled = false;
 			fDisAppearTime = 0f;
 			go_HitEffect.SetActive(true);
 			SoundPlayManager.playClip(source_Effect, clip_Die[UnityEngine.Random.Range(0, clip_Die.Length)]);
@@ -737,7 +741,7 @@ public class SkelArcherData : MonoBehaviour {
 	/// pull does not overwrite the real one.
 	/// </summary>
 	public virtual IEnumerator TornadoOn(Transform tor) {
-		if(_state == ANIMSTATE.die && isTornado){
+		if(_state == ANIMSTATE.die){
 			yield break;
 		}
 		state = ANIMSTATE.tornado;
@@ -824,7 +828,7 @@ public class SkelArcherData : MonoBehaviour {
 	
 	/// <summary>
 	/// Shows each idle dust effect in turn, 0.2 s apart, and detaches it so it stays where it was
-	/// made. It runs until stopped and loops without waiting when every dust is already active.
+	/// made. It runs until stopped and waits a frame when every dust is already active.
 	/// </summary>
 	public virtual IEnumerator MoveDustShow() {
 		while(true){
@@ -836,6 +840,7 @@ public class SkelArcherData : MonoBehaviour {
 					yield return new WaitForSeconds(0.2f);
 				}
 			}
+			yield return null;
 		}
 	}
 
