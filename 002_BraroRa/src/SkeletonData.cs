@@ -939,9 +939,9 @@ public class SkeletonData : MonoBehaviour
 
 	public virtual IEnumerator TornadoOn(Transform tor)
 	{
-		// This exits only if the enemy is both dead and already lifted. Other calls re-enter the
+		// This exits if the enemy is dead. Other calls re-enter the
 		// tornado and subscribe again.
-		if (_state == ANIMSTATE.die && isTornado)
+		if (_state == ANIMSTATE.die)
 			yield break;
 		
 		state = ANIMSTATE.tornado;
@@ -1046,7 +1046,7 @@ public class SkeletonData : MonoBehaviour
 
 
 			// Each idle dust puff is detached and played, 0.2 s apart. When every puff is active
-			// the loop spins without yielding until one frees up.
+			// the loop waits a frame and checks again until one frees up.
 			foreach (SkeletonAnimation dust in pf_Dust)
 			{
 				if (!dust.gameObject.activeSelf)
@@ -1057,6 +1057,7 @@ public class SkeletonData : MonoBehaviour
 					yield return new WaitForSeconds(0.2f);
 				}
 			}
+			yield return null;
 		}
 
 
@@ -1215,6 +1216,10 @@ public class SkeletonData : MonoBehaviour
 
 	public void HitFreez(int damage)
 	{
+		if (_state == ANIMSTATE.die)
+		{
+			return;
+		}
 		int iHealth = int.Parse(iHP);
 		iHealth -= damage;
 		if (iHealth > int.Parse(TextMeshExtension.Descryption(mData.dataMaxHP)))
@@ -1225,7 +1230,7 @@ public class SkeletonData : MonoBehaviour
 
 
 		// Writing _state directly skips the setter's animation and cancels no queued coroutine.
-		// Unlike Hit, this does not return early for an enemy that is already dead.
+		// Like Hit, this returns early for an enemy that is already dead.
 		_state = ANIMSTATE.knockback;
 		if (strType == TextMeshExtension.Encryption("SkelArcher_08") || strType == TextMeshExtension.Encryption("SkelArcher_09") || strType == TextMeshExtension.Encryption("Skeleton_Healer"))
 		{
