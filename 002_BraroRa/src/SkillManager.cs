@@ -105,7 +105,7 @@ public class SkillManager : MonoSingleton<SkillManager> {
 				// cast so it can overlap a running one.
 				if(skills_copy[int.Parse(CharacterItem.GetSkillLeft().Descryption())] == null)
 				{
-					selectedSkills[0].SkillOn();
+					if(!selectedSkills[0].SkillOn()) return;
 				}else
 				{
 					GameObject temp = Instantiate(skills_copy[int.Parse(CharacterItem.GetSkillLeft().Descryption())].gameObject) as GameObject;
@@ -133,14 +133,14 @@ public class SkillManager : MonoSingleton<SkillManager> {
 	{
 		gaugeData data = new gaugeData();
 	 	data.pgb = item.GetComponent<UIProgressBar>();
-		data.time = float.Parse(selectedSkills[1].mData.cooldown.Descryption());
+		data.time = float.Parse(selectedSkills[selectedSkills.Count - 1].mData.cooldown.Descryption());
 		data.isLeft = false;
 
 		Debug.Log("skill 1 item. name ? : " + item.name + "Skill Cool : " + data.time);
 
 		if(data.pgb.value == 1)
 		{
-			if(selectedSkills[1].SkillOn())
+			if(selectedSkills[selectedSkills.Count - 1].SkillOn())
 			{
 				if(coSkillRoutines[1] != null)
 					StopCoroutine(coSkillRoutines[1]);				
@@ -156,7 +156,7 @@ public class SkillManager : MonoSingleton<SkillManager> {
 			{
 				if(skills_copy[int.Parse(CharacterItem.GetSkillRight().Descryption())] == null)
 				{
-					selectedSkills[1].SkillOn();
+					if(!selectedSkills[selectedSkills.Count - 1].SkillOn()) return;
 				}else
 				{
 					GameObject temp = Instantiate(skills_copy[int.Parse(CharacterItem.GetSkillRight().Descryption())].gameObject) as GameObject;
@@ -262,13 +262,15 @@ public class SkillManager : MonoSingleton<SkillManager> {
 
 		float temp1 = leftSkillCool;
 		float temp2 = rightSkillCool;
+		int curLeft = (left == -1) ? int.Parse(CharacterItem.GetSkillLeft().Descryption()) : left;
+		int curRight = (right == -1) ? int.Parse(CharacterItem.GetSkillRight().Descryption()) : right;
 		
 		// If a skill moved to the other side, the elapsed cooldowns swap with it.
-		if(OldSkillNumRight == left)
+		if(OldSkillNumRight != -1 && OldSkillNumRight == curLeft)
 		{
 			leftSkillCool = temp2;
 			rightSkillCool = temp1;
-		}else if(OldSkillNumLeft == right)
+		}else if(OldSkillNumLeft != -1 && OldSkillNumLeft == curRight)
 		{
 			leftSkillCool = temp2;
 			rightSkillCool = temp1;
@@ -288,8 +290,8 @@ public class SkillManager : MonoSingleton<SkillManager> {
 			UpdateSkill_1(Skill_Right.gameObject);
 		}
 
-		OldSkillNumLeft = left;
-		OldSkillNumRight = right;
+		OldSkillNumLeft = curLeft;
+		OldSkillNumRight = curRight;
 	}
 	
 	/// <summary>
@@ -335,7 +337,7 @@ public class SkillManager : MonoSingleton<SkillManager> {
 	{
 		gaugeData data = new gaugeData();
 		data.pgb = item.GetComponent<UIProgressBar>();
-		data.time = float.Parse(selectedSkills[1].mData.cooldown.Descryption());
+		data.time = float.Parse(selectedSkills[selectedSkills.Count - 1].mData.cooldown.Descryption());
 
 		Debug.Log("RightSkillCool : " + rightSkillCool + " NewSkillCoil : " + data.time);
 		
