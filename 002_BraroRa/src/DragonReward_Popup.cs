@@ -153,6 +153,7 @@ public class DragonReward_Popup : MonoBehaviour
 				LeftNoneReward.SetActive(false);
 				LeftReward.gameObject.SetActive(true);
 				LeftRewardItemBox.SetActive(false);
+				LeftRewardBox.transform.Find("Box").gameObject.SetActive(true);
 				LeftReward.text = (int.Parse(MonoSingleton<GameDataManager>.inst.GetCurrentStage().Descryption ()) * nRank[myReward.Rank1-1]).ToString("###,#");
 				LeftMessage.text = string.Format( Localization.Get ("RANK_MESSAGE1"), myReward.Rank1 );
 				if( myReward.Rank1 == 1 )
@@ -208,6 +209,7 @@ public class DragonReward_Popup : MonoBehaviour
 				CenterNoneReward.SetActive(false);
 				CenterReward.gameObject.SetActive(true);
 				CenterRewardItemBox.SetActive(false);
+				CenterRewardBox.transform.Find("Box").gameObject.SetActive(true);
 				CenterReward.text = (int.Parse(MonoSingleton<GameDataManager>.inst.GetCurrentStage().Descryption ()) * nRank[myReward.Rank2-1]).ToString("#,###");
 				CenterMessage.text = string.Format( Localization.Get ("RANK_MESSAGE1"), myReward.Rank2 );
 				if( myReward.Rank2 == 1 )
@@ -263,6 +265,7 @@ public class DragonReward_Popup : MonoBehaviour
 				RightNoneReward.SetActive(false);
 				RightReward.gameObject.SetActive(true);
 				RightRewardItemBox.SetActive(false);
+				RightRewardBox.transform.Find("Box").gameObject.SetActive(true);
 				RightReward.text = (int.Parse(MonoSingleton<GameDataManager>.inst.GetCurrentStage().Descryption ()) * nRank[myReward.Rank3-1]).ToString("#,###");
 				RightMessage.text = string.Format( Localization.Get ("RANK_MESSAGE1"), myReward.Rank3 );
 				if( myReward.Rank3 == 1 )
