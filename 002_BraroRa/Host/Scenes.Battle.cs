@@ -109,7 +109,7 @@ namespace BraroRa.Host
         static void BattleContent(MonoBehaviour mb)
         {
             string cls = mb.GetType().Name;
-            // A fighter's walking dust: eight puffs (MoveDustShow spins while none is free; one lasts 1 s, one
+            // A fighter's walking dust: eight puffs (MoveDustShow waits while none is free; one lasts 1 s, one
             // starts every 0.2 s); its ten damage labels.
             BattleBlanks<Spine.Unity.SkeletonAnimation>(mb, "pf_Dust", 8);
             BattleBlanks<tk2dTextMesh>(mb, "txt_Damage", 10);
