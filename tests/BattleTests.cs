@@ -1,4 +1,4 @@
-// The story battle (_game) with its tutorial, and Dragon mode (DRAGON): J43-J62, and the rules they rest on.
+// The story battle (_game) with its tutorial, Dragon mode (DRAGON), and the rules they rest on.
 using System;
 using System.Linq;
 using GameServer;
@@ -59,7 +59,7 @@ public class BattleTests
     // ---- jobs ----
 
     [Fact]
-    public void J43_BattleSetupLoadsTheWaveOfTheStageAndCountsDown()
+    public void BattleSetupLoadsTheWaveOfTheStageAndCountsDown()
     {
         using var game = new Game();
         game.ToWorld(3);
@@ -80,7 +80,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void J44_TheHeroWalksOnTheMoveButtonsAndKeysAndAttacksWhatComesInRange()
+    public void TheHeroWalksOnTheMoveButtonsAndKeysAndAttacksWhatComesInRange()
     {
         using var game = Battle(1);
         float x = Hero.transform.position.x;
@@ -93,7 +93,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void J45_AutoPlayIsSavedAndWalksTheHeroToTheEnemy()
+    public void AutoPlayIsSavedAndWalksTheHeroToTheEnemy()
     {
         using var game = Battle(6);
         float x = Hero.transform.position.x;
@@ -109,7 +109,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void J46_GameSpeedCyclesX1X2X4()
+    public void GameSpeedCyclesX1X2X4()
     {
         using var game = Battle(2);
         Assert.Equal(1f, Time.timeScale);
@@ -125,7 +125,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void J47_EachUnitIsSummonedForItsPointsFromAFullGauge()
+    public void EachUnitIsSummonedForItsPointsFromAFullGauge()
     {
         using var game = Battle(2, before: () => PlayerPrefs.SetInt("nSpeedNum", 4));
         var summons = new (string button, Type unit, int cost)[]
@@ -148,7 +148,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void J48_EachEquippedSkillCastsFromAFullGaugeThenFromAnItem()
+    public void EachEquippedSkillCastsFromAFullGaugeThenFromAnItem()
     {
         using var game = Battle(2, before: () =>
         {
@@ -172,7 +172,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void J49_TheRageSkillSpendsTheDeathsAndChargesThroughTheEnemies()
+    public void TheRageSkillSpendsTheDeathsAndChargesThroughTheEnemies()
     {
         using var game = Battle(12, before: () => PlayerPrefs.SetInt("nDieCount", 3));
         Assert.Contains("Cross_AngrySkillBtn/Label_DieCount: 3/3", game.Show());
@@ -189,7 +189,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void J50_DropsArePickedUpByTheHeroAndPointsRegenerate()
+    public void DropsArePickedUpByTheHeroAndPointsRegenerate()
     {
         using var game = Battle(5);
         float points = PointTimer.GetPoint();
@@ -212,7 +212,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void J51_TheInBattleShopPausesTheBattleAndReappliesUpgradesOnClose()
+    public void TheInBattleShopPausesTheBattleAndReappliesUpgradesOnClose()
     {
         using var game = Battle(2);
         game.Run("click GameInterface/Btn_Shop");
@@ -226,7 +226,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void J52_PauseFreezesResumeRestoresRetryCostsAHeartQuitGoesToTheWorld()
+    public void PauseFreezesResumeRestoresRetryCostsAHeartQuitGoesToTheWorld()
     {
         using var game = Battle(2);
         game.Run("click btn_Pause");
@@ -253,7 +253,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void J53_KillingTheWavePaysThePrizeUnlocksAndSavesTheNextStage()
+    public void KillingTheWavePaysThePrizeUnlocksAndSavesTheNextStage()
     {
         using var game = Battle(3, before: () => PlayerPrefs.SetInt("nSpeedNum", 4));
         int money = int.Parse(MoneyData.GetValue());
@@ -272,7 +272,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void J68_WinningTheLastStoryBattlePlaysTheEndingAndReturnsToTheWorld()
+    public void WinningTheLastStoryBattlePlaysTheEndingAndReturnsToTheWorld()
     {
         using var game = Battle(99, before: () => PlayerPrefs.SetInt("nSpeedNum", 4));
         Until(game, () =>
@@ -286,7 +286,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void J54_TheRewardBoxGrantsTheStagesReward()
+    public void TheRewardBoxGrantsTheStagesReward()
     {
         using var game = Battle(2, before: () => PlayerPrefs.SetInt("nSpeedNum", 4));
         Win(game);
@@ -302,7 +302,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void J55_NextStageCostsAHeartAndStartsTheNextBattle()
+    public void NextStageCostsAHeartAndStartsTheNextBattle()
     {
         using var game = Battle(1);
         Until(game, () => PointTimer.GetPoint() > 51f, 30);
@@ -318,7 +318,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void J56_ALostBattleOpensTheLosePopupToRetryForAHeartOrGoToTheWorld()
+    public void ALostBattleOpensTheLosePopupToRetryForAHeartOrGoToTheWorld()
     {
         using var game = Battle(41, before: () => PlayerPrefs.SetInt("nSpeedNum", 4));
         Until(game, () => Interface.gameState == GAMESTATE.lose, 90);
@@ -360,7 +360,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void J59_TheDragonRunPlaysItsWaveThenDragonsAndTimesTheRun()
+    public void TheDragonRunPlaysItsWaveThenDragonsAndTimesTheRun()
     {
         using var game = Battle(5, true, () => PlayerPrefs.SetInt("nSpeedNum", 4));
         // Stage 5 plays wave 9 once (10 enemies), then dragons from a pool of five.
@@ -374,7 +374,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void J60_DragonGameOverShowsAndSubmitsTheScore()
+    public void DragonGameOverShowsAndSubmitsTheScore()
     {
         using var game = DragonGameOver(false);
         long score = (long)(Data.fDragonTime * 10f);
@@ -389,7 +389,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void J61_TheRankPopupRetriesTheDragonRunForAHeart()
+    public void TheRankPopupRetriesTheDragonRunForAHeart()
     {
         using var game = DragonGameOver(true);
         game.Run("click btn_DragonReGame", "wait 1");
@@ -402,7 +402,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void J62_ARankingRewardIsClaimedOnce()
+    public void ARankingRewardIsClaimedOnce()
     {
         using var game = DragonGameOver(true, player => GameServerStub.SeedScore("dragon", player, Today - 10, 100));
         game.Run("click btn_DragonReGame", "wait 1");
@@ -420,7 +420,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void J57_ANewPlayerPlaysTheTutorialThroughItsPageWinsItAndPlaysStage1FromTheWorld()
+    public void ANewPlayerPlaysTheTutorialThroughItsPageWinsItAndPlaysStage1FromTheWorld()
     {
         using var game = new Game();
         game.ToTitle().Run("click StartButton", "click AcceptButton", "wait 4");
@@ -467,7 +467,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void J58_TheStoryOfTheStagePlaysOnceAndTheNewMonsterIsIntroduced()
+    public void TheStoryOfTheStagePlaysOnceAndTheNewMonsterIsIntroduced()
     {
         using var game = new Game();
         game.ToWorld(30);

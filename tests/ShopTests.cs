@@ -1,4 +1,4 @@
-// The SHOP scene (J36-J42), reached from the world map as a player does (Go_Shop's tween → onShopGo): unit,
+// The SHOP scene, reached from the world map as a player does (Go_Shop's tween → onShopGo): unit,
 // weapon and skill upgrades, equipping, tabs and the ways out; then the rules they rest on: prices and levels
 // from the tables, max levels, and gold short of a price.
 using System;
@@ -59,7 +59,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void J36_UpgradingTheHeroSpendsGoldAndRaisesItsLevel()
+    public void UpgradingTheHeroSpendsGoldAndRaisesItsLevel()
     {
         using var game = Shop(5, 1000);
         game.Run("click PLAYER/go_Button2", "click CharUpgrade/Btn_UPGRADE");
@@ -71,7 +71,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void J36_TheHeroLevelBoughtInTheShopIsItsLevelInBattle()
+    public void TheHeroLevelBoughtInTheShopIsItsLevelInBattle()
     {
         using var game = Shop(5, 1000);
         game.Run("click PLAYER/go_Button2", "click CharUpgrade/Btn_UPGRADE", "click Btn_Start", "wait 1", "click ADPopup/Btn_BATTLE", "wait 10");
@@ -80,7 +80,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void J36_TheTutorialUnitUpgradeIsFreeOnce()
+    public void TheTutorialUnitUpgradeIsFreeOnce()
     {
         using var game = Shop(5, 1000, () => GameDataManager.inst.bWeaponUpgrade = 3);
         game.Run("click UNIT_2/go_Button2");
@@ -94,7 +94,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void J37_BuyingAndUpgradingWeaponsSpendsGoldAndSavesTheirLevels()
+    public void BuyingAndUpgradingWeaponsSpendsGoldAndSavesTheirLevels()
     {
         using var game = Shop(20, 4000);
         game.Run("click weapon_Gun1/go_Target0", "click SHOP_MainPopupManager/Btn_BUY");
@@ -107,7 +107,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void J38_EquippingTakesAnOwnedGunOrSwordOnly()
+    public void EquippingTakesAnOwnedGunOrSwordOnly()
     {
         using var game = Shop(20, 0, () => PlayerPrefs.SetString("sw02".Encryption(), "0".Encryption()));
         game.Run("click weapon_Sword1");
@@ -119,7 +119,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void J39_BuyingAndUpgradingSkillsSpendsGoldAndRaisesTheirLevels()
+    public void BuyingAndUpgradingSkillsSpendsGoldAndRaisesTheirLevels()
     {
         using var game = Shop(5, 2000);
         game.Run("click 2/btn_Shop");
@@ -134,7 +134,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void J40_TheTwoSkillSlotsReachTheServerWhenTheShopCloses()
+    public void TheTwoSkillSlotsReachTheServerWhenTheShopCloses()
     {
         string player;
         using (var game = Shop(5, 0, () => SetLevel(Key("sSkillType", 1), 0)))
@@ -155,7 +155,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void J41_TheTabChosenStaysAfterLeavingTheShop()
+    public void TheTabChosenStaysAfterLeavingTheShop()
     {
         using var game = Shop(5, 0);
         game.Run("click toggleWeapon");
@@ -172,7 +172,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void J42_TheShopOpensTheGoldShopPvpAndDragonRankAndPlaysForAHeart()
+    public void TheShopOpensTheGoldShopPvpAndDragonRankAndPlaysForAHeart()
     {
         using var game = Shop(5, 0);
         game.Run("click TopUIManager/btn_CoinShop");

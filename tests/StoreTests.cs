@@ -1,4 +1,4 @@
-// The store and the popups every scene shares (J25-J33, N10, N11, N13): purchases ask the billing stand-in, which
+// The store and the popups every scene shares: purchases ask the billing stand-in, which
 // answers unpaid unless a test's own call makes it report them paid; ads; local push; achievements.
 using System;
 using System.Collections.Generic;

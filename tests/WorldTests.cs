@@ -55,7 +55,7 @@ public class WorldTests : IDisposable
         typeof(HeartData).GetField("bUnlimited", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
     }
 
-    // ---- hearts (N1) ----
+    // ---- hearts ----
 
     [Fact]
     public void HeartsAreKeptOnTheDeviceAcrossARestart()
@@ -111,7 +111,7 @@ public class WorldTests : IDisposable
         Assert.Contains("HeartData/HeartCoolTimeBoard/HeartCoolTimeText: 00:29:", game.Show());
     }
 
-    // ---- daily reward (J13) ----
+    // ---- daily reward ----
 
     [Fact]
     public void TheDailyRewardPaysTheDaysGoldOncePerDay()
@@ -154,7 +154,7 @@ public class WorldTests : IDisposable
         Assert.Equal(shown + 1, GoogleMobileAds.Api.InterstitialAd.Shown);
     }
 
-    // ---- notices and server settings (J14, N5) ----
+    // ---- notices and server settings ----
 
     [Fact]
     public void TheNoticeShowsTheServerTextCanBeHiddenForTodayAndRates()
@@ -198,7 +198,7 @@ public class WorldTests : IDisposable
         Assert.Equal(new[] { 900, 500, 200, 50 }, GameDataManager.inst.nRankReward);
     }
 
-    // ---- the next stage, Dragon, PVP, shops (J15-J19) ----
+    // ---- the next stage, Dragon, PVP, shops ----
 
     [Fact]
     public void PlayingTheNextStageSpendsAHeartAndLoadsTheBattle()
@@ -281,7 +281,7 @@ public class WorldTests : IDisposable
         Assert.True(shop.toggleGold.value);
     }
 
-    // ---- rankings (J20, J21) ----
+    // ---- rankings ----
 
     [Fact]
     public void ThePvpRankingShowsTheServersBoard()
@@ -309,7 +309,7 @@ public class WorldTests : IDisposable
         Assert.True(GameDataManager.inst.cDragonRankInfoList.ContainsKey(1));
     }
 
-    // ---- options, account deletion, exit (J22-J24) ----
+    // ---- options, account deletion, exit ----
 
     [Fact]
     public void OptionsSaveTheSoundAndOpenGooglePlayAndTheStory()
@@ -352,7 +352,7 @@ public class WorldTests : IDisposable
         Assert.True(StandIn.QuitRequested);
     }
 
-    // ---- nickname (J34) ----
+    // ---- nickname ----
 
     [Fact]
     public void ANickAndFlagCanBeChangedButATakenNickIsRefused()

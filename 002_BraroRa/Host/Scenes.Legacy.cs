@@ -4,7 +4,7 @@
 // opening intro `_openning` that the menu loads additively. Scene content: the endless board's urls (scene
 // fields; any host name, mapped onto the server stand-in's endless_* paths), the intro's seven steps, blank,
 // and the panels that start hidden: the ID's confirmation, the alert (with its message and Close) and the popups
-// the back button opens or waits on (N8);
+// the back button opens or waits on;
 // the ID field's filter (IdInputManager) on the ID's own input.
 using System.Collections.Generic;
 using UnityEngine;

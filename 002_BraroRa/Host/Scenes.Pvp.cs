@@ -1,4 +1,4 @@
-// PVP part of the scenes (J63-J68): the PVP lobby, rank and reward popups the world map and the PVP scene open,
+// PVP part of the scenes: the PVP lobby, rank and reward popups the world map and the PVP scene open,
 // the lobby's 100 bets, the PVP scene's pause panel, result panels and give-up popup, money display, six reels
 // and six unit templates a side (hero, dog, mummy, archer, healer, franken: the unit keys of
 // GameDataManager.sUnitType, kept as written there), and (PvpContent, through StandIn.SceneContent) what the

@@ -1,4 +1,4 @@
-// Shop part of the scenes (J36-J42): the SHOP scene's weapon and skill tabs beside its popup manager, the
+// Shop part of the scenes: the SHOP scene's weapon and skill tabs beside its popup manager, the
 // popups it opens (PVP lobby, nickname, PVP and dragon ranks and rewards), and what the missing scene sets
 // (StandIn.SceneContent): the three tabs as one toggle group, the unit upgrade popup shown in place, the unit
 // tab's seven cards (hero, five units, tower: the unit keys of GameDataManager.sUnitType), the five guns and

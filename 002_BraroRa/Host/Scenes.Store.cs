@@ -1,4 +1,4 @@
-// Store part of the scenes (J25-J33): the billing listener beside the popups the GameDataManager prefab holds
+// Store part of the scenes: the billing listener beside the popups the GameDataManager prefab holds
 // for every scene (hearts, bag, shop tabs, offers, full reset), the heart-bar icons on the world map that open
 // them, the shop's paid reset popup, and the names and offer types the scene gives those objects; and
 // (StoreContent, through StandIn.SceneContent) the reset popup's links to the shop's six unit cards.

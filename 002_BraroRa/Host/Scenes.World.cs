@@ -1,4 +1,4 @@
-// World part of the scenes (N1, J13-J24, J34): the lobby's heart bar (HeartData, with its UISprite) and project
+// World part of the scenes: the lobby's heart bar (HeartData, with its UISprite) and project
 // parameters (the heart limit), the option buttons named as OptionButtonEvent dispatches on, the popups the world
 // map opens (daily reward with its seven days, notice, account deletion, update, nickname, dragon ranking) and the
 // shared popups it shows (LifePopup, the gold shop); the press tweens of the lobby's buttons with the work the editor
