@@ -910,7 +910,7 @@ public class CharacterData : MonoBehaviour
 		{
 			pgb_HP.gameObject.SetActive(true);
 			pgb_HP.GetComponent<HpViewer>().OnView();
-			pgb_HP.Value = (float)num / float.Parse(TextMeshExtension.Descryption(mData.dataMaxHP));
+			pgb_HP.Value = num / float.Parse(TextMeshExtension.Descryption(mData.dataMaxHP));
 			// The low-health view is shown only between 0 and 30 percent, not at zero, where the
 			// death branch takes over.
 			if (pgb_HP.Value <= 0.3f && pgb_HP.Value != 0f)
@@ -922,7 +922,7 @@ public class CharacterData : MonoBehaviour
 		if (ngui_pgb_HP != null)
 		{
 			ngui_pgb_HP.gameObject.SetActive(true);
-			ngui_pgb_HP.value = (float)num / float.Parse(TextMeshExtension.Descryption(mData.dataMaxHP));
+			ngui_pgb_HP.value = num / float.Parse(TextMeshExtension.Descryption(mData.dataMaxHP));
 			fHpPercent = ngui_pgb_HP.value;
 		}
 		if (num <= 0)
@@ -1113,13 +1113,13 @@ public class CharacterData : MonoBehaviour
 		{
 			pgb_HP.gameObject.SetActive(true);
 			pgb_HP.GetComponent<HpViewer>().OnView();
-			pgb_HP.Value = (float)num / float.Parse(TextMeshExtension.Descryption(mData.dataMaxHP));
+			pgb_HP.Value = num / float.Parse(TextMeshExtension.Descryption(mData.dataMaxHP));
 			fHpPercent = pgb_HP.Value;
 		}
 		if (ngui_pgb_HP != null)
 		{
 			ngui_pgb_HP.gameObject.SetActive(true);
-			ngui_pgb_HP.value = (float)num / float.Parse(TextMeshExtension.Descryption(mData.dataMaxHP));
+			ngui_pgb_HP.value = num / float.Parse(TextMeshExtension.Descryption(mData.dataMaxHP));
 			fHpPercent = ngui_pgb_HP.value;
 		}
 		if (num <= 0)

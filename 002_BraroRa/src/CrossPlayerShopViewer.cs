@@ -78,7 +78,7 @@ public class CrossPlayerShopViewer : MonoBehaviour
             {
                 txt_Attack.text = currentData.dataAttackDamage.Descryption();
                 // The arrow label is filled only for the CharacterType whose value is 0.
-                if ((int)CharacterType == 0)
+                if (CharacterType == 0)
                 {
                     txt_Arrow.text = currentData.dataArrowDamage.Descryption();
                 }
@@ -102,7 +102,7 @@ public class CrossPlayerShopViewer : MonoBehaviour
             else if (currentData.dataAttackDamage.Descryption() != "0")
             {
                 txt_Attack.text = currentData.dataAttackDamage.Descryption();
-                if ((int)CharacterType == 0)
+                if (CharacterType == 0)
                 {
                     txt_Arrow.text = currentData.dataArrowDamage.Descryption();
                 }

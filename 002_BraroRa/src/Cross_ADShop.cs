@@ -205,7 +205,7 @@ public class Cross_ADShop : MonoSingleton<Cross_ADShop>
             nUpdateGauge += nUpValue;
 
             Label_Point.text = nUpdateGauge.ToString();
-            Pg_Point.value = (float)nUpdateGauge / 125.0f;
+            Pg_Point.value = nUpdateGauge / 125.0f;
         }
         Label_Point.text = MonoSingleton<GameDataManager>.inst.nSetPoint.ToString();
         Pg_Point.value = MonoSingleton<GameDataManager>.inst.nSetPoint / 125.0f;

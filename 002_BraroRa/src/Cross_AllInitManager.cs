@@ -175,7 +175,7 @@ public class Cross_AllInitManager : MonoSingleton<Cross_AllInitManager>
         // The refund plus 300000 is added to the gold balance. For example, a total of 50000
         // adds 350000 to it.
         MoneyData.SetValue((nTotalMoney+300000).ToString());
-        Tapjoy.TrackEvent("Gold", "Get", "buy", "InitAll", (long)(nTotalMoney+300000));
+        Tapjoy.TrackEvent("Gold", "Get", "buy", "InitAll", nTotalMoney+300000);
 
         PopupOff(null);
     }

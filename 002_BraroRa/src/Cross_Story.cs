@@ -321,13 +321,13 @@ public class Cross_Story : MonoBehaviour
 		// 20 steps of i/19 take alpha from 0 to exactly 1; at 0.04 s each the fade lasts about 0.8
 		// s.
 		for(int i=0; i<20; i++){
-			sa_LOGO.skeleton.a =(float) i/(float)19;
+			sa_LOGO.skeleton.a =(float) i/19;
 			yield return new WaitForSeconds(.04f);
 		}
 		for(int i=0; i<20; i++){
 			for(int j=0; j<Label_Comingsoon.Length; j++){
 				// Only alpha changes; each label keeps its own RGB.
-				Label_Comingsoon[j].color = new Color(Label_Comingsoon[j].color.r, Label_Comingsoon[j].color.g, Label_Comingsoon[j].color.b, (float)i/(float)19);
+				Label_Comingsoon[j].color = new Color(Label_Comingsoon[j].color.r, Label_Comingsoon[j].color.g, Label_Comingsoon[j].color.b, (float)i/19);
 			}
 			yield return new WaitForSeconds(.04f);
 		}

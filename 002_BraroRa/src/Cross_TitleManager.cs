@@ -1042,7 +1042,7 @@ public class Cross_TitleManager : MonoSingleton<Cross_TitleManager> {
 			int gold = int.Parse(MoneyData.GetValue());
 			int redstar = int.Parse(LifeData.GetValue());
 			int blackstar = 0;
-			int noad = (int)PlayerPrefs.GetInt("noad", 0);
+			int noad = PlayerPrefs.GetInt("noad", 0);
 			string flag = PlayerPrefs.GetString("flag", "Republic of Korea");
 			string bonuscount = PlayerPrefs.GetInt("DayCount", 0).ToString();
 			string dailytime = PlayerPrefs.GetString("DailyTime", "2018-01-01");

@@ -153,7 +153,7 @@ public class Dragon_Rank_Popup : MonoBehaviour {
 	/// </summary>
 	void InitRank(int nRank, string name, string flag, int score, int reward)
 	{
-		GameObject ThemeList = GameObject.Instantiate(go_template, go_template.transform.parent) as GameObject;
+		GameObject ThemeList = GameObject.Instantiate(go_template, go_template.transform.parent);
 		ThemeList.transform.localPosition = Vector3.zero.sY(200 - nRank*80);
 		ThemeList.transform.Find("ID/Nick").GetComponent<UILabel>().text = name;
 		ThemeList.transform.Find("ID/MyFlag").GetComponent<UISprite>().spriteName = flag;

@@ -492,8 +492,8 @@ public class GameInterface : MonoSingleton<GameInterface>
 		Vector3 moneyPos = vec3;
 		while ((double)Vector2.Distance(_gameObject.transform.position, moneyPos) > 0.0001)
 		{
-			_gameObject.transform.localScale = Vector3.one * Mathf.Lerp(1f, 0.8f, 0.01f * (float)nCount);
-			_gameObject.transform.position = BezierCurve(0.01f * (float)nCount, _gameObject.transform.position, moneyPos);
+			_gameObject.transform.localScale = Vector3.one * Mathf.Lerp(1f, 0.8f, 0.01f * nCount);
+			_gameObject.transform.position = BezierCurve(0.01f * nCount, _gameObject.transform.position, moneyPos);
 			nCount++;
 			yield return new WaitForSeconds(0.01f);
 		}

@@ -37,7 +37,7 @@ public class Interrupt : MonoBehaviour
         int num = int.Parse(this._damage.Descryption());
         // The gauge drops by damage divided by the decoded capacity, for example capacity 500 and
         // a 125 hit takes 0.25 off.
-        this.pgb_Gauge.Value -= (float)damage / (float)num;
+        this.pgb_Gauge.Value -= (float)damage / num;
         if (this.pgb_Gauge.Value <= 0f)
         {
             base.gameObject.SetActive(false);

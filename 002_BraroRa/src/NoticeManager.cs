@@ -248,7 +248,7 @@ public class NoticeManager : ScriptableObject
                 {
                     // Each index is parsed as Int32, so a saved index outside the int range throws
                     // here even though Index is a long.
-                    _checkedList.Add((long)Convert.ToInt32(checkedList[i]));
+                    _checkedList.Add(Convert.ToInt32(checkedList[i]));
                 }
             }
             else
@@ -312,7 +312,7 @@ public class NoticeManager : ScriptableObject
 
                 // Created boards are not pushed onto the board stack, so GetBoardCount does not
                 // count them.
-                var noticeBoard = GameObject.Instantiate(_template) as GameObject;
+                var noticeBoard = GameObject.Instantiate(_template);
                 noticeBoard.transform.position = new Vector3(0.0f, 0.0f, 0.0f);
 
                 var content = noticeBoard.transform.Find("Label_Notice");

@@ -30,7 +30,7 @@ public class ObjectRecycler {
 
         for (int i = 0; i < totalObjectAtStart; i++)
         {
-            var newObject = (UnityEngine.GameObject)GameObject.Instantiate(go);
+            var newObject = GameObject.Instantiate(go);
             newObject.transform.parent = tParent;
             newObject.gameObject.SetActive(false);
             listObject.Add(newObject);
@@ -60,7 +60,7 @@ public class ObjectRecycler {
 
         for (int i = 0; i < totalObjectAtStart; i++)
         {
-            var newObject = (UnityEngine.GameObject)GameObject.Instantiate(go);
+            var newObject = GameObject.Instantiate(go);
             newObject.transform.parent = tParent;
             newObject.gameObject.SetActive(false);
             listObject.Add(newObject);
@@ -90,7 +90,7 @@ public class ObjectRecycler {
 
             if (freeObject == null)
             {
-                freeObject = (GameObject)GameObject.Instantiate(objectToRecycle);
+                freeObject = GameObject.Instantiate(objectToRecycle);
                 freeObject.transform.parent = tParent;
                 listObject.Add(freeObject);
             }
@@ -106,7 +106,7 @@ public class ObjectRecycler {
 
         if (freeObject == null)
         {
-            freeObject = (GameObject)GameObject.Instantiate(objectToRecycle);
+            freeObject = GameObject.Instantiate(objectToRecycle);
             freeObject.transform.parent = tParent;
             listObject.Add(freeObject);
         }

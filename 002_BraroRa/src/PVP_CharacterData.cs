@@ -1030,7 +1030,7 @@ public class PVP_CharacterData : MonoBehaviour
 		{
 			this.pgb_HP.gameObject.SetActive(true);
 			this.pgb_HP.GetComponent<HpViewer>().OnView();
-			this.pgb_HP.Value = (float)hp / float.Parse(this.mData.dataMaxHP.Descryption());
+			this.pgb_HP.Value = hp / float.Parse(this.mData.dataMaxHP.Descryption());
 			// The low-HP view is shown at 30% or less, but not at exactly 0.
 			if (this.pgb_HP.Value <= 0.3f && this.pgb_HP.Value != 0f)
 			{
@@ -1041,7 +1041,7 @@ public class PVP_CharacterData : MonoBehaviour
 		if (this.ngui_pgb_HP != null)
 		{
 			this.ngui_pgb_HP.gameObject.SetActive(true);
-			this.ngui_pgb_HP.value = (float)hp / float.Parse(this.mData.dataMaxHP.Descryption());
+			this.ngui_pgb_HP.value = hp / float.Parse(this.mData.dataMaxHP.Descryption());
 			this.fHpPercent = this.ngui_pgb_HP.value;
 		}
 		if (hp <= 0)
@@ -1379,13 +1379,13 @@ public class PVP_CharacterData : MonoBehaviour
 		{
 			this.pgb_HP.gameObject.SetActive(true);
 			this.pgb_HP.GetComponent<HpViewer>().OnView();
-			this.pgb_HP.Value = (float)hp / float.Parse(this.mData.dataMaxHP.Descryption());
+			this.pgb_HP.Value = hp / float.Parse(this.mData.dataMaxHP.Descryption());
 			this.fHpPercent = this.pgb_HP.Value;
 		}
 		if (this.ngui_pgb_HP != null)
 		{
 			this.ngui_pgb_HP.gameObject.SetActive(true);
-			this.ngui_pgb_HP.value = (float)hp / float.Parse(this.mData.dataMaxHP.Descryption());
+			this.ngui_pgb_HP.value = hp / float.Parse(this.mData.dataMaxHP.Descryption());
 			this.fHpPercent = this.ngui_pgb_HP.value;
 		}
 		if (hp <= 0)
@@ -1469,7 +1469,7 @@ public class PVP_CharacterData : MonoBehaviour
 			MonoSingleton<DamageLabelManager>.inst.HitEvent(damage, this.pgb_HP.transform.position);
 			this.pgb_HP.gameObject.SetActive(true);
 			this.pgb_HP.GetComponent<HpViewer>().OnView();
-			this.pgb_HP.Value = (float)hp / float.Parse(this.mData.dataMaxHP.Descryption());
+			this.pgb_HP.Value = hp / float.Parse(this.mData.dataMaxHP.Descryption());
 		}
 		if (hp <= 0)
 		{

@@ -192,7 +192,7 @@ public class PVP_GameInterface : MonoSingleton<PVP_GameInterface>
 
 					yield return new WaitForSeconds (1.5f);
 
-                    Tapjoy.TrackEvent("Gold", "Get", "Reward", "PVP", (long)MonoSingleton<GameDataManager>.inst.nPVP_Reward);
+                    Tapjoy.TrackEvent("Gold", "Get", "Reward", "PVP", MonoSingleton<GameDataManager>.inst.nPVP_Reward);
 
 					go_PopWin.SetActive(true);
 					MonoSingleton<GameDataManager>.inst.SfxSoundPlay(GameDataManager.SfxAudioClipName.success);

@@ -43,8 +43,8 @@ public class PVP_GateManager : MonoBehaviour
         pgb_HP.gameObject.SetActive(true);
         pgb_HP.GetComponent<HpViewer>().OnView();
 
-        pgb_HP.Value = (float)hp / (float)maxHp;
-        ngui_pgb_HP.value = (float)hp / (float)maxHp;
+        pgb_HP.Value = (float)hp / maxHp;
+        ngui_pgb_HP.value = (float)hp / maxHp;
         CastleSprite.color = Color.white;
 
         // The state check makes the result fire once: after it switches to win or lose, further

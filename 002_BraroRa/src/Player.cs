@@ -147,7 +147,7 @@ public class Player : CharacterData
 		// Regen grows geometrically with level: init × growth^(level − 1), rounded. For example,
 		// 10 with growth 1.1 at level 3 gives 10 × 1.21 = 12.1, which becomes 12. This overwrites
 		// the serialized field, so the scaling happens once per Start.
-		iHpRegenPerSecondsInitValue = (int)Math.Round((double)iHpRegenPerSecondsInitValue * Math.Pow(fHPGrownValue, double.Parse(mData.dataLevel.Descryption()) - 1.0));
+		iHpRegenPerSecondsInitValue = (int)Math.Round(iHpRegenPerSecondsInitValue * Math.Pow(fHPGrownValue, double.Parse(mData.dataLevel.Descryption()) - 1.0));
 		if (SpineBoneAnim == null)
 		{
 			attackNext = new QueuedPlay("Attack", "Idle", ANIMSTATE.delay);
@@ -973,7 +973,7 @@ public class Player : CharacterData
 				num = num2;
 			}
 			iHP = num.ToString();
-			ngui_pgb_HP.value = (float)num / (float)num2;
+			ngui_pgb_HP.value = (float)num / num2;
 			if (ngui_pgb_HP.value >= 0.3f && source_Dying.isPlaying)
 			{
 				source_Dying.Stop();

@@ -56,9 +56,9 @@ public class PlayerGateManager : MonoBehaviour {
 		pgb_HP.GetComponent<HpViewer>().OnView();
 		// Float division so the bars get a 0 to 1 fraction; this can go below 0 once hp is
 		// negative.
-		pgb_HP.Value = (float)hp / (float)maxHp;
-		ngui_pgb_HP.value = (float)hp / (float)maxHp;
-		ngui_warning_pgb_HP.value = (float)hp / (float)maxHp;
+		pgb_HP.Value = (float)hp / maxHp;
+		ngui_pgb_HP.value = (float)hp / maxHp;
+		ngui_warning_pgb_HP.value = (float)hp / maxHp;
 		CastleSprite.color = Color.white;
 		
 		// Restarting by name resets the one-second warning flash on each hit.

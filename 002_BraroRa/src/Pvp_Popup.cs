@@ -251,7 +251,7 @@ public class Pvp_Popup : MonoBehaviour
 
             // Random.Range with int arguments excludes the upper bound, so this picks one of
             // PVP_TALK1 to PVP_TALK9.
-            string strRivalMent = "PVP_TALK" + Random.Range(1, (int)10);
+            string strRivalMent = "PVP_TALK" + Random.Range(1, 10);
             Rival_Ment.text = Localization.Get(strRivalMent);
         }
         else
@@ -377,8 +377,8 @@ public class Pvp_Popup : MonoBehaviour
         // Battles are blocked near the UTC half-day boundaries. During hour 11 or hour 23, the
         // flag is set once fewer than 5 minutes are left (from :55 on). In any other hour it is
         // cleared.
-        int nHourNow = (int)System.DateTime.UtcNow.Hour;
-        int nMinNow = (int)System.DateTime.UtcNow.Minute;
+        int nHourNow = System.DateTime.UtcNow.Hour;
+        int nMinNow = System.DateTime.UtcNow.Minute;
 
         int nHourCheck = 0;
         int nMinCheck = 0;
@@ -781,7 +781,7 @@ public class Pvp_Popup : MonoBehaviour
         Rival_Player.SetActive(true);
 
         // This picks a random rival line from PVP_TALK1 to PVP_TALK9.
-        string strRivalMent = "PVP_TALK" + Random.Range(1, (int)10);
+        string strRivalMent = "PVP_TALK" + Random.Range(1, 10);
         Rival_Ment.text = Localization.Get(strRivalMent);
 
         Hashtable pRivalData = process._responseJson["rival"] as Hashtable;

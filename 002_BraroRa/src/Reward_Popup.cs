@@ -605,7 +605,7 @@ public class Reward_Popup : MonoBehaviour {
             
             GetMoneyValue.text = nMoneyValue.ToString("###,#");
             MoneyData.SetValue(nMoneyValue.ToString());
-            TapjoyUnity.Tapjoy.TrackEvent("Gold", "Get", "Reward", "Rank", (long)nMoneyValue);
+            TapjoyUnity.Tapjoy.TrackEvent("Gold", "Get", "Reward", "Rank", nMoneyValue);
             RewardLabel.text = string.Format(Localization.Get("RANK_REWARD_OK"), nMoneyValue.ToString("#,###"));
             GetMoneyValue.gameObject.SetActive(false);
             GetMoneyValue.gameObject.GetComponent<TweenPosition>().ResetToBeginning();

@@ -108,7 +108,7 @@ public class SkillManager : MonoSingleton<SkillManager> {
 					if(!selectedSkills[0].SkillOn()) return;
 				}else
 				{
-					GameObject temp = Instantiate(skills_copy[int.Parse(CharacterItem.GetSkillLeft().Descryption())].gameObject) as GameObject;
+					GameObject temp = Instantiate(skills_copy[int.Parse(CharacterItem.GetSkillLeft().Descryption())].gameObject);
 					temp.GetComponent<SkillData>().SkillOn();
 				}
 
@@ -159,7 +159,7 @@ public class SkillManager : MonoSingleton<SkillManager> {
 					if(!selectedSkills[selectedSkills.Count - 1].SkillOn()) return;
 				}else
 				{
-					GameObject temp = Instantiate(skills_copy[int.Parse(CharacterItem.GetSkillRight().Descryption())].gameObject) as GameObject;
+					GameObject temp = Instantiate(skills_copy[int.Parse(CharacterItem.GetSkillRight().Descryption())].gameObject);
 					temp.GetComponent<SkillData>().SkillOn();
 				}
 

@@ -16,7 +16,7 @@ public class Skill_Claymore : SkillData {
 		if (player.isPossibleSkill () == false)
 			return false;
 		// Each cast spawns a new instance; this component keeps no reference to it.
-		GameObject clay = (GameObject)UnityEngine.Object.Instantiate (pf_Clay, Vector3.zero, Quaternion.identity);
+		GameObject clay = UnityEngine.Object.Instantiate (pf_Clay, Vector3.zero, Quaternion.identity);
 		
 		
 		clay.SetActive (true);

@@ -17,7 +17,7 @@ public class Skill_Interrupt : SkillData
 		if (player.isPossibleSkill () == false)
 			return false;
 		
-		GameObject clay = (GameObject)UnityEngine.Object.Instantiate (pf_In, Vector3.zero, Quaternion.identity);
+		GameObject clay = UnityEngine.Object.Instantiate (pf_In, Vector3.zero, Quaternion.identity);
 		
 		clay.SetActive (true);
 		

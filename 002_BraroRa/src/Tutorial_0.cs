@@ -8,7 +8,7 @@ public class Tutorial_0 : MonoBehaviour {
 	void OnEnable () {
 		// Next is ignored for the first 3 seconds after each enable.
 		delayTime = 3f;
-		iTween.ScaleTo(go_Hand, iTween.Hash("x", 1.1f,"y", 1.1f , "time", 0.5f,"looptype", (object)iTween.LoopType.pingPong,"easeType", (object)iTween.EaseType.linear));
+		iTween.ScaleTo(go_Hand, iTween.Hash("x", 1.1f,"y", 1.1f , "time", 0.5f,"looptype", iTween.LoopType.pingPong,"easeType", iTween.EaseType.linear));
 		// Subscribed on enable and removed on disable so repeated enables do not stack handlers.
 		btn_Next.OnClick += OnNext;
 	}
