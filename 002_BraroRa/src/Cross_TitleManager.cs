@@ -304,10 +304,6 @@ public class Cross_TitleManager : MonoSingleton<Cross_TitleManager> {
 	{
 		// 서버에서 다운받을 배경 정보 파일
 		string url = string.Format("{0}version.txt", EnemyMainURL);
-		string strMapInfoData = string.Empty;
-
-		// 다운 받을 정보
-		string strRespawnInfo = string.Empty;
 
 		if (Application.internetReachability != NetworkReachability.NotReachable)
 			StartCoroutine(EnemyInfoDownLoad(url));
@@ -348,10 +344,6 @@ public class Cross_TitleManager : MonoSingleton<Cross_TitleManager> {
 	{
 		// 서버에서 다운받을 배경 정보 파일
 		string url = string.Format("{0}version.txt", EnemyMainURL);
-		string strMapInfoData = string.Empty;
-
-		// 다운 받을 정보
-		string strRespawnInfo = string.Empty;
 
 		if (Application.internetReachability != NetworkReachability.NotReachable)
 			StartCoroutine(RespawnInfoDownLoad(url));
@@ -390,10 +382,6 @@ public class Cross_TitleManager : MonoSingleton<Cross_TitleManager> {
 	{
 		// 서버에서 다운받을 배경 정보 파일
 		string url = string.Format("{0}version.txt", EnemyMainURL);
-		string strMapInfoData = string.Empty;
-
-		// 다운 받을 정보
-		string strRespawnInfo = string.Empty;
 
 		if (Application.internetReachability != NetworkReachability.NotReachable)
 			StartCoroutine(ArmyInfoDownLoad(url));
@@ -432,10 +420,6 @@ public class Cross_TitleManager : MonoSingleton<Cross_TitleManager> {
 	{
 		// 서버에서 다운받을 배경 정보 파일
 		string url = string.Format("{0}version.txt", EnemyMainURL);
-		string strMapInfoData = string.Empty;
-
-		// 다운 받을 정보
-		string strRespawnInfo = string.Empty;
 
 		if (Application.internetReachability != NetworkReachability.NotReachable)
 			StartCoroutine(SkillInfoDownLoad(url));
@@ -474,10 +458,6 @@ public class Cross_TitleManager : MonoSingleton<Cross_TitleManager> {
 	{
 		// 서버에서 다운받을 배경 정보 파일
 		string url = string.Format("{0}version.txt", EnemyMainURL);
-		string strMapInfoData = string.Empty;
-
-		// 다운 받을 정보
-		string strRespawnInfo = string.Empty;
 
 		if (Application.internetReachability != NetworkReachability.NotReachable)
 			StartCoroutine(WeaponInfoDownLoad(url));
@@ -518,10 +498,6 @@ public class Cross_TitleManager : MonoSingleton<Cross_TitleManager> {
 	{
 		// 서버에서 다운받을 배경 정보 파일
 		string url = string.Format("{0}version.txt", EnemyMainURL);
-		string strMapInfoData = string.Empty;
-
-		// 다운 받을 정보
-		string strRespawnInfo = string.Empty;
 
 		if (Application.internetReachability != NetworkReachability.NotReachable)
 			StartCoroutine(RewardInfoDownLoad(url));

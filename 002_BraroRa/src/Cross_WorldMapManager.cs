@@ -658,8 +658,6 @@ public class Cross_WorldMapManager : MonoSingleton<Cross_WorldMapManager> {
         }
 
         DateTime now = DateTime.UtcNow;
-        DateTime tommorow = now;
-        tommorow = tommorow.AddDays(1);
 
         DateTime dailyTime = Convert.ToDateTime(PlayerPrefs.GetString("DailyTime", "2018-01-01"));
 
@@ -937,7 +935,6 @@ public class Cross_WorldMapManager : MonoSingleton<Cross_WorldMapManager> {
             PvpRank_Popup.SetActive(true);
         }
         else {
-            int count = 0;
             foreach (Hashtable tpRank in _rank)
             {
                 RankList list = new RankList();
@@ -1024,7 +1021,6 @@ public class Cross_WorldMapManager : MonoSingleton<Cross_WorldMapManager> {
         }
         else
         {
-            int count = 0;
             foreach (Hashtable tpRank in _rank)
             {
                 RankList list = new RankList();

@@ -177,9 +177,6 @@ public class Dragon_Rank_Popup : MonoBehaviour {
 		}
 		else
 		{
-			int nTotalUser = MonoSingleton<GameDataManager>.inst.nTotalUser;
-			float nGap = nRank * 100f / nTotalUser;
-
 			if(MonoSingleton<GameDataManager>.inst.bDragonRankReward)
 			{
 				ThemeList.transform.Find("Reward/Gold").GetComponent<UILabel>().text = Localization.Get("BOX");

@@ -1374,12 +1374,6 @@ public class GameDataManager : MonoSingleton<GameDataManager>
     #region 와이드 해상도 사이즈 구하기
     public Vector2 GetScale()
     {
-        float fWidth = Screen.width;
-        float fHeight = Screen.height;
-
-        float fX_Ratio = fWidth / 1280.0f;
-        float fY_Ratio = fHeight / 720.0f;
-
         return new Vector2(1.0f, 1.0f);
     }
     #endregion

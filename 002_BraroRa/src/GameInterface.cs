@@ -332,10 +332,9 @@ public class GameInterface : MonoSingleton<GameInterface>
 		sa_CountDown.skeleton.a = 0f;
 		yield return new WaitForSeconds(0.2f);
 		MonoSingleton<AdmobManager>.inst.Banner_Show2();
-		RwData RewardData = new RwData();
 		// Reward is looked up for the next stage number; a nonzero reward item plays "bonus-start"
 		// instead of "start" in the story scene.
-		RewardData = RewardStats.GetRewardData(int.Parse(MonoSingleton<GameDataManager>.inst.GetCurrentStage().Descryption()) + 1);
+		RwData RewardData = RewardStats.GetRewardData(int.Parse(MonoSingleton<GameDataManager>.inst.GetCurrentStage().Descryption()) + 1);
 		if (Application.loadedLevelName == "_game")
 		{
 			if (int.Parse(RewardData.RewardItem.Descryption()) != 0)
@@ -437,8 +436,8 @@ public class GameInterface : MonoSingleton<GameInterface>
 			// to 0 while the wallet label counts up by the payout.
 			if (i == 0)
 			{
-				Coroutine fr = StartCoroutine(IncrementCoroutine(Label_WinCoin, nGetMoney, 0L, 1.5f));
-				Coroutine sc = StartCoroutine(IncrementCoroutine(MonoSingleton<Cross_MoneyShow>.inst.txt_Coin, int.Parse(MoneyData.GetValue()), int.Parse(MoneyData.GetValue()) + nGetMoney, 3f));
+				StartCoroutine(IncrementCoroutine(Label_WinCoin, nGetMoney, 0L, 1.5f));
+				StartCoroutine(IncrementCoroutine(MonoSingleton<Cross_MoneyShow>.inst.txt_Coin, int.Parse(MoneyData.GetValue()), int.Parse(MoneyData.GetValue()) + nGetMoney, 3f));
 			}
 		}
 		yield return new WaitForSeconds(4f);

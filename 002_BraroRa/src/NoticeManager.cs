@@ -297,7 +297,6 @@ public class NoticeManager : ScriptableObject
 
         _show = true;
 
-        int Count = 0;
         // When Noticeshow is true the call still sets ReShow but creates no popups.
         if (_noticeshow == false)
         {

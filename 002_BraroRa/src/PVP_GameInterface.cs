@@ -215,8 +215,8 @@ public class PVP_GameInterface : MonoSingleton<PVP_GameInterface>
 						// Both counters start with the first coin only. The reward label counts
 						// down to 0 while the wallet label counts up by the reward.
 						if(i==0){
-							Coroutine a = 	StartCoroutine (IncrementCoroutine (Label_WinCoin, MonoSingleton<GameDataManager>.inst.nPVP_Reward, 0, 1.5f));
-							Coroutine b = 	StartCoroutine (IncrementCoroutine (Cross_MoneyShow.inst.txt_Coin, int.Parse (MoneyData.GetValue ()), int.Parse (MoneyData.GetValue ()) + MonoSingleton<GameDataManager>.inst.nPVP_Reward, 3f));
+							StartCoroutine (IncrementCoroutine (Label_WinCoin, MonoSingleton<GameDataManager>.inst.nPVP_Reward, 0, 1.5f));
+							StartCoroutine (IncrementCoroutine (Cross_MoneyShow.inst.txt_Coin, int.Parse (MoneyData.GetValue ()), int.Parse (MoneyData.GetValue ()) + MonoSingleton<GameDataManager>.inst.nPVP_Reward, 3f));
 						}
 					}
 

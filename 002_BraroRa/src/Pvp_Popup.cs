@@ -682,8 +682,6 @@ public class Pvp_Popup : MonoBehaviour
             return;
         }
 
-        int index = 0;
-
 
 
         // Entries are stored under their rank number.

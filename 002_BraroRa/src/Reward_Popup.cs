@@ -675,11 +675,7 @@ public class Reward_Popup : MonoBehaviour {
 
     int GetJoinReward(int nDaycode)
     {
-        int nIndex = 0;
-
-        nIndex = nDaycode % 12;
-
-        return nIndex;
+        return nDaycode % 12;
     }
 
     void onRewardOKClose( GameObject go )

@@ -133,8 +133,7 @@ public class WinEffect : MonoBehaviour
 
 			HeartData.SetUnlimitedHeart ();
 		} else {
-			RwData Get_RewardData = new RwData ();
-			Get_RewardData = RewardStats.GetRewardData (int.Parse (TextMeshExtension.Descryption (MonoSingleton<GameDataManager> .inst.GetCurrentStage ())));
+			RwData Get_RewardData = RewardStats.GetRewardData (int.Parse (TextMeshExtension.Descryption (MonoSingleton<GameDataManager> .inst.GetCurrentStage ())));
 			
 			// A decrypted item id of 0 means no item, so nothing is shown or granted and only the
 			// box animation plays. Ids 1 to 11 select go_RewardObject[id - 1], so that array needs
