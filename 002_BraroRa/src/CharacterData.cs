@@ -721,15 +721,15 @@ public class CharacterData : MonoBehaviour
 		}
 		if (Unit != null)
 		{
-			float num = Vector2.Distance(base.transform.position, MonoSingleton<GameInterface>.inst.managerPlayer.transform.position);
+			float distanceToPlayer = Vector2.Distance(base.transform.position, MonoSingleton<GameInterface>.inst.managerPlayer.transform.position);
 			// The icon shows only when the unit is over 30 units from the player, behind the
 			// player in x, and the player has passed x = 15.
-			if (num > 30f && base.transform.position.x < MonoSingleton<GameInterface>.inst.managerPlayer.transform.position.x && MonoSingleton<GameInterface>.inst.managerPlayer.transform.position.x > 15f)
+			if (distanceToPlayer > 30f && base.transform.position.x < MonoSingleton<GameInterface>.inst.managerPlayer.transform.position.x && MonoSingleton<GameInterface>.inst.managerPlayer.transform.position.x > 15f)
 			{
 				// The icon height shrinks with distance. At 30 units it is -110 + 1 * 220 = 110.
 				// At 60 units it is 0. At 120 units it is -55. The clamp keeps it within plus or
 				// minus 110.
-				Unit.transform.localPosition = Vector3.zero.sXY(50f, Mathf.Clamp(-110f + 30f / num * 220f, -110f, 110f));
+				Unit.transform.localPosition = Vector3.zero.sXY(50f, Mathf.Clamp(-110f + 30f / distanceToPlayer * 220f, -110f, 110f));
 				Unit.gameObject.SetActive(true);
 			}
 			else
@@ -858,14 +858,14 @@ public class CharacterData : MonoBehaviour
 		// This picks the target with the smallest signed x offset, which is the leftmost target,
 		// including targets behind the unit. It needs at least one target, because index 0 is
 		// returned by default.
-		float num = 100000f;
+		float minOffset = 100000f;
 		int index = 0;
 		for (int i = 0; i < tTracker.targets.Count; i++)
 		{
-			float num2 = tTracker.targets[i].transform.position.x - tMyTrans.position.x;
-			if (num > num2)
+			float offset = tTracker.targets[i].transform.position.x - tMyTrans.position.x;
+			if (minOffset > offset)
 			{
-				num = num2;
+				minOffset = offset;
 				index = i;
 			}
 		}
@@ -888,7 +888,7 @@ public class CharacterData : MonoBehaviour
 		{
 			return;
 		}
-		int num = int.Parse(iHP);
+		int hp = int.Parse(iHP);
 		// On the stage whose number decodes to "0", every hit is forced to 1 and every heal to -1.
 		// A zero damage value also becomes 1.
 		if (TextMeshExtension.Descryption(MonoSingleton<GameDataManager>.inst.GetCurrentStage()) == "0")
@@ -896,21 +896,21 @@ public class CharacterData : MonoBehaviour
 			damage = ((damage >= 0) ? 1 : (-1));
 		}
 		// Negative damage heals. The result is capped at max HP, but it can go below zero.
-		num -= damage;
-		if (num > int.Parse(TextMeshExtension.Descryption(mData.dataMaxHP)))
+		hp -= damage;
+		if (hp > int.Parse(TextMeshExtension.Descryption(mData.dataMaxHP)))
 		{
-			num = int.Parse(TextMeshExtension.Descryption(mData.dataMaxHP));
+			hp = int.Parse(TextMeshExtension.Descryption(mData.dataMaxHP));
 		}
 		if (base.transform.name != "Castle_CENTER")
 		{
 			MonoSingleton<DamageLabelManager>.inst.HitEvent(damage, pgb_HP.transform.position);
 		}
-		iHP = num.ToString();
+		iHP = hp.ToString();
 		if (pgb_HP != null)
 		{
 			pgb_HP.gameObject.SetActive(true);
 			pgb_HP.GetComponent<HpViewer>().OnView();
-			pgb_HP.Value = num / float.Parse(TextMeshExtension.Descryption(mData.dataMaxHP));
+			pgb_HP.Value = hp / float.Parse(TextMeshExtension.Descryption(mData.dataMaxHP));
 			// The low-health view is shown only between 0 and 30 percent, not at zero, where the
 			// death branch takes over.
 			if (pgb_HP.Value <= 0.3f && pgb_HP.Value != 0f)
@@ -922,10 +922,10 @@ public class CharacterData : MonoBehaviour
 		if (ngui_pgb_HP != null)
 		{
 			ngui_pgb_HP.gameObject.SetActive(true);
-			ngui_pgb_HP.value = num / float.Parse(TextMeshExtension.Descryption(mData.dataMaxHP));
+			ngui_pgb_HP.value = hp / float.Parse(TextMeshExtension.Descryption(mData.dataMaxHP));
 			fHpPercent = ngui_pgb_HP.value;
 		}
-		if (num <= 0)
+		if (hp <= 0)
 		{
 			tTargetable.enabled = false;
 			// Stopping all coroutines before switching to die cancels knockback, hit flashes, dust
@@ -1095,34 +1095,34 @@ public class CharacterData : MonoBehaviour
 		{
 			return;
 		}
-		int num = int.Parse(iHP);
+		int hp = int.Parse(iHP);
 		// Integer halving rounds the loss down. 7 HP loses 3 and keeps 4. At 1 HP nothing is lost,
 		// and the heal branch plays.
-		int num2 = num / 2;
-		num -= num2;
-		if (num > int.Parse(TextMeshExtension.Descryption(mData.dataMaxHP)))
+		int halfHp = hp / 2;
+		hp -= halfHp;
+		if (hp > int.Parse(TextMeshExtension.Descryption(mData.dataMaxHP)))
 		{
-			num = int.Parse(TextMeshExtension.Descryption(mData.dataMaxHP));
+			hp = int.Parse(TextMeshExtension.Descryption(mData.dataMaxHP));
 		}
 		if (pgb_HP != null)
 		{
-			MonoSingleton<DamageLabelManager>.inst.HitEvent(num2, pgb_HP.transform.position);
+			MonoSingleton<DamageLabelManager>.inst.HitEvent(halfHp, pgb_HP.transform.position);
 		}
-		iHP = num.ToString();
+		iHP = hp.ToString();
 		if (pgb_HP != null)
 		{
 			pgb_HP.gameObject.SetActive(true);
 			pgb_HP.GetComponent<HpViewer>().OnView();
-			pgb_HP.Value = num / float.Parse(TextMeshExtension.Descryption(mData.dataMaxHP));
+			pgb_HP.Value = hp / float.Parse(TextMeshExtension.Descryption(mData.dataMaxHP));
 			fHpPercent = pgb_HP.Value;
 		}
 		if (ngui_pgb_HP != null)
 		{
 			ngui_pgb_HP.gameObject.SetActive(true);
-			ngui_pgb_HP.value = num / float.Parse(TextMeshExtension.Descryption(mData.dataMaxHP));
+			ngui_pgb_HP.value = hp / float.Parse(TextMeshExtension.Descryption(mData.dataMaxHP));
 			fHpPercent = ngui_pgb_HP.value;
 		}
-		if (num <= 0)
+		if (hp <= 0)
 		{
 			tTargetable.enabled = false;
 			StopAllCoroutines();
@@ -1132,7 +1132,7 @@ public class CharacterData : MonoBehaviour
 			go_HitEffect.SetActive(true);
 			SoundPlayManager.playClip(source_Effect, clip_Die[Random.Range(0, clip_Die.Length)]);
 		}
-		else if (num2 > 0)
+		else if (halfHp > 0)
 		{
 			go_HitEffect.SetActive(false);
 			go_HitEffect.SetActive(true);

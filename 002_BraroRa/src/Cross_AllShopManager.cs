@@ -364,11 +364,11 @@ public class Cross_AllShopManager : MonoSingleton<Cross_AllShopManager>
 	public void BagCheck()
 	{
 		// The default of -1, like 0, means no bag has been bought, so nothing is hidden.
-		int num = PlayerPrefs.GetInt ("nBuyBag", -1);
+		int boughtBags = PlayerPrefs.GetInt ("nBuyBag", -1);
 
-		if( num > 0)
+		if( boughtBags > 0)
 		{
-			for (int i = 0; i < num; i++) {
+			for (int i = 0; i < boughtBags; i++) {
 				go_HeartBag [i].SetActive (false);
 			}
 			grid_Bag.enabled = true;

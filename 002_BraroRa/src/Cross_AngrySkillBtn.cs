@@ -39,10 +39,10 @@ public class Cross_AngrySkillBtn : MonoSingleton<Cross_AngrySkillBtn> {
 	/// </summary>
 	public void ValueCheck()
 	{
-		int num = PlayerPrefs.GetInt ("nDieCount", 0);
-		if(num == 0)
+		int dieCount = PlayerPrefs.GetInt ("nDieCount", 0);
+		if(dieCount == 0)
 		{
-			AngryGauge.value = num;
+			AngryGauge.value = dieCount;
 		}
 		
 		for(int i = 0 ; i < SkelSprite.Length ; i++)
@@ -50,7 +50,7 @@ public class Cross_AngrySkillBtn : MonoSingleton<Cross_AngrySkillBtn> {
 			SkelSprite[i].spriteName = "angry_skull";
 		}
 		
-		for(int i = 0 ; i < num ; i++)
+		for(int i = 0 ; i < dieCount ; i++)
 		{
 			if(i > 2)
 				break;
@@ -113,8 +113,8 @@ public class Cross_AngrySkillBtn : MonoSingleton<Cross_AngrySkillBtn> {
 			Spine_Angry.gameObject.GetComponent<Cross_AngrySkill> ().iDamage = (int.Parse(mData.dataMaxHP.Descryption()) / 10).ToString();
 			// The death count picks the variant: 1 is black with the bird strike, 2 is blue with a
 			// freeze, and 3 or more is red with double damage and knockback.
-			int num = PlayerPrefs.GetInt ("nDieCount", 0);
-			if(num == 1)
+			int dieCount = PlayerPrefs.GetInt ("nDieCount", 0);
+			if(dieCount == 1)
 			{
 				Spine_Angry.gameObject.GetComponent<Cross_AngrySkill> ().TypeNum = 1;
 				BirdEvent.transform.position = tParent.transform.position.pXY (5, 5);
@@ -123,7 +123,7 @@ public class Cross_AngrySkillBtn : MonoSingleton<Cross_AngrySkillBtn> {
 
 				Spine_Angry.state.SetAnimation(0, "black-run", true);
 			}
-			else if(num == 2)
+			else if(dieCount == 2)
 			{
 				Spine_Angry.gameObject.GetComponent<Cross_AngrySkill> ().TypeNum = 2;
 

@@ -810,8 +810,8 @@ public class Cross_WorldMapManager : MonoSingleton<Cross_WorldMapManager> {
         Pvp_Talk.SetActive(false);
         // On the first entry of a new rank day the local and server PVP record is cleared to
         // 0,0,0,0, and the new day code is saved first so this happens once per day.
-        int _pg = PlayerPrefs.GetInt("userdaycode", 0);
-        if (_pg != BraroRa.Time.GetRankModeDayCode(DateTime.UtcNow))
+        int nDayCode = PlayerPrefs.GetInt("userdaycode", 0);
+        if (nDayCode != BraroRa.Time.GetRankModeDayCode(DateTime.UtcNow))
         {//초기화
             PlayerPrefs.SetInt("userdaycode", BraroRa.Time.GetRankModeDayCode(DateTime.UtcNow));
             Hashtable _data = NetworkManager.CreatePacket(NetworkStringKeys.Common.userdata);
@@ -1103,8 +1103,8 @@ public class Cross_WorldMapManager : MonoSingleton<Cross_WorldMapManager> {
         Dragon_Talk.SetActive(false);
 
         // Only the day code is sent here; unlike Go_PVP, the match record is not cleared.
-        int _pg = PlayerPrefs.GetInt("userdaycode", 0);
-        if (_pg != BraroRa.Time.GetRankModeDayCode(DateTime.UtcNow))
+        int nDayCode = PlayerPrefs.GetInt("userdaycode", 0);
+        if (nDayCode != BraroRa.Time.GetRankModeDayCode(DateTime.UtcNow))
         {//초기화
             PlayerPrefs.SetInt("userdaycode", BraroRa.Time.GetRankModeDayCode(DateTime.UtcNow));
             Hashtable _data = NetworkManager.CreatePacket(NetworkStringKeys.Common.userdata);

@@ -34,10 +34,10 @@ public class Interrupt : MonoBehaviour
 
     public void Hit(int damage)
     {
-        int num = int.Parse(this._damage.Descryption());
+        int capacity = int.Parse(this._damage.Descryption());
         // The gauge drops by damage divided by the decoded capacity, for example capacity 500 and
         // a 125 hit takes 0.25 off.
-        this.pgb_Gauge.Value -= (float)damage / num;
+        this.pgb_Gauge.Value -= (float)damage / capacity;
         if (this.pgb_Gauge.Value <= 0f)
         {
             base.gameObject.SetActive(false);

@@ -182,7 +182,7 @@ public class NoticeManager : ScriptableObject
             else if (_title.StartsWith("push:"))
             {
               // This branch leaves IsNeedToShow true.
-              int ss =  Convert.ToInt32(_title.Substring(5, 1));
+              int push =  Convert.ToInt32(_title.Substring(5, 1));
             }
             else if (_title.StartsWith("rankreward:"))
             {

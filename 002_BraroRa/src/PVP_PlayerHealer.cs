@@ -254,36 +254,36 @@ public class PVP_PlayerHealer : PVP_CharacterData
     {
         if (isTargetTooFar)
         {
-            float num = 1f;
+            float lowestHp = 1f;
             for (int i = 0; i < this.tTracker.targets.Count; i++)
             {
-                PVP_CharacterData component = this.tTracker.targets[i].transform.GetComponent<PVP_CharacterData>();
-                if (component != null && num > component.fHpPercent)
+                PVP_CharacterData candidate = this.tTracker.targets[i].transform.GetComponent<PVP_CharacterData>();
+                if (candidate != null && lowestHp > candidate.fHpPercent)
                 {
-                    num = component.fHpPercent;
-                    this.tHealTarget = component.transform;
+                    lowestHp = candidate.fHpPercent;
+                    this.tHealTarget = candidate.transform;
                 }
             }
             // If the threshold is unchanged, no tracked ally is below it, and tHealTarget stays as
             // it was.
-            if (num != 1f)
+            if (lowestHp != 1f)
             {
                 return true;
             }
         }
         else if (this.tHealTarget.GetComponent<PVP_CharacterData>().fHpPercent > 0.9f)
         {
-            float num2 = 0.5f;
+            float lowestHp = 0.5f;
             for (int j = 0; j < this.tTracker.targets.Count; j++)
             {
-                PVP_CharacterData component2 = this.tTracker.targets[j].transform.GetComponent<PVP_CharacterData>();
-                if (component2 != null && num2 > component2.fHpPercent)
+                PVP_CharacterData candidate = this.tTracker.targets[j].transform.GetComponent<PVP_CharacterData>();
+                if (candidate != null && lowestHp > candidate.fHpPercent)
                 {
-                    num2 = component2.fHpPercent;
-                    this.tHealTarget = component2.transform;
+                    lowestHp = candidate.fHpPercent;
+                    this.tHealTarget = candidate.transform;
                 }
             }
-            if (num2 != 0.5f)
+            if (lowestHp != 0.5f)
             {
                 return true;
             }

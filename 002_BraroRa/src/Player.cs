@@ -93,22 +93,22 @@ public class Player : CharacterData
 		mData = CharacterStats.GetCharacterData(strType, int.Parse(CharacterStats.GetLevel(strType).Descryption()));
 		// The upgrade level of each weapon is saved as an encrypted string keyed by the weapon id.
 		// It defaults to "0", and negative values are clamped to 0 before the lookup.
-		int num = int.Parse(PlayerPrefs.GetString(CharacterItem.GetGunData(), "0".Encryption()).Descryption());
-		if (num < 0)
+		int gunLevel = int.Parse(PlayerPrefs.GetString(CharacterItem.GetGunData(), "0".Encryption()).Descryption());
+		if (gunLevel < 0)
 		{
-			num = 0;
+			gunLevel = 0;
 		}
-		int num2 = int.Parse(PlayerPrefs.GetString(CharacterItem.GetSwordData(), "0".Encryption()).Descryption());
-		if (num2 < 0)
+		int swordLevel = int.Parse(PlayerPrefs.GetString(CharacterItem.GetSwordData(), "0".Encryption()).Descryption());
+		if (swordLevel < 0)
 		{
-			num2 = 0;
+			swordLevel = 0;
 		}
-		WeaponDataArr weaponData = WeaponData.GetWeaponData(CharacterItem.GetGunData(), num);
-		WeaponDataArr weaponData2 = WeaponData.GetWeaponData(CharacterItem.GetSwordData(), num2);
+		WeaponDataArr gunData = WeaponData.GetWeaponData(CharacterItem.GetGunData(), gunLevel);
+		WeaponDataArr swordData = WeaponData.GetWeaponData(CharacterItem.GetSwordData(), swordLevel);
 		// Final damage is character base plus weapon damage, for example 30 + 12 = 42. It is
 		// stored back encrypted like the other stat fields.
-		mData.dataAttackDamage = (int.Parse(mData.dataAttackDamage.Descryption()) + int.Parse(weaponData2.damage.Descryption())).ToString().Encryption();
-		mData.dataArrowDamage = (int.Parse(mData.dataArrowDamage.Descryption()) + int.Parse(weaponData.damage.Descryption())).ToString().Encryption();
+		mData.dataAttackDamage = (int.Parse(mData.dataAttackDamage.Descryption()) + int.Parse(swordData.damage.Descryption())).ToString().Encryption();
+		mData.dataArrowDamage = (int.Parse(mData.dataArrowDamage.Descryption()) + int.Parse(gunData.damage.Descryption())).ToString().Encryption();
 		// The stats above are already updated here. Only the visual weapon swap needs both bone
 		// parents, so without them the method returns early.
 		if (!(tSword != null) || !(tGun != null))
@@ -163,20 +163,20 @@ public class Player : CharacterData
 		currentSwordWeapon = CharacterItem.GetSwordData().Descryption();
 		boneAnim.SwapBoneTexture("Gun", "Ch", "gun01", "Ch", CharacterItem.GetGunData().Descryption());
 		boneAnim.SwapBoneTexture("Sword", "Ch", "none", "Ch", currentSwordWeapon);
-		int num = int.Parse(PlayerPrefs.GetString(CharacterItem.GetGunData(), "0".Encryption()).Descryption());
-		if (num < 0)
+		int gunLevel = int.Parse(PlayerPrefs.GetString(CharacterItem.GetGunData(), "0".Encryption()).Descryption());
+		if (gunLevel < 0)
 		{
-			num = 0;
+			gunLevel = 0;
 		}
-		int num2 = int.Parse(PlayerPrefs.GetString(CharacterItem.GetSwordData(), "0".Encryption()).Descryption());
-		if (num2 < 0)
+		int swordLevel = int.Parse(PlayerPrefs.GetString(CharacterItem.GetSwordData(), "0".Encryption()).Descryption());
+		if (swordLevel < 0)
 		{
-			num2 = 0;
+			swordLevel = 0;
 		}
-		WeaponDataArr weaponData = WeaponData.GetWeaponData(CharacterItem.GetGunData(), num);
-		WeaponDataArr weaponData2 = WeaponData.GetWeaponData(CharacterItem.GetSwordData(), num2);
-		mData.dataAttackDamage = (int.Parse(mData.dataAttackDamage.Descryption()) + int.Parse(weaponData2.damage.Descryption())).ToString().Encryption();
-		mData.dataArrowDamage = (int.Parse(mData.dataArrowDamage.Descryption()) + int.Parse(weaponData.damage.Descryption())).ToString().Encryption();
+		WeaponDataArr gunData = WeaponData.GetWeaponData(CharacterItem.GetGunData(), gunLevel);
+		WeaponDataArr swordData = WeaponData.GetWeaponData(CharacterItem.GetSwordData(), swordLevel);
+		mData.dataAttackDamage = (int.Parse(mData.dataAttackDamage.Descryption()) + int.Parse(swordData.damage.Descryption())).ToString().Encryption();
+		mData.dataArrowDamage = (int.Parse(mData.dataArrowDamage.Descryption()) + int.Parse(gunData.damage.Descryption())).ToString().Encryption();
 		// Targeting is picked when a Spine animation starts, by name. "Attack" is melee, and the
 		// "Attack2" mapping is the ranged shot.
 		if (SpineBoneAnim != null)
@@ -965,15 +965,15 @@ public class Player : CharacterData
 		while (_state != ANIMSTATE.die)
 		{
 			yield return new WaitForSeconds(1f);
-			int num = int.Parse(iHP);
-			int num2 = int.Parse(mData.dataMaxHP.Descryption());
-			num += iHpRegenPerSecondsInitValue;
-			if (num > num2)
+			int hp = int.Parse(iHP);
+			int maxHp = int.Parse(mData.dataMaxHP.Descryption());
+			hp += iHpRegenPerSecondsInitValue;
+			if (hp > maxHp)
 			{
-				num = num2;
+				hp = maxHp;
 			}
-			iHP = num.ToString();
-			ngui_pgb_HP.value = (float)num / num2;
+			iHP = hp.ToString();
+			ngui_pgb_HP.value = (float)hp / maxHp;
 			if (ngui_pgb_HP.value >= 0.3f && source_Dying.isPlaying)
 			{
 				source_Dying.Stop();

@@ -38,10 +38,10 @@ public class SkillButton : MonoBehaviour
 
     private void Start()
     {
-        int num;
+        int skillIndex;
         if (this.ButtonNumber == 0)
         {
-            num = 0;
+            skillIndex = 0;
             // SkillManager caches the slot's skill index, with -1 meaning not read yet. The saved
             // value is stored encoded, so an empty slot is detected by comparing it with the
             // encoded "-1".
@@ -50,66 +50,66 @@ public class SkillButton : MonoBehaviour
                 if (CharacterItem.GetSkillLeft() == "-1".Encryption())
                 {
                     base.GetComponent<BoxCollider>().enabled = false;
-                    GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.Empty, Vector3.zero, Quaternion.identity);
-                    gameObject.transform.parent = base.transform;
-                    gameObject.transform.localPosition = Vector2.zero;
-                    gameObject.transform.localScale = Vector2.one;
+                    GameObject emptyObject = UnityEngine.Object.Instantiate<GameObject>(this.Empty, Vector3.zero, Quaternion.identity);
+                    emptyObject.transform.parent = base.transform;
+                    emptyObject.transform.localPosition = Vector2.zero;
+                    emptyObject.transform.localScale = Vector2.one;
                     this.skill_level.text = string.Empty;
-                    this.goSkill = gameObject;
+                    this.goSkill = emptyObject;
                     return;
                 }
-                num = int.Parse(CharacterItem.GetSkillLeft().Descryption());
+                skillIndex = int.Parse(CharacterItem.GetSkillLeft().Descryption());
             }
             else
             {
-                num = MonoSingleton<SkillManager>.inst.left;
+                skillIndex = MonoSingleton<SkillManager>.inst.left;
             }
             // Cache the chosen index so later buttons and scenes don't decode it again.
-            MonoSingleton<SkillManager>.inst.left = num;
-            GameObject gameObject2 = UnityEngine.Object.Instantiate<GameObject>(this.skills[num], Vector3.zero, Quaternion.identity);
-            gameObject2.transform.parent = base.transform;
-            gameObject2.transform.localPosition = Vector2.zero;
-            gameObject2.transform.localScale = Vector2.one;
-            gameObject2.name = "skill";
+            MonoSingleton<SkillManager>.inst.left = skillIndex;
+            GameObject skillObject = UnityEngine.Object.Instantiate<GameObject>(this.skills[skillIndex], Vector3.zero, Quaternion.identity);
+            skillObject.transform.parent = base.transform;
+            skillObject.transform.localPosition = Vector2.zero;
+            skillObject.transform.localScale = Vector2.one;
+            skillObject.name = "skill";
             // The prefab needs a child named "clip"; it becomes the cooldown bar's foreground.
-            this.pgb_Skill.foregroundWidget = gameObject2.transform.Find("clip").GetComponent<UISprite>();
+            this.pgb_Skill.foregroundWidget = skillObject.transform.Find("clip").GetComponent<UISprite>();
             // Saved levels start at 0, so 1 is added for display: a stored 2 shows as "Lv.3".
-            this.skill_level.text = "Lv." + (int.Parse(SkillDataStats.GetSkillLevel(this.sSkillType[num]).Descryption()) + 1).ToString();
+            this.skill_level.text = "Lv." + (int.Parse(SkillDataStats.GetSkillLevel(this.sSkillType[skillIndex]).Descryption()) + 1).ToString();
             base.GetComponent<BoxCollider>().enabled = true;
-            this.goSkill = gameObject2;
+            this.goSkill = skillObject;
         }
         else
         {
-            num = 0;
+            skillIndex = 0;
             if (MonoSingleton<SkillManager>.inst.right == -1)
             {
                 if (CharacterItem.GetSkillRight() == "-1".Encryption())
                 {
                     base.GetComponent<BoxCollider>().enabled = false;
-                    GameObject gameObject3 = UnityEngine.Object.Instantiate<GameObject>(this.Empty, Vector3.zero, Quaternion.identity);
-                    gameObject3.transform.parent = base.transform;
-                    gameObject3.transform.localPosition = Vector2.zero;
-                    gameObject3.transform.localScale = Vector2.one;
+                    GameObject emptyObject = UnityEngine.Object.Instantiate<GameObject>(this.Empty, Vector3.zero, Quaternion.identity);
+                    emptyObject.transform.parent = base.transform;
+                    emptyObject.transform.localPosition = Vector2.zero;
+                    emptyObject.transform.localScale = Vector2.one;
                     this.skill_level.text = string.Empty;
-                    this.goSkill = gameObject3;
+                    this.goSkill = emptyObject;
                     return;
                 }
-                num = int.Parse(CharacterItem.GetSkillRight().Descryption());
+                skillIndex = int.Parse(CharacterItem.GetSkillRight().Descryption());
             }
             else
             {
-                num = MonoSingleton<SkillManager>.inst.right;
+                skillIndex = MonoSingleton<SkillManager>.inst.right;
             }
-            MonoSingleton<SkillManager>.inst.right = num;
-            GameObject gameObject4 = UnityEngine.Object.Instantiate<GameObject>(this.skills[num], Vector3.zero, Quaternion.identity);
-            gameObject4.transform.parent = base.transform;
-            gameObject4.transform.localPosition = Vector2.zero;
-            gameObject4.transform.localScale = Vector2.one;
-            gameObject4.name = "skill";
-            this.pgb_Skill.foregroundWidget = gameObject4.transform.Find("clip").GetComponent<UISprite>();
-            this.skill_level.text = "Lv." + (int.Parse(SkillDataStats.GetSkillLevel(this.sSkillType[num]).Descryption()) + 1).ToString();
+            MonoSingleton<SkillManager>.inst.right = skillIndex;
+            GameObject skillObject = UnityEngine.Object.Instantiate<GameObject>(this.skills[skillIndex], Vector3.zero, Quaternion.identity);
+            skillObject.transform.parent = base.transform;
+            skillObject.transform.localPosition = Vector2.zero;
+            skillObject.transform.localScale = Vector2.one;
+            skillObject.name = "skill";
+            this.pgb_Skill.foregroundWidget = skillObject.transform.Find("clip").GetComponent<UISprite>();
+            this.skill_level.text = "Lv." + (int.Parse(SkillDataStats.GetSkillLevel(this.sSkillType[skillIndex]).Descryption()) + 1).ToString();
             base.GetComponent<BoxCollider>().enabled = true;
-            this.goSkill = gameObject4;
+            this.goSkill = skillObject;
         }
     }
 
@@ -124,93 +124,93 @@ public class SkillButton : MonoBehaviour
             UnityEngine.Object.Destroy(this.goSkill);
             this.goSkill = null;
         }
-        int num;
+        int skillIndex;
         if (this.ButtonNumber == 0)
         {
-            num = 0;
+            skillIndex = 0;
             if (MonoSingleton<SkillManager>.inst.left == -1)
             {
                 if (CharacterItem.GetSkillLeft() == "-1".Encryption())
                 {
                     base.GetComponent<BoxCollider>().enabled = false;
-                    GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.Empty, Vector3.zero, Quaternion.identity);
-                    gameObject.transform.parent = base.transform;
-                    gameObject.transform.localPosition = Vector2.zero;
-                    gameObject.transform.localScale = Vector2.one;
+                    GameObject emptyObject = UnityEngine.Object.Instantiate<GameObject>(this.Empty, Vector3.zero, Quaternion.identity);
+                    emptyObject.transform.parent = base.transform;
+                    emptyObject.transform.localPosition = Vector2.zero;
+                    emptyObject.transform.localScale = Vector2.one;
                     this.skill_level.text = string.Empty;
-                    this.goSkill = gameObject;
+                    this.goSkill = emptyObject;
                     return;
                 }
-                num = int.Parse(CharacterItem.GetSkillLeft().Descryption());
+                skillIndex = int.Parse(CharacterItem.GetSkillLeft().Descryption());
             }
             else
             {
-                num = int.Parse(CharacterItem.GetSkillLeft().Descryption());
-                if (num == -1)
+                skillIndex = int.Parse(CharacterItem.GetSkillLeft().Descryption());
+                if (skillIndex == -1)
                 {
                     base.GetComponent<BoxCollider>().enabled = false;
-                    GameObject gameObject2 = UnityEngine.Object.Instantiate<GameObject>(this.Empty, Vector3.zero, Quaternion.identity);
-                    gameObject2.transform.parent = base.transform;
-                    gameObject2.transform.localPosition = Vector2.zero;
-                    gameObject2.transform.localScale = Vector2.one;
+                    GameObject emptyObject = UnityEngine.Object.Instantiate<GameObject>(this.Empty, Vector3.zero, Quaternion.identity);
+                    emptyObject.transform.parent = base.transform;
+                    emptyObject.transform.localPosition = Vector2.zero;
+                    emptyObject.transform.localScale = Vector2.one;
                     this.skill_level.text = string.Empty;
-                    this.goSkill = gameObject2;
+                    this.goSkill = emptyObject;
                     return;
                 }
             }
             MonoSingleton<SkillManager>.inst.left = int.Parse(CharacterItem.GetSkillLeft().Descryption());
-            GameObject gameObject3 = UnityEngine.Object.Instantiate<GameObject>(this.skills[num], Vector3.zero, Quaternion.identity);
-            gameObject3.transform.parent = base.transform;
-            gameObject3.transform.localPosition = Vector2.zero;
-            gameObject3.transform.localScale = Vector2.one;
-            gameObject3.name = "skill";
-            this.pgb_Skill.foregroundWidget = gameObject3.transform.Find("clip").GetComponent<UISprite>();
-            this.skill_level.text = "Lv." + (int.Parse(SkillDataStats.GetSkillLevel(this.sSkillType[num]).Descryption()) + 1).ToString();
-            this.goSkill = gameObject3;
+            GameObject skillObject = UnityEngine.Object.Instantiate<GameObject>(this.skills[skillIndex], Vector3.zero, Quaternion.identity);
+            skillObject.transform.parent = base.transform;
+            skillObject.transform.localPosition = Vector2.zero;
+            skillObject.transform.localScale = Vector2.one;
+            skillObject.name = "skill";
+            this.pgb_Skill.foregroundWidget = skillObject.transform.Find("clip").GetComponent<UISprite>();
+            this.skill_level.text = "Lv." + (int.Parse(SkillDataStats.GetSkillLevel(this.sSkillType[skillIndex]).Descryption()) + 1).ToString();
+            this.goSkill = skillObject;
             base.GetComponent<BoxCollider>().enabled = true;
         }
         else
         {
-            num = 0;
+            skillIndex = 0;
             if (MonoSingleton<SkillManager>.inst.right == -1)
             {
                 if (CharacterItem.GetSkillRight() == "-1".Encryption())
                 {
                     base.GetComponent<BoxCollider>().enabled = false;
-                    GameObject gameObject4 = UnityEngine.Object.Instantiate<GameObject>(this.Empty, Vector3.zero, Quaternion.identity);
-                    gameObject4.transform.parent = base.transform;
-                    gameObject4.transform.localPosition = Vector2.zero;
-                    gameObject4.transform.localScale = Vector2.one;
+                    GameObject emptyObject = UnityEngine.Object.Instantiate<GameObject>(this.Empty, Vector3.zero, Quaternion.identity);
+                    emptyObject.transform.parent = base.transform;
+                    emptyObject.transform.localPosition = Vector2.zero;
+                    emptyObject.transform.localScale = Vector2.one;
                     this.skill_level.text = string.Empty;
-                    this.goSkill = gameObject4;
+                    this.goSkill = emptyObject;
                     return;
                 }
-                num = int.Parse(CharacterItem.GetSkillRight().Descryption());
+                skillIndex = int.Parse(CharacterItem.GetSkillRight().Descryption());
             }
             else
             {
-                num = int.Parse(CharacterItem.GetSkillRight().Descryption());
-                if (num == -1)
+                skillIndex = int.Parse(CharacterItem.GetSkillRight().Descryption());
+                if (skillIndex == -1)
                 {
                     base.GetComponent<BoxCollider>().enabled = false;
-                    GameObject gameObject5 = UnityEngine.Object.Instantiate<GameObject>(this.Empty, Vector3.zero, Quaternion.identity);
-                    gameObject5.transform.parent = base.transform;
-                    gameObject5.transform.localPosition = Vector2.zero;
-                    gameObject5.transform.localScale = Vector2.one;
+                    GameObject emptyObject = UnityEngine.Object.Instantiate<GameObject>(this.Empty, Vector3.zero, Quaternion.identity);
+                    emptyObject.transform.parent = base.transform;
+                    emptyObject.transform.localPosition = Vector2.zero;
+                    emptyObject.transform.localScale = Vector2.one;
                     this.skill_level.text = string.Empty;
-                    this.goSkill = gameObject5;
+                    this.goSkill = emptyObject;
                     return;
                 }
             }
             MonoSingleton<SkillManager>.inst.right = int.Parse(CharacterItem.GetSkillRight().Descryption());
-            GameObject gameObject6 = UnityEngine.Object.Instantiate<GameObject>(this.skills[num], Vector3.zero, Quaternion.identity);
-            gameObject6.transform.parent = base.transform;
-            gameObject6.transform.localPosition = Vector2.zero;
-            gameObject6.transform.localScale = Vector2.one;
-            gameObject6.name = "skill";
-            this.pgb_Skill.foregroundWidget = gameObject6.transform.Find("clip").GetComponent<UISprite>();
-            this.skill_level.text = "Lv." + (int.Parse(SkillDataStats.GetSkillLevel(this.sSkillType[num]).Descryption()) + 1).ToString();
-            this.goSkill = gameObject6;
+            GameObject skillObject = UnityEngine.Object.Instantiate<GameObject>(this.skills[skillIndex], Vector3.zero, Quaternion.identity);
+            skillObject.transform.parent = base.transform;
+            skillObject.transform.localPosition = Vector2.zero;
+            skillObject.transform.localScale = Vector2.one;
+            skillObject.name = "skill";
+            this.pgb_Skill.foregroundWidget = skillObject.transform.Find("clip").GetComponent<UISprite>();
+            this.skill_level.text = "Lv." + (int.Parse(SkillDataStats.GetSkillLevel(this.sSkillType[skillIndex]).Descryption()) + 1).ToString();
+            this.goSkill = skillObject;
             base.GetComponent<BoxCollider>().enabled = true;
         }
     }

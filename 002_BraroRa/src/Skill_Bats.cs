@@ -38,14 +38,14 @@ public class Skill_Bats : SkillData
         base.SkillOn();
         // The 1 taken off here is added back when EnemyHit starts, so the coroutine runs for the
         // full duringtime.
-        float num = float.Parse(this.mData.duringtime.Descryption()) - 1f;
+        float hitTime = float.Parse(this.mData.duringtime.Descryption()) - 1f;
         this.vOnPosition = this.player.tMyTrans.position;
         this.vOnPosition.x -= 10f;
         this.vOnPosition.y += 5f;
         this.vOnPosition.z -= 10f;
         this.tMyTrans.position = this.vOnPosition;
         this.player.state = CharacterData.ANIMSTATE.skill;
-        base.StartCoroutine("EnemyHit", num + 1f);
+        base.StartCoroutine("EnemyHit", hitTime + 1f);
         return true;
     }
 
