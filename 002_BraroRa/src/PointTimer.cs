@@ -47,18 +47,18 @@ public class PointTimer : MonoBehaviour
             nValue -= nUpValue;
             nUpdateGauge += nUpValue;
             txt_Point.text = nUpdateGauge.ToString();
-            pgb_Point.value = nUpdateGauge / 125.0f;
+            pgb_Point.value = nUpdateGauge / MaxPoint;
         }
 
         txt_Point.text = MonoSingleton<GameDataManager>.inst.nSetPoint.ToString();
-        pgb_Point.value = MonoSingleton<GameDataManager>.inst.nSetPoint / 125.0f;
+        pgb_Point.value = MonoSingleton<GameDataManager>.inst.nSetPoint / MaxPoint;
         point += MonoSingleton<GameDataManager>.inst.nSetPoint / MaxPoint;
     }
     
     void FixedUpdate()
     {
         if (MonoSingleton<GameInterface>.inst.gameState != GAMESTATE.game) return;
-        point += (Time.deltaTime / 125.0f * pointSpeed);
+        point += (Time.deltaTime / MaxPoint * pointSpeed);
 
         if (point > 1.0f)
         {
