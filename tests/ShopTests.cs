@@ -249,6 +249,7 @@ public class ShopTests
         game.Run("click UNIT_1/go_Button2", "click CharUpgrade/Btn_UPGRADE");
         Assert.Equal(29, UnitLevel(1));
         Assert.True(Shown("CharUpgrade/Btn_MAX") && !Shown("CharUpgrade/Btn_UPGRADE"));
+        Assert.Contains("CharUpgrade/Label_NextAtk: MAX", game.Show());
         Assert.True(Shown("UNIT_1/go_Button3") && !Shown("UNIT_1/go_Button2"));
         game.Run("click weapon_Gun0/go_Target1", "click SHOP_MainPopupManager/Btn_UPGRADE");
         Assert.Equal("4", Weapon("gun01"));
