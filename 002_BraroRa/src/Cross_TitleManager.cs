@@ -171,7 +171,8 @@ public class Cross_TitleManager : MonoSingleton<Cross_TitleManager> {
 		CheckSkillInfo();
 		CheckWeaponInfo();
 		CheckRewardInfo();
-		NetworkConnect();
+		if (Social.localUser.authenticated)
+			NetworkConnect();
 
 		PlayerPrefs.SetInt("popupstate", 0);
 	}
@@ -303,10 +304,6 @@ public class Cross_TitleManager : MonoSingleton<Cross_TitleManager> {
 	{
 		// 서버에서 다운받을 배경 정보 파일
 		string url = string.Format("{0}version.txt", EnemyMainURL);
-		string strMapInfoData = string.Empty;
-
-		// 다운 받을 정보
-		string strRespawnInfo = string.Empty;
 
 		if (Application.internetReachability != NetworkReachability.NotReachable)
 			StartCoroutine(EnemyInfoDownLoad(url));
@@ -324,6 +321,7 @@ public class Cross_TitleManager : MonoSingleton<Cross_TitleManager> {
 			
 			Hashtable data = BraroRa.JSON.JsonDecode(resultmap.text) as Hashtable;
 			
+			if (data == null) { _EnemyInitComplete = true; yield break; }
 			int version = Convert.ToInt32(data["version"].ToString());
 			if (version > EnemyManager.inst.Version)
 			{
@@ -346,10 +344,6 @@ public class Cross_TitleManager : MonoSingleton<Cross_TitleManager> {
 	{
 		// 서버에서 다운받을 배경 정보 파일
 		string url = string.Format("{0}version.txt", EnemyMainURL);
-		string strMapInfoData = string.Empty;
-
-		// 다운 받을 정보
-		string strRespawnInfo = string.Empty;
 
 		if (Application.internetReachability != NetworkReachability.NotReachable)
 			StartCoroutine(RespawnInfoDownLoad(url));
@@ -365,6 +359,7 @@ public class Cross_TitleManager : MonoSingleton<Cross_TitleManager> {
 			WWW resultmap = new WWW(string.Format("{0}", url));
 			yield return resultmap;
 			Hashtable data = BraroRa.JSON.JsonDecode(resultmap.text) as Hashtable;
+			if (data == null) { _RespawnInitComplete = true; yield break; }
 			int version = Convert.ToInt32(data["version2"].ToString());
 			if (version > RespawnManager.inst.Version)
 			{
@@ -387,10 +382,6 @@ public class Cross_TitleManager : MonoSingleton<Cross_TitleManager> {
 	{
 		// 서버에서 다운받을 배경 정보 파일
 		string url = string.Format("{0}version.txt", EnemyMainURL);
-		string strMapInfoData = string.Empty;
-
-		// 다운 받을 정보
-		string strRespawnInfo = string.Empty;
 
 		if (Application.internetReachability != NetworkReachability.NotReachable)
 			StartCoroutine(ArmyInfoDownLoad(url));
@@ -406,6 +397,7 @@ public class Cross_TitleManager : MonoSingleton<Cross_TitleManager> {
 			WWW resultmap = new WWW(string.Format("{0}", url));
 			yield return resultmap;
 			Hashtable data = BraroRa.JSON.JsonDecode(resultmap.text) as Hashtable;
+			if (data == null) { _ArmyInitComplete = true; yield break; }
 			int version = Convert.ToInt32(data["version3"].ToString());
 			if (version > ArmyManager.inst.Version)
 			{
@@ -428,10 +420,6 @@ public class Cross_TitleManager : MonoSingleton<Cross_TitleManager> {
 	{
 		// 서버에서 다운받을 배경 정보 파일
 		string url = string.Format("{0}version.txt", EnemyMainURL);
-		string strMapInfoData = string.Empty;
-
-		// 다운 받을 정보
-		string strRespawnInfo = string.Empty;
 
 		if (Application.internetReachability != NetworkReachability.NotReachable)
 			StartCoroutine(SkillInfoDownLoad(url));
@@ -447,6 +435,7 @@ public class Cross_TitleManager : MonoSingleton<Cross_TitleManager> {
 			yield return resultmap;
 
 			Hashtable data = BraroRa.JSON.JsonDecode(resultmap.text) as Hashtable;
+			if (data == null) { _SkillInitComplete = true; yield break; }
 			int version = Convert.ToInt32(data["version4"].ToString());
 			if (version > SkillDataManager.inst.Version)
 			{
@@ -469,10 +458,6 @@ public class Cross_TitleManager : MonoSingleton<Cross_TitleManager> {
 	{
 		// 서버에서 다운받을 배경 정보 파일
 		string url = string.Format("{0}version.txt", EnemyMainURL);
-		string strMapInfoData = string.Empty;
-
-		// 다운 받을 정보
-		string strRespawnInfo = string.Empty;
 
 		if (Application.internetReachability != NetworkReachability.NotReachable)
 			StartCoroutine(WeaponInfoDownLoad(url));
@@ -489,6 +474,7 @@ public class Cross_TitleManager : MonoSingleton<Cross_TitleManager> {
 			yield return resultmap;
 
 			Hashtable data = BraroRa.JSON.JsonDecode(resultmap.text) as Hashtable;
+			if (data == null) { _WeaponInitComplete = true; yield break; }
 			int version = Convert.ToInt32(data["version5"].ToString());
 			if (version > WeaponManager.inst.Version)
 			{
@@ -512,10 +498,6 @@ public class Cross_TitleManager : MonoSingleton<Cross_TitleManager> {
 	{
 		// 서버에서 다운받을 배경 정보 파일
 		string url = string.Format("{0}version.txt", EnemyMainURL);
-		string strMapInfoData = string.Empty;
-
-		// 다운 받을 정보
-		string strRespawnInfo = string.Empty;
 
 		if (Application.internetReachability != NetworkReachability.NotReachable)
 			StartCoroutine(RewardInfoDownLoad(url));
@@ -532,6 +514,7 @@ public class Cross_TitleManager : MonoSingleton<Cross_TitleManager> {
 			yield return resultmap;
 
 			Hashtable data = BraroRa.JSON.JsonDecode(resultmap.text) as Hashtable;
+			if (data == null) { _RewardInitComplete = true; yield break; }
 			int version = Convert.ToInt32(data["version6"].ToString());
 			if (version > RewardManager.inst.Version)
 			{
@@ -1035,7 +1018,7 @@ public class Cross_TitleManager : MonoSingleton<Cross_TitleManager> {
 			int gold = int.Parse(MoneyData.GetValue());
 			int redstar = int.Parse(LifeData.GetValue());
 			int blackstar = 0;
-			int noad = (int)PlayerPrefs.GetInt("noad", 0);
+			int noad = PlayerPrefs.GetInt("noad", 0);
 			string flag = PlayerPrefs.GetString("flag", "Republic of Korea");
 			string bonuscount = PlayerPrefs.GetInt("DayCount", 0).ToString();
 			string dailytime = PlayerPrefs.GetString("DailyTime", "2018-01-01");

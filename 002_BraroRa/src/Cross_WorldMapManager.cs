@@ -658,8 +658,6 @@ public class Cross_WorldMapManager : MonoSingleton<Cross_WorldMapManager> {
         }
 
         DateTime now = DateTime.UtcNow;
-        DateTime tommorow = now;
-        tommorow = tommorow.AddDays(1);
 
         DateTime dailyTime = Convert.ToDateTime(PlayerPrefs.GetString("DailyTime", "2018-01-01"));
 
@@ -812,8 +810,8 @@ public class Cross_WorldMapManager : MonoSingleton<Cross_WorldMapManager> {
         Pvp_Talk.SetActive(false);
         // On the first entry of a new rank day the local and server PVP record is cleared to
         // 0,0,0,0, and the new day code is saved first so this happens once per day.
-        int _pg = PlayerPrefs.GetInt("userdaycode", 0);
-        if (_pg != BraroRa.Time.GetRankModeDayCode(DateTime.UtcNow))
+        int nDayCode = PlayerPrefs.GetInt("userdaycode", 0);
+        if (nDayCode != BraroRa.Time.GetRankModeDayCode(DateTime.UtcNow))
         {//초기화
             PlayerPrefs.SetInt("userdaycode", BraroRa.Time.GetRankModeDayCode(DateTime.UtcNow));
             Hashtable _data = NetworkManager.CreatePacket(NetworkStringKeys.Common.userdata);
@@ -937,7 +935,6 @@ public class Cross_WorldMapManager : MonoSingleton<Cross_WorldMapManager> {
             PvpRank_Popup.SetActive(true);
         }
         else {
-            int count = 0;
             foreach (Hashtable tpRank in _rank)
             {
                 RankList list = new RankList();
@@ -1024,7 +1021,6 @@ public class Cross_WorldMapManager : MonoSingleton<Cross_WorldMapManager> {
         }
         else
         {
-            int count = 0;
             foreach (Hashtable tpRank in _rank)
             {
                 RankList list = new RankList();
@@ -1107,8 +1103,8 @@ public class Cross_WorldMapManager : MonoSingleton<Cross_WorldMapManager> {
         Dragon_Talk.SetActive(false);
 
         // Only the day code is sent here; unlike Go_PVP, the match record is not cleared.
-        int _pg = PlayerPrefs.GetInt("userdaycode", 0);
-        if (_pg != BraroRa.Time.GetRankModeDayCode(DateTime.UtcNow))
+        int nDayCode = PlayerPrefs.GetInt("userdaycode", 0);
+        if (nDayCode != BraroRa.Time.GetRankModeDayCode(DateTime.UtcNow))
         {//초기화
             PlayerPrefs.SetInt("userdaycode", BraroRa.Time.GetRankModeDayCode(DateTime.UtcNow));
             Hashtable _data = NetworkManager.CreatePacket(NetworkStringKeys.Common.userdata);

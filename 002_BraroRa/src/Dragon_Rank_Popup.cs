@@ -153,7 +153,7 @@ public class Dragon_Rank_Popup : MonoBehaviour {
 	/// </summary>
 	void InitRank(int nRank, string name, string flag, int score, int reward)
 	{
-		GameObject ThemeList = GameObject.Instantiate(go_template, go_template.transform.parent) as GameObject;
+		GameObject ThemeList = GameObject.Instantiate(go_template, go_template.transform.parent);
 		ThemeList.transform.localPosition = Vector3.zero.sY(200 - nRank*80);
 		ThemeList.transform.Find("ID/Nick").GetComponent<UILabel>().text = name;
 		ThemeList.transform.Find("ID/MyFlag").GetComponent<UISprite>().spriteName = flag;
@@ -177,9 +177,6 @@ public class Dragon_Rank_Popup : MonoBehaviour {
 		}
 		else
 		{
-			int nTotalUser = MonoSingleton<GameDataManager>.inst.nTotalUser;
-			float nGap = nRank * 100f / nTotalUser;
-
 			if(MonoSingleton<GameDataManager>.inst.bDragonRankReward)
 			{
 				ThemeList.transform.Find("Reward/Gold").GetComponent<UILabel>().text = Localization.Get("BOX");

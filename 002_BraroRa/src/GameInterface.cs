@@ -332,10 +332,9 @@ public class GameInterface : MonoSingleton<GameInterface>
 		sa_CountDown.skeleton.a = 0f;
 		yield return new WaitForSeconds(0.2f);
 		MonoSingleton<AdmobManager>.inst.Banner_Show2();
-		RwData RewardData = new RwData();
 		// Reward is looked up for the next stage number; a nonzero reward item plays "bonus-start"
 		// instead of "start" in the story scene.
-		RewardData = RewardStats.GetRewardData(int.Parse(MonoSingleton<GameDataManager>.inst.GetCurrentStage().Descryption()) + 1);
+		RwData RewardData = RewardStats.GetRewardData(int.Parse(MonoSingleton<GameDataManager>.inst.GetCurrentStage().Descryption()) + 1);
 		if (Application.loadedLevelName == "_game")
 		{
 			if (int.Parse(RewardData.RewardItem.Descryption()) != 0)
@@ -437,8 +436,8 @@ public class GameInterface : MonoSingleton<GameInterface>
 			// to 0 while the wallet label counts up by the payout.
 			if (i == 0)
 			{
-				Coroutine fr = StartCoroutine(IncrementCoroutine(Label_WinCoin, nGetMoney, 0L, 1.5f));
-				Coroutine sc = StartCoroutine(IncrementCoroutine(MonoSingleton<Cross_MoneyShow>.inst.txt_Coin, int.Parse(MoneyData.GetValue()), int.Parse(MoneyData.GetValue()) + nGetMoney, 3f));
+				StartCoroutine(IncrementCoroutine(Label_WinCoin, nGetMoney, 0L, 1.5f));
+				StartCoroutine(IncrementCoroutine(MonoSingleton<Cross_MoneyShow>.inst.txt_Coin, int.Parse(MoneyData.GetValue()), int.Parse(MoneyData.GetValue()) + nGetMoney, 3f));
 			}
 		}
 		yield return new WaitForSeconds(4f);
@@ -492,8 +491,8 @@ public class GameInterface : MonoSingleton<GameInterface>
 		Vector3 moneyPos = vec3;
 		while ((double)Vector2.Distance(_gameObject.transform.position, moneyPos) > 0.0001)
 		{
-			_gameObject.transform.localScale = Vector3.one * Mathf.Lerp(1f, 0.8f, 0.01f * (float)nCount);
-			_gameObject.transform.position = BezierCurve(0.01f * (float)nCount, _gameObject.transform.position, moneyPos);
+			_gameObject.transform.localScale = Vector3.one * Mathf.Lerp(1f, 0.8f, 0.01f * nCount);
+			_gameObject.transform.position = BezierCurve(0.01f * nCount, _gameObject.transform.position, moneyPos);
 			nCount++;
 			yield return new WaitForSeconds(0.01f);
 		}

@@ -182,7 +182,7 @@ public class NoticeManager : ScriptableObject
             else if (_title.StartsWith("push:"))
             {
               // This branch leaves IsNeedToShow true.
-              int ss =  Convert.ToInt32(_title.Substring(5, 1));
+              int push =  Convert.ToInt32(_title.Substring(5, 1));
             }
             else if (_title.StartsWith("rankreward:"))
             {
@@ -204,23 +204,27 @@ public class NoticeManager : ScriptableObject
                 if (bGet == 0)
                 { GameDataManager.inst.bRankReward = false; }
                 else { GameDataManager.inst.bRankReward = true; }
+                IsNeedToShow = false;
             }
             else if(_title.StartsWith("heartcool:"))
             {
                 // Exactly two digits are read, so a cooldown of 5 must be sent as "heartcool:05".
                 int cooltime = Convert.ToInt32(_title.Substring(10, 2));
                 GameDataManager.inst.HeartCoolTime = cooltime;
+                IsNeedToShow = false;
             }
             else if (_title.StartsWith("LimitHeart:"))
             {
                 // Exactly three digits are read, e.g. "LimitHeart:030" for 30.
                 int limithearts = Convert.ToInt32(_title.Substring(11, 3));
                 GameDataManager.inst.UnLimitedHeart = limithearts;
+                IsNeedToShow = false;
             }
             else if (_title.StartsWith("localpush:"))
             {
                 int localpush = Convert.ToInt32(_title.Substring(10, 1));
                 GameDataManager.inst.LocalPush = localpush;
+                IsNeedToShow = false;
             }
         }
     }
@@ -244,7 +248,7 @@ public class NoticeManager : ScriptableObject
                 {
                     // Each index is parsed as Int32, so a saved index outside the int range throws
                     // here even though Index is a long.
-                    _checkedList.Add((long)Convert.ToInt32(checkedList[i]));
+                    _checkedList.Add(Convert.ToInt32(checkedList[i]));
                 }
             }
             else
@@ -293,7 +297,6 @@ public class NoticeManager : ScriptableObject
 
         _show = true;
 
-        int Count = 0;
         // When Noticeshow is true the call still sets ReShow but creates no popups.
         if (_noticeshow == false)
         {
@@ -308,7 +311,7 @@ public class NoticeManager : ScriptableObject
 
                 // Created boards are not pushed onto the board stack, so GetBoardCount does not
                 // count them.
-                var noticeBoard = GameObject.Instantiate(_template) as GameObject;
+                var noticeBoard = GameObject.Instantiate(_template);
                 noticeBoard.transform.position = new Vector3(0.0f, 0.0f, 0.0f);
 
                 var content = noticeBoard.transform.Find("Label_Notice");
@@ -330,7 +333,7 @@ public class NoticeManager : ScriptableObject
 
     public void BackButtonClicked()
     {
-        GameObject current = _noticeBoardStack.Pop();
+        GameObject current = _noticeBoardStack.Count > 0 ? _noticeBoardStack.Pop() : null;
         if (current != null)
         {
             

@@ -141,6 +141,7 @@ public class Reward_Popup : MonoBehaviour {
                 LeftNoneReward.SetActive(false);
                 LeftReward.gameObject.SetActive(true);
                 LeftRewardItemBox.SetActive(false);
+                LeftRewardBox.transform.Find("Box").gameObject.SetActive(true);
                 LeftReward.text = (int.Parse(GameDataManager.inst.GetCurrentStage().Descryption()) * arrRankReward[myReward.Rank1 - 1]).ToString("###,#");
                 LeftMessage.text = string.Format(Localization.Get("RANK_MESSAGE1"), myReward.Rank1);
                 
@@ -204,6 +205,7 @@ public class Reward_Popup : MonoBehaviour {
                 CenterReward.gameObject.SetActive(true);
                 CenterRewardItemBox.SetActive(false);
 
+                CenterRewardBox.transform.Find("Box").gameObject.SetActive(true);
                 CenterReward.text = (int.Parse(GameDataManager.inst.GetCurrentStage().Descryption()) * arrRankReward[myReward.Rank2 - 1]).ToString("#,###");
                 CenterMessage.text = string.Format(Localization.Get("RANK_MESSAGE1"), myReward.Rank2);
                 
@@ -265,6 +267,7 @@ public class Reward_Popup : MonoBehaviour {
                 RightReward.gameObject.SetActive(true);
                 RightRewardItemBox.SetActive(false);
 
+                RightRewardBox.transform.Find("Box").gameObject.SetActive(true);
                 RightReward.text = (int.Parse(GameDataManager.inst.GetCurrentStage().Descryption()) * arrRankReward[myReward.Rank3 - 1]).ToString("#,###");
                 RightMessage.text = string.Format(Localization.Get("RANK_MESSAGE1"), myReward.Rank3);                
                 
@@ -602,7 +605,7 @@ public class Reward_Popup : MonoBehaviour {
             
             GetMoneyValue.text = nMoneyValue.ToString("###,#");
             MoneyData.SetValue(nMoneyValue.ToString());
-            TapjoyUnity.Tapjoy.TrackEvent("Gold", "Get", "Reward", "Rank", (long)nMoneyValue);
+            TapjoyUnity.Tapjoy.TrackEvent("Gold", "Get", "Reward", "Rank", nMoneyValue);
             RewardLabel.text = string.Format(Localization.Get("RANK_REWARD_OK"), nMoneyValue.ToString("#,###"));
             GetMoneyValue.gameObject.SetActive(false);
             GetMoneyValue.gameObject.GetComponent<TweenPosition>().ResetToBeginning();
@@ -672,11 +675,7 @@ public class Reward_Popup : MonoBehaviour {
 
     int GetJoinReward(int nDaycode)
     {
-        int nIndex = 0;
-
-        nIndex = nDaycode % 12;
-
-        return nIndex;
+        return nDaycode % 12;
     }
 
     void onRewardOKClose( GameObject go )
