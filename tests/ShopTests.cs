@@ -254,6 +254,7 @@ public class ShopTests
         game.Run("click weapon_Gun0/go_Target1", "click SHOP_MainPopupManager/Btn_UPGRADE");
         Assert.Equal("4", Weapon("gun01"));
         Assert.True(Shown("SHOP_MainPopupManager/Btn_MAX") && !Shown("SHOP_MainPopupManager/Btn_UPGRADE"));
+        Assert.DoesNotContain("SHOP_MainPopupManager/Label_ValueGold:", game.Show());
         Assert.False(Shown("weapon_Gun0/go_Target1"));
     }
 

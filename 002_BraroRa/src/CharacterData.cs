@@ -765,14 +765,20 @@ public class CharacterData : MonoBehaviour
 					if (boneAnim.mMeshColor.a <= 0.01f)
 					{
 						boneAnim.updateColors = false;
-						pgb_HP.gameObject.SetActive(false);
+						if (pgb_HP != null)
+						{
+							pgb_HP.gameObject.SetActive(false);
+						}
 						base.gameObject.SetActive(false);
 					}
 				}
 			}
 			else
 			{
-				pgb_HP.gameObject.SetActive(false);
+				if (pgb_HP != null)
+				{
+					pgb_HP.gameObject.SetActive(false);
+				}
 				fDisAppearTime += Time.deltaTime * 0.1f;
 				SpineBoneAnim.skeleton.SetColor(Color.Lerp(SpineBoneAnim.Skeleton.GetColor(), outColor, fDisAppearTime));
 				if (SpineBoneAnim.Skeleton.a <= 0.01f)
@@ -901,7 +907,7 @@ public class CharacterData : MonoBehaviour
 		{
 			hp = int.Parse(TextMeshExtension.Descryption(mData.dataMaxHP));
 		}
-		if (base.transform.name != "Castle_CENTER")
+		if (base.transform.name != "Castle_CENTER" && pgb_HP != null)
 		{
 			MonoSingleton<DamageLabelManager>.inst.HitEvent(damage, pgb_HP.transform.position);
 		}

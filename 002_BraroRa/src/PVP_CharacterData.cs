@@ -770,7 +770,10 @@ public class PVP_CharacterData : MonoBehaviour
 
 	public virtual void OnDisable()
 	{
-		this.SpineBoneAnim.skeleton.SetColor(Color.white);
+		if (this.SpineBoneAnim != null)
+		{
+			this.SpineBoneAnim.skeleton.SetColor(Color.white);
+		}
 		if (this.SpineBoneSword != null)
 		{
 			this.SpineBoneSword.skeleton.SetColor(Color.white);
@@ -828,7 +831,10 @@ public class PVP_CharacterData : MonoBehaviour
 		{
 			// A random speed is chosen every frame, so animation tempo jitters between 1.1x and
 			// 1.3x.
-			this.SpineBoneAnim.state.TimeScale = UnityEngine.Random.Range(1.1f, 1.3f);
+			if (this.SpineBoneAnim != null)
+			{
+				this.SpineBoneAnim.state.TimeScale = UnityEngine.Random.Range(1.1f, 1.3f);
+			}
 			if (this._state == PVP_CharacterData.ANIMSTATE.die)
 			{
 				// Only z is taken from diePosition, which moves the corpse to a fixed depth layer

@@ -1160,9 +1160,8 @@ public class SHOP_MainPopupManager : MonoSingleton<SHOP_MainPopupManager> {
 		else{
 			Btn_EXIT.gameObject.SetActive(true);
 
-			// At max level WeaponNextData keeps its value from an earlier call, or stays null.
-			// This price line depends on that.
-			Label_ValueGold.text = WeaponNextData.price.Descryption();
+			// WeaponNextData is not loaded at max (the MAX layout), where the price is cleared.
+			Label_ValueGold.text = Btn_MAX.gameObject.activeSelf ? string.Empty : WeaponNextData.price.Descryption();
 			MonoSingleton<GameDataManager>.inst.BackButtonEventAdd(BackExitButton);
 			
 			if(Btn_Upgrade_Free != null)
